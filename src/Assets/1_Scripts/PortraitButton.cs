@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class PortraitButton : MonoBehaviour
+{
+    public string codexEntryName;
+    public PoliticalConnectionsPanel politicalConnectionsPanel;
+
+    public void OnClick()
+    {
+        if (string.IsNullOrEmpty(codexEntryName))
+        {
+            return;
+        }
+
+        politicalConnectionsPanel.GoToCodexEntry(codexEntryName);
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SectionOptionToggle : MonoBehaviour
+{
+    public string variableName;
+}

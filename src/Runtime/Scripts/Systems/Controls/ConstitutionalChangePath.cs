@@ -1,0 +1,5 @@
+public enum ConstitutionalChangePath
+{
+    Reformist,
+    Dictator
+}

@@ -1,0 +1,7 @@
+public enum EducationStatus
+{
+    None,
+    Cut,
+    Maintain,
+    Increase
+}

@@ -1,0 +1,7 @@
+public enum HealthCareStatus
+{
+    None,
+    Cut,
+    Maintain,
+    Increase
+}

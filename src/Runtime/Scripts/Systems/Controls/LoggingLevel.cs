@@ -1,0 +1,6 @@
+public enum LoggingLevel
+{
+    Error,
+    Info,
+    None
+}

@@ -1,0 +1,7 @@
+public enum MilitaryStatus
+{
+    None,
+    Cut,
+    Maintain,
+    Increase
+}

@@ -1,0 +1,11 @@
+public enum PanelType
+{
+    Default,
+    PresidentialPowersPanel,
+    BudgetPanel,
+    NationalisationPanel,
+    PrivatisationPanel,
+    ReformistConstitutionalChangesPanel,
+    DictatorConstitutionalChangesPanel,
+    EmergencyActPanel,
+}

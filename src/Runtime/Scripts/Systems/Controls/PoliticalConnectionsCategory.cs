@@ -1,0 +1,7 @@
+public enum PoliticalConnectionsCategory
+{
+    CabinetPanel,
+    FactionsPanel,
+    LegislativePanel,
+    JudiciaryPanel
+}

@@ -1,0 +1,6 @@
+public enum PresidentialPowerDecreeRequirement
+{
+    Stronger,
+    Default,
+    Weaker
+}

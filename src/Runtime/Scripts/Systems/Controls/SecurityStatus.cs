@@ -1,0 +1,7 @@
+public enum SecurityStatus
+{
+    None,
+    Cut,
+    Maintain,
+    Increase
+}

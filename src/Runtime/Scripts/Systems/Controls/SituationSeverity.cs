@@ -1,0 +1,6 @@
+public enum SituationSeverity
+{
+    Low,
+    Medium,
+    High
+}

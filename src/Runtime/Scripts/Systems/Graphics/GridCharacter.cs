@@ -1,0 +1,6 @@
+public enum GridCharacterType
+{
+    Player,
+    WorldLeader,
+    SordishPolitician
+}
