@@ -42,7 +42,7 @@ public class PresidentialPowerHoverHandler: MonoBehaviour, IPointerEnterHandler,
             {
                 return autocratOpposedDisabledTooltipText;
             }
-            else if (!DialogueLua.GetVariable("PoliciesVar.Law_Decree_Stronger").AsBool && presidentialPowerDecreeRequirement == PresidentialPowerDecreeRequirement.Max)
+            else if (!DialogueLua.GetVariable("PoliciesVar.Law_Decree_Stronger").AsBool && presidentialPowerDecreeRequirement == PresidentialPowerDecreeRequirement.Stronger)
             {
                 return strongerDecreeDisabledTooltipText;
             }

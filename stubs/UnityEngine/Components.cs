@@ -1,0 +1,152 @@
+// Stand-in for Unity's Animator (keeps its parameters; what a trigger or bool shows or hides comes from
+// animation assets, so the host gives an Animator that mapping with Switch), the audio components (inert:
+// they keep their settings and a playing flag), Canvas, CanvasGroup and the render pipeline settings.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Animator : Behaviour
+    {
+        [Serializable]
+        public class Switching
+        {
+            public string parameter;
+            public GameObject target;
+            public bool active;
+        }
+
+        public List<Switching> switches = new List<Switching>();
+        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+
+        /// <summary>The last trigger set: what the screen would be showing.</summary>
+        public string lastTrigger = "";
+
+        /// <summary>The host: the trigger or bool parameter switches target on (active) or off.</summary>
+        public void Switch(string parameter, GameObject target, bool active)
+        {
+            switches.Add(new Switching { parameter = parameter, target = target, active = active });
+        }
+
+        public void SetTrigger(string name)
+        {
+            lastTrigger = name;
+            foreach (Switching s in switches.Where(s => s.parameter == name).ToList()) s.target.SetActive(s.active);
+        }
+
+        public void ResetTrigger(string name) { }
+
+        public void SetBool(string name, bool value)
+        {
+            bools[name] = value;
+            foreach (Switching s in switches.Where(s => s.parameter == name).ToList()) s.target.SetActive(value == s.active);
+        }
+
+        public bool GetBool(string name) { return bools.TryGetValue(name, out bool value) && value; }
+
+        public void SetFloat(string name, float value) { floats[name] = value; }
+
+        public float GetFloat(string name) { return floats.TryGetValue(name, out float value) ? value : 0f; }
+
+        /// <summary>The parameters set so far, for the host's screen.</summary>
+        public string Describe()
+        {
+            return string.Join(" ", new[] { lastTrigger }.Concat(bools.Where(b => b.Value).Select(b => b.Key)).Where(s => s != ""));
+        }
+    }
+
+    public class AudioClip : Object
+    {
+        public int frequency = 44100;
+        public int samples = 44100;
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public float volume = 1f;
+        public bool loop;
+        public bool playOnAwake;
+        public bool isPlaying { get; private set; }
+
+        public void Play() { isPlaying = clip != null; }
+        public void PlayScheduled(double time) { Play(); }
+        public void PlayOneShot(AudioClip clip) { }
+        public void Stop() { isPlaying = false; }
+        public void Pause() { isPlaying = false; }
+    }
+
+    public static class AudioListener
+    {
+        public static float volume { get; set; } = 1f;
+    }
+
+    public static class AudioSettings
+    {
+        public static double dspTime { get { return Time.time; } }
+    }
+
+    public class Canvas : Behaviour
+    {
+        public int sortingOrder;
+    }
+
+    public class CanvasGroup : Behaviour
+    {
+        public float alpha = 1f;
+        public bool interactable = true;
+        public bool blocksRaycasts = true;
+    }
+}
+
+namespace UnityEngine.Audio
+{
+    public class AudioMixer : Object
+    {
+        readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
+
+        /// <summary>A mixer with these exposed parameters, as Resources loads it.</summary>
+        public AudioMixer(IEnumerable<string> exposedParameters)
+        {
+            foreach (string parameter in exposedParameters.Where(p => p.Trim() != "")) parameters[parameter.Trim()] = 0f;
+        }
+
+        public bool SetFloat(string name, float value)
+        {
+            if (!parameters.ContainsKey(name)) return false;
+            parameters[name] = value;
+            return true;
+        }
+
+        public bool GetFloat(string name, out float value) { return parameters.TryGetValue(name, out value); }
+    }
+}
+
+namespace UnityEngine.Rendering
+{
+    public class RenderPipelineAsset : ScriptableObject { }
+
+    public static class GraphicsSettings
+    {
+        public static RenderPipelineAsset renderPipelineAsset { get; set; }
+    }
+}
+
+namespace UnityEngine.Rendering.Universal
+{
+    public class UniversalRenderPipelineAsset : RenderPipelineAsset { }
+}
+
+namespace UnityEngine.InputSystem
+{
+    /// <summary>The game only imports this namespace; a namespace exists once it holds a type.</summary>
+    public static class InputSystemNamespace { }
+}
+
+namespace UnityEngine.SocialPlatforms.Impl
+{
+    /// <summary>The game only imports this namespace; a namespace exists once it holds a type.</summary>
+    public static class SocialPlatformsNamespace { }
+}
