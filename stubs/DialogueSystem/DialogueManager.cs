@@ -58,6 +58,14 @@ namespace PixelCrushers.DialogueSystem
         static DialogueDatabase master;
         static DialogueSystemController instance;
 
+        internal static void Reset()
+        {
+            loadedDatabases.Clear();
+            master = null;
+            instance = null;
+            Lua.Reset();
+        }
+
         public static DialogueDatabase masterDatabase
         {
             get

@@ -19,13 +19,26 @@ namespace PixelCrushers.DialogueSystem
             {
                 if (environment == null)
                 {
-                    environment = new Script(CoreModules.Preset_SoftSandbox);
+                    // MoonSharp takes the UnityEngine stand-in for Unity and prints that it can't read Unity's
+                    // Resources for its script loader, which Lua here never uses: that message is left out.
+                    System.IO.TextWriter output = Console.Out;
+                    Console.SetOut(System.IO.TextWriter.Null);
+                    try
+                    {
+                        environment = new Script(CoreModules.Preset_SoftSandbox);
+                    }
+                    finally
+                    {
+                        Console.SetOut(output);
+                    }
                     environment.Globals["Variable"] = new Table(environment);
                     environment.Globals["Actor"] = new Table(environment);
                 }
                 return environment;
             }
         }
+
+        internal static void Reset() { environment = null; }
 
         public static Table Table(string name) { return Environment.Globals.Get(name).Table; }
 

@@ -34,6 +34,11 @@ namespace UnityEngine
             destroyQueue.Clear();
             QuitRequested = false;
             Time.Reset();
+            Resources.Reset();
+            PlayerPrefs.Reset();
+            Physics.PointedCollider = null;
+            EventSystems.EventSystem.PointedObject = null;
+            PixelCrushers.DialogueSystem.DialogueManager.Reset();
         }
 
         /// <summary>While loading, components are built without lifecycle calls, as a scene is deserialised.</summary>
@@ -61,10 +66,14 @@ namespace UnityEngine
             inEndOfFrame = false;
             RunDestroys();
             SceneManagement.SceneManager.LoadPending();
+            RunDestroys();
             Input.EndFrame();
         }
 
         internal static void Register(GameObject gameObject) { objects.Add(gameObject); }
+
+        /// <summary>The objects without a parent, in the order they were made: the host's screen starts there.</summary>
+        public static List<GameObject> RootObjects() { return LiveObjects().Where(g => g.transform.parent == null).ToList(); }
 
         internal static List<GameObject> LiveObjects() { return objects.Where(g => !g.destroyed).ToList(); }
 

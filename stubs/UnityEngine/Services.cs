@@ -121,6 +121,8 @@ namespace UnityEngine
             }
         }
 
+        internal static void Reset() { values = null; }
+
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void SetInt(string key, int value) { Values[key] = value.ToString(System.Globalization.CultureInfo.InvariantCulture); }
         public static void SetFloat(string key, float value) { Values[key] = value.ToString("R", System.Globalization.CultureInfo.InvariantCulture); }
@@ -145,20 +147,31 @@ namespace UnityEngine
         /// <summary>Assets/Resources, beside Assets/StreamingAssets as in a Unity project.</summary>
         static string Root { get { return Path.Combine(Path.GetDirectoryName(Application.streamingAssetsPath.TrimEnd('/', '\\')), "Resources"); } }
 
+        static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+
+        /// <summary>The asset at path (any extension); loading it again gives the same asset.</summary>
         public static Object Load(string path)
         {
             if (string.IsNullOrEmpty(path) || !Directory.Exists(Path.Combine(Root, Path.GetDirectoryName(path)))) return null;
             string file = Directory.GetFiles(Path.Combine(Root, Path.GetDirectoryName(path)), Path.GetFileName(path) + ".*").FirstOrDefault();
             if (file == null) return null;
+            if (!loaded.ContainsKey(file)) loaded[file] = Create(file, Path.GetFileName(path));
+            return loaded[file];
+        }
+
+        internal static void Reset() { loaded.Clear(); }
+
+        static Object Create(string file, string name)
+        {
             switch (Path.GetExtension(file))
             {
                 case ".mixer":
-                    return new Audio.AudioMixer(File.ReadAllLines(file)) { name = Path.GetFileName(path) };
+                    return new Audio.AudioMixer(File.ReadAllLines(file)) { name = name };
                 case ".wav":
                 case ".ogg":
-                    return new AudioClip { name = Path.GetFileName(path) };
+                    return new AudioClip { name = name };
                 default:
-                    return new Sprite { name = Path.GetFileName(path) };
+                    return new Sprite { name = name };
             }
         }
 

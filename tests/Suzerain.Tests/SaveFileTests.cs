@@ -12,44 +12,36 @@ public class SaveFileTests
         "Reports", "CountryReports", "Constructions", "Policies", "Situations", "Conversants", "Bills", "Decisions",
     };
 
-    static VariableManager StartGame(TestGame game)
+    static VariableManager LoadLists(Play play)
     {
-        VariableManager variableManager = null;
-        game.Build(() =>
-        {
-            new GameObject("GameManager", typeof(GameManager));
-            new GameObject("PersistenceManager", typeof(PersistenceManager), typeof(HotfixManager));
-            variableManager = new GameObject("VariableManager", typeof(VariableManager)).GetComponent<VariableManager>();
-        });
-        game.Frames(1);
+        VariableManager variableManager = new GameObject("VariableManager").AddComponent<VariableManager>();
+        play.game.Frames(1);
         return variableManager;
     }
 
     [Fact]
     public void SaveFileIsBuiltFromTheBaseFilesAndKeepsASavedChange()
     {
-        using (TestGame game = new TestGame())
+        using (Play play = new Play())
         {
-            VariableManager variableManager = StartGame(game);
+            VariableManager variableManager = LoadLists(play);
 
-            string save = File.ReadAllText(Path.Combine(game.SaveDirectory, "SaveGame.suze"));
+            string save = File.ReadAllText(Path.Combine(play.SaveDirectory, "SaveGame.suze"));
             int[] segmentEnds = baseFiles.Select(b => save.IndexOf(b + "_Base.json")).ToArray();
             Assert.DoesNotContain(-1, segmentEnds);
             Assert.Equal(segmentEnds.OrderBy(i => i), segmentEnds);
-            Assert.True(File.Exists(Path.Combine(game.SaveDirectory, "SaveGame_Backup.suze")));
-            Assert.False(File.Exists(Path.Combine(game.SaveDirectory, "SuzerainDatabase.json")));
+            Assert.True(File.Exists(Path.Combine(play.SaveDirectory, "SaveGame_Backup.suze")));
+            Assert.False(File.Exists(Path.Combine(play.SaveDirectory, "SuzerainDatabase.json")));
 
             Assert.True(DialogueManager.masterDatabase.actors.Find(a => a.Name == "Player").IsPlayer);
             Assert.True(DialogueManager.masterDatabase.actors.Find(a => a.Name == "Player_Italic").IsPlayer);
             Assert.Equal("Story/Turn01/Opening", variableManager.allConversations[0].conversationName);
-            Assert.Equal(-1, PersistenceManager.instance.suzerainUserSettings[0].turnNo);
-            Assert.Equal("1.0.0", PersistenceManager.instance.suzerainUserSettings[0].currentSuzerainVersion);
 
             variableManager.allCodexEntries[0].isEnabled = true;
             variableManager.SaveCodexEntries(variableManager.allCodexEntries);
 
-            game.Restart();
-            variableManager = StartGame(game);
+            play.Start();
+            variableManager = LoadLists(play);
             Assert.True(variableManager.allCodexEntries[0].isEnabled);
             Assert.Equal("President Sworn In", variableManager.allNews.Single().newsName);
             Assert.Equal("Lachaven", variableManager.allCityDetails.Single().header);

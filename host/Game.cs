@@ -1,0 +1,150 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Host
+{
+    /// <summary>
+    /// One run of the game: Unity's part. Each typed command is followed by a few frames.
+    /// Commands: click NAME, hover NAME, set NAME VALUE, key KEY, wait SECONDS, show, quit.
+    /// </summary>
+    public class Game
+    {
+        public const int FramesPerCommand = 10;
+        readonly TextWriter output;
+        GameObject hovered;
+
+        /// <summary>A run on the save folder dataPath; the game data is the project's own unless streamingAssetsPath is given.</summary>
+        public Game(string dataPath, TextWriter output, string streamingAssetsPath = null)
+        {
+            this.output = output;
+            EngineLoop.Reset();
+            SceneManager.ClearRegistrations();
+            GameManager.instance = null;
+            PersistenceManager.instance = null;
+            VolumeManager.instance = null;
+            Application.streamingAssetsPath = streamingAssetsPath ?? Path.Combine(ProjectRoot(), "src", "Assets", "StreamingAssets");
+            Application.persistentDataPath = dataPath;
+            Directory.CreateDirectory(dataPath);
+            Scenes.Register();
+            SceneManager.LoadScene(0);
+            Frames(FramesPerCommand);
+        }
+
+        /// <summary>True once the game called Application.Quit.</summary>
+        public bool Ended { get { return EngineLoop.QuitRequested; } }
+
+        public void Frames(int count)
+        {
+            for (int i = 0; i < count && !Ended; i++) EngineLoop.Frame();
+        }
+
+        public void Stop() { PlayerPrefs.Save(); }
+
+        public void Execute(string line)
+        {
+            string[] words = line.Trim().Split(new[] { ' ' }, 2);
+            string argument = words.Length > 1 ? words[1].Trim() : "";
+            switch (words[0])
+            {
+                case "":
+                    return;
+                case "click":
+                    Click(Find(argument));
+                    break;
+                case "hover":
+                    Hover(Find(argument));
+                    break;
+                case "set":
+                    int space = argument.LastIndexOf(' ');
+                    if (space > 0) Set(Find(argument.Substring(0, space)), argument.Substring(space + 1));
+                    break;
+                case "key":
+                    if (Enum.TryParse(argument, true, out KeyCode key)) Input.PressKey(key);
+                    else output.WriteLine("no key named " + argument);
+                    break;
+                case "wait":
+                    Frames((int)Math.Ceiling(float.Parse(argument, CultureInfo.InvariantCulture) * 60));
+                    return;
+                case "show":
+                    ScreenText.Write(output);
+                    return;
+                case "quit":
+                    Application.Quit();
+                    return;
+                default:
+                    output.WriteLine("unknown command: " + words[0] + " (click, hover, set, key, wait, show, quit)");
+                    return;
+            }
+            Frames(FramesPerCommand);
+        }
+
+        GameObject Find(string name)
+        {
+            GameObject found = GameObject.Find(name);
+            if (found == null) output.WriteLine("no active object named " + name);
+            return found;
+        }
+
+        void Click(GameObject target)
+        {
+            if (target == null) return;
+            Hover(target);
+            Input.PressMouseButton(0);
+            for (Transform t = target.transform; t != null; t = t.parent)
+            {
+                IPointerClickHandler[] handlers = t.GetComponents<IPointerClickHandler>();
+                if (handlers.Length == 0) continue;
+                foreach (IPointerClickHandler handler in handlers) handler.OnPointerClick(new PointerEventData(EventSystem.current));
+                break;
+            }
+        }
+
+        void Hover(GameObject target)
+        {
+            if (target == null || target == hovered) return;
+            if (hovered != null)
+            {
+                foreach (IPointerExitHandler handler in hovered.GetComponents<IPointerExitHandler>()) handler.OnPointerExit(new PointerEventData(EventSystem.current));
+            }
+            hovered = target;
+            Collider collider = target.GetComponent<Collider>();
+            Physics.PointedCollider = collider;
+            EventSystem.PointedObject = collider == null ? target : null;
+            foreach (IPointerEnterHandler handler in target.GetComponents<IPointerEnterHandler>()) handler.OnPointerEnter(new PointerEventData(EventSystem.current));
+        }
+
+        void Set(GameObject target, string value)
+        {
+            if (target == null) return;
+            if (target.GetComponent<Slider>() != null) target.GetComponent<Slider>().value = float.Parse(value, CultureInfo.InvariantCulture);
+            else if (target.GetComponent<Toggle>() != null) target.GetComponent<Toggle>().isOn = bool.Parse(value);
+            else if (target.GetComponent<TMP_InputField>() != null) target.GetComponent<TMP_InputField>().text = value;
+            else if (target.GetComponent<InputField>() != null) target.GetComponent<InputField>().text = value;
+            else if (target.GetComponent<TMP_Dropdown>() != null)
+            {
+                TMP_Dropdown dropdown = target.GetComponent<TMP_Dropdown>();
+                int index = dropdown.options.FindIndex(o => o.text.Replace(" ", "") == value);
+                dropdown.value = index >= 0 ? index : int.Parse(value);
+            }
+            else output.WriteLine(target.name + " takes no value");
+        }
+
+        /// <summary>The checkout's folder, found upwards from the program's own.</summary>
+        static string ProjectRoot()
+        {
+            string directory = AppContext.BaseDirectory;
+            while (directory != null && !Directory.Exists(Path.Combine(directory, "src", "Assets", "StreamingAssets")))
+            {
+                directory = Path.GetDirectoryName(directory.TrimEnd(Path.DirectorySeparatorChar));
+            }
+            return directory ?? Directory.GetCurrentDirectory();
+        }
+    }
+}
