@@ -96,6 +96,7 @@ namespace Host
         {
             if (target == null) return;
             Hover(target);
+            Frames(1);
             Input.PressMouseButton(0);
             for (Transform t = target.transform; t != null; t = t.parent)
             {
@@ -106,6 +107,7 @@ namespace Host
             }
         }
 
+        /// <summary>Points at the target: a map token for the raycast, or a UI object lying over the map.</summary>
         void Hover(GameObject target)
         {
             if (target == null || target == hovered) return;
@@ -115,7 +117,7 @@ namespace Host
             }
             hovered = target;
             Collider collider = target.GetComponent<Collider>();
-            Physics.PointedCollider = collider;
+            Physics.PointedCollider = collider ?? GameObject.Find("Map")?.GetComponent<Collider>();
             EventSystem.PointedObject = collider == null ? target : null;
             foreach (IPointerEnterHandler handler in target.GetComponents<IPointerEnterHandler>()) handler.OnPointerEnter(new PointerEventData(EventSystem.current));
         }

@@ -20,7 +20,8 @@ namespace Host
             SceneManager.Register("Prologue", () => { });
             for (int month = 1; month <= 11; month++)
             {
-                SceneManager.Register("Month" + month, () => { });
+                int turnNo = month;
+                SceneManager.Register("Month" + month, () => MonthScene.Build(turnNo));
             }
             SceneManager.Register("Epilogue", () => { });
         }

@@ -14,6 +14,7 @@ namespace Steamworks
             if (!UnlockedAchievements.Contains(pchName))
             {
                 UnlockedAchievements.Add(pchName);
+                System.Console.Error.WriteLine("Steam achievement unlocked: " + pchName);
             }
             return true;
         }

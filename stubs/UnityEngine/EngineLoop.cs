@@ -407,6 +407,34 @@ namespace UnityEngine
             return copy;
         }
 
+        /// <summary>
+        /// As Unity's serialisation leaves them: the serialised fields of a new component that are null get an
+        /// empty string, an empty list or array, or a new [Serializable] object.
+        /// </summary>
+        internal static void InitializeSerializedFields(object target, int depth)
+        {
+            for (Type type = target.GetType(); type != null && type != typeof(Component) && type != typeof(object); type = type.BaseType)
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (field.IsNotSerialized || field.IsInitOnly || field.GetValue(target) != null) continue;
+                    if (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) continue;
+                    Type fieldType = field.FieldType;
+                    object value = null;
+                    if (fieldType == typeof(string)) value = "";
+                    else if (fieldType.IsArray) value = Array.CreateInstance(fieldType.GetElementType(), 0);
+                    else if (fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(fieldType);
+                    else if (depth < 7 && fieldType.IsClass && !fieldType.IsAbstract && !typeof(Object).IsAssignableFrom(fieldType)
+                        && fieldType.IsDefined(typeof(SerializableAttribute), false) && fieldType.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        value = Activator.CreateInstance(fieldType);
+                        InitializeSerializedFields(value, depth + 1);
+                    }
+                    if (value != null) field.SetValue(target, value);
+                }
+            }
+        }
+
         static readonly object Skip = new object();
 
         static bool IsEngineType(Type type) { return type.Assembly == typeof(Object).Assembly; }

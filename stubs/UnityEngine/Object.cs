@@ -103,6 +103,7 @@ namespace UnityEngine
         {
             Component component = (Component)Activator.CreateInstance(type, true);
             component.owner = this;
+            EngineLoop.InitializeSerializedFields(component, 0);
             components.Add(component);
             EngineLoop.Refresh(this);
             return component;

@@ -16,13 +16,57 @@ public sealed class Play : IDisposable
     public Game game;
     StringWriter screen;
 
-    public Play(string gameData = null)
+    /// <summary>Starts the game on a new save folder; with copyGameData, on a copy of the game data that the test edits, then starts it.</summary>
+    public Play(bool copyGameData = false)
     {
-        this.gameData = gameData;
-        Start();
+        if (!copyGameData)
+        {
+            Start();
+            return;
+        }
+        string assets = Path.Combine(RepositoryRoot(), "src", "Assets");
+        gameData = Path.Combine(dataPath, "Assets", "StreamingAssets");
+        CopyDirectory(Path.Combine(assets, "StreamingAssets"), gameData);
+        CopyDirectory(Path.Combine(assets, "Resources"), Path.Combine(dataPath, "Assets", "Resources"));
     }
 
     public string SaveDirectory { get { return Path.Combine(dataPath, "Suzerain"); } }
+
+    static string RepositoryRoot()
+    {
+        string directory = AppContext.BaseDirectory;
+        while (!Directory.Exists(Path.Combine(directory, "src", "Assets"))) directory = Path.GetDirectoryName(directory.TrimEnd(Path.DirectorySeparatorChar));
+        return directory;
+    }
+
+    static void CopyDirectory(string from, string to)
+    {
+        foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+        {
+            string target = Path.Combine(to, Path.GetRelativePath(from, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            File.Copy(file, target);
+        }
+    }
+
+    public static SuzerainUserSettings Settings { get { return PersistenceManager.instance.suzerainUserSettings[0]; } }
+
+    /// <summary>Writes the month (and Lua text to restore) into the save, as playing up to it would have.</summary>
+    public static void SaveTurn(int turnNo, string notes = "", string savedGameVariables = null)
+    {
+        Settings.turnNo = turnNo;
+        Settings.playerNotepadNotes = notes;
+        if (savedGameVariables != null) Settings.savedGameVariables = savedGameVariables;
+        PersistenceManager.instance.Save(PersistenceManager.instance.suzerainUserSettingsBasePath, PersistenceManager.instance.suzerainUserSettings);
+    }
+
+    /// <summary>A saved month, continued from the title screen: the month is loaded and its start has run.</summary>
+    public void ContinueAt(int turnNo, string savedGameVariables = null)
+    {
+        SaveTurn(turnNo, "", savedGameVariables);
+        Start();
+        Run("click Continue", "wait 7");
+    }
 
     /// <summary>Starts the program (again) on the same save folder.</summary>
     public void Start()

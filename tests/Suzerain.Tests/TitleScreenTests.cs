@@ -8,24 +8,9 @@ using Xunit;
 
 public class TitleScreenTests
 {
-    static SuzerainUserSettings Settings { get { return PersistenceManager.instance.suzerainUserSettings[0]; } }
+    static SuzerainUserSettings Settings { get { return Play.Settings; } }
 
-    static void SaveTurn(int turnNo, string notes)
-    {
-        Settings.turnNo = turnNo;
-        Settings.playerNotepadNotes = notes;
-        PersistenceManager.instance.Save(PersistenceManager.instance.suzerainUserSettingsBasePath, PersistenceManager.instance.suzerainUserSettings);
-    }
-
-    static void CopyDirectory(string from, string to)
-    {
-        foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-        {
-            string target = Path.Combine(to, Path.GetRelativePath(from, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(file, target);
-        }
-    }
+    static void SaveTurn(int turnNo, string notes) { Play.SaveTurn(turnNo, notes); }
 
     [Fact]
     public void FirstStartWritesTheSaveShowsTheVersionAndHidesContinue()
@@ -43,30 +28,21 @@ public class TitleScreenTests
     [Fact]
     public void NewerVersionThatForcesItDeletesTheOldSaveOnce()
     {
-        string assets = Path.Combine(Path.GetTempPath(), "suzerain-assets-" + System.Guid.NewGuid().ToString("N"));
-        CopyDirectory(Application.streamingAssetsPath, Path.Combine(assets, "StreamingAssets"));
-        CopyDirectory(Path.Combine(Application.streamingAssetsPath, "..", "Resources"), Path.Combine(assets, "Resources"));
-        try
+        using (Play play = new Play(copyGameData: true))
         {
-            using (Play play = new Play(Path.Combine(assets, "StreamingAssets")))
-            {
-                SaveTurn(3, "old game");
-                File.WriteAllText(Path.Combine(assets, "StreamingAssets", "Release", "SuzerainVersions.json"),
-                    "{\"Items\":[{\"version\":\"1.0.0\"},{\"version\":\"1.1.0\",\"forceDeleteSaveGame\":true}]}");
-                play.Start();
-                Assert.Equal(-1, Settings.turnNo);
-                Assert.Equal("", Settings.playerNotepadNotes);
-                Assert.Contains("VersionText \"v1.1.0\"", play.Run("show"));
+            play.Start();
+            SaveTurn(3, "old game");
+            File.WriteAllText(Path.Combine(play.gameData, "Release", "SuzerainVersions.json"),
+                "{\"Items\":[{\"version\":\"1.0.0\"},{\"version\":\"1.1.0\",\"forceDeleteSaveGame\":true}]}");
+            play.Start();
+            Assert.Equal(-1, Settings.turnNo);
+            Assert.Equal("", Settings.playerNotepadNotes);
+            Assert.Contains("VersionText \"v1.1.0\"", play.Run("show"));
 
-                SaveTurn(3, "new game");
-                play.Start();
-                Assert.Equal("new game", Settings.playerNotepadNotes);
-                Assert.Contains("Continue", play.Run("show"));
-            }
-        }
-        finally
-        {
-            Directory.Delete(assets, true);
+            SaveTurn(3, "new game");
+            play.Start();
+            Assert.Equal("new game", Settings.playerNotepadNotes);
+            Assert.Contains("Continue", play.Run("show"));
         }
     }
 

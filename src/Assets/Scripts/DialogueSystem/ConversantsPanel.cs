@@ -90,6 +90,7 @@ public class ConversantsPanel : MonoBehaviour
             StartCoroutine(WaitForConversantHideAnimation(conversant));
 
             conversantGameObjects.Remove(conversant);
+            if (currentSpeaker == conversantName) currentSpeaker = "";
 
             SetStackSortingOrder();
             SetConversantsSpacing();
@@ -204,6 +205,7 @@ public class ConversantsPanel : MonoBehaviour
             }
 
             conversantGameObjects.Clear();
+            currentSpeaker = "";
 
             SetStackSortingOrder();
             SetConversantsSpacing();

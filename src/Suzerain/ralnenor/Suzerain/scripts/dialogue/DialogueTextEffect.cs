@@ -84,7 +84,7 @@ public class DialogueTextEffect : MonoBehaviour
                 }
                 else
                 {
-                    foreach (var conversationText in conversationTextList)
+                    foreach (var conversationText in conversationLogUI.instantiatedConversationTexts)
                     {
                         conversationText.GetComponent<TMP_TextSelector_B>().isOnKeyword = false;
                         conversationText.GetComponent<TMP_TextSelector_B>().selectedKeyword = "";

@@ -1,0 +1,398 @@
+using System.Collections.Generic;
+using Greyman;
+using PixelCrushers.DialogueSystem;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Host
+{
+    /// <summary>
+    /// The objects of a month scene (build index 4..14), made in the order their Awake and Start run: the managers
+    /// first, then the map tokens, the Dialogue Manager and the panels of the HUD, with the names, tags and
+    /// Inspector values their scripts use.
+    /// </summary>
+    public static class MonthScene
+    {
+        static readonly string[] cities = { "Lachaven", "Holsord" };
+        static readonly string[] countries = { "Rumburg" };
+
+        public static void Build(int turnNo)
+        {
+            VariableManager variableManager = Ui.Make<VariableManager>("VariableManager");
+            TurnManager turnManager = Ui.Make<TurnManager>("TurnManager");
+            variableManager.turnManager = turnManager;
+            turnManager.turnNo = turnNo;
+            turnManager.variableManager = variableManager;
+            turnManager.gameEndVariables = new List<string> { "GameCondition.Turn02_Resignation" };
+            VariableUpdateManager variableUpdateManager = Ui.Make<VariableUpdateManager>("VariableUpdateManager");
+            turnManager.variableUpdateManager = variableUpdateManager;
+            Ui.Make<SceneAttributes>("SceneAttributes");
+            Ui.Make<EventSystem>("EventSystem");
+            Ui.Make<BoxCollider>("Map");
+
+            GameObject audio = Ui.Make("Audio");
+            AudioManager audioManager = audio.AddComponent<AudioManager>();
+            audioManager.musicAudioSource = audio.AddComponent<AudioSource>();
+            SoundEffectManager soundEffectManager = audio.AddComponent<SoundEffectManager>();
+            soundEffectManager.soundEffectAudioSource = audioManager.musicAudioSource;
+            soundEffectManager.notificationAudioSource = audioManager.musicAudioSource;
+            soundEffectManager.audioManager = audioManager;
+            turnManager.audioManager = audioManager;
+
+            AchievementsManager achievementsManager = Ui.Make<AchievementsManager>("AchievementsManager");
+            achievementsManager.steamAchievementsManager = achievementsManager.gameObject.AddComponent<SteamAchievementsManager>();
+            turnManager.achievementsManager = achievementsManager;
+            ConversantsManager conversantsManager = Ui.Make<ConversantsManager>("ConversantsManager");
+            conversantsManager.variableManager = variableManager;
+
+            CameraController cameraController = Ui.Make<CameraController>("MainCamera");
+            Camera mainCamera = cameraController.gameObject.AddComponent<Camera>();
+            cameraController.zoom = cameraController.zoomMax = 100;
+            cameraController.zoomMin = cameraController.tokenZoomMin = 40;
+            cameraController.zoomSpeed = 30;
+            cameraController.moveSpeed = 200;
+
+            // The map: each token loads its data and conditions when the token container is activated.
+            TokenManager tokenManager = Ui.Make<TokenManager>("TokenManager");
+            turnManager.tokenManager = tokenManager;
+            variableUpdateManager.tokenManager = tokenManager;
+            GameObject offScreenIndicatorManager = Ui.Make("OffScreenIndicatorManager", null, false);
+            OffScreenIndicator offScreenIndicator = offScreenIndicatorManager.AddComponent<OffScreenIndicator>();
+            GameObject conversationOffScreenIndicatorManager = Ui.Make("ConversationOffScreenIndicatorManager", null, false);
+            OffScreenIndicator conversationOffScreenIndicator = conversationOffScreenIndicatorManager.AddComponent<OffScreenIndicator>();
+            tokenManager.tokenContainer = Ui.Make("Tokens", null, false);
+            tokenManager.allTokens = new List<GameObject>();
+            tokenManager.cityTokens = new List<GameObject>();
+            tokenManager.countryTokens = new List<GameObject>();
+            foreach (string city in cities)
+            {
+                GameObject token = Ui.Make(city, tokenManager.tokenContainer);
+                token.tag = "Token";
+                token.AddComponent<BoxCollider>();
+                token.AddComponent<Animator>();
+                Token cityToken = token.AddComponent<Token>();
+                cityToken.variableManager = variableManager;
+                cityToken.offScreenIndicator = offScreenIndicator;
+                cityToken.conversationOffScreenIndicator = conversationOffScreenIndicator;
+                token.AddComponent<ConversationCondition>();
+                token.AddComponent<DecisionCondition>();
+                token.AddComponent<BillCondition>();
+                tokenManager.cityTokens.Add(token);
+                tokenManager.allTokens.Add(token);
+            }
+            foreach (string country in countries)
+            {
+                GameObject token = Ui.Make(country, tokenManager.tokenContainer);
+                token.tag = "CountryToken";
+                token.AddComponent<BoxCollider>();
+                token.AddComponent<Animator>();
+                CountryToken countryToken = token.AddComponent<CountryToken>();
+                countryToken.variableManager = variableManager;
+                countryToken.offScreenIndicator = offScreenIndicator;
+                countryToken.conversationOffScreenIndicator = conversationOffScreenIndicator;
+                token.AddComponent<CountryConversationCondition>();
+                tokenManager.countryTokens.Add(token);
+                tokenManager.allTokens.Add(token);
+            }
+
+            GameObject canvas = Ui.Make("Canvas");
+            GrainEffect grainEffect = Ui.Make<GrainEffect>("GrainEffect", canvas);
+            Ui.ShowHide(grainEffect.gameObject, Ui.Make("Grain", grainEffect.gameObject, false));
+            NotificationPanel notificationPanel = Ui.Make<NotificationPanel>("NotificationPanel", canvas);
+            GameObject notification = Ui.Make("Notification", notificationPanel.gameObject, false);
+            Ui.ShowHide(notificationPanel.gameObject, notification);
+            notificationPanel.notificationTitle = Ui.Text("NotificationTitle", notification);
+            notificationPanel.notificationText = Ui.Text("NotificationText", notification);
+            notificationPanel.soundEffectManager = soundEffectManager;
+            TooltipManager tooltipManager = Ui.Make<TooltipManager>("TooltipManager", canvas);
+            tooltipManager.tooltip = Ui.Text("Tooltip", canvas).gameObject;
+
+            // The HUD that OnTurnStart brings in.
+            TopLeftPanel topLeftPanel = Ui.Make<TopLeftPanel>("TopLeftPanel", canvas);
+            GameObject stats = Ui.Make("Stats", topLeftPanel.gameObject, false);
+            Ui.ShowHide(topLeftPanel.gameObject, stats);
+            topLeftPanel.budgetText = Ui.Text("Budget", stats);
+            GameObject rightPanelButtonContainer = Ui.Make<Animator>("RightPanelButtons", canvas).gameObject;
+            BottomLeftPanel bottomLeftPanel = Ui.Make<BottomLeftPanel>("BottomLeftPanel", canvas);
+            bottomLeftPanel.gameObject.AddComponent<Animator>();
+            NotepadPanel notepadPanel = Ui.Make<NotepadPanel>("NotepadPanel", canvas);
+            notepadPanel.gameObject.AddComponent<Animator>();
+            notepadPanel.notepadInputField = Ui.Make<TMP_InputField>("NotepadText", notepadPanel.gameObject);
+            GameObject newsButton = Ui.Make<Animator>("NewsButton", canvas).gameObject;
+            MapScroller mapScroller = Ui.Make<MapScroller>("MapScroller", null, false);
+            CharacterCustomizationManager characterCustomizationManager = Ui.Make<CharacterCustomizationManager>("CharacterCustomizationManager", canvas);
+
+            // The panels of the other jobs: present, closed, as the dialogue panel closes them when it opens.
+            RightPanel rightPanel = Ui.Make<RightPanel>("RightPanel", canvas);
+            rightPanel.gameObject.AddComponent<Animator>();
+            CodexMain codexMain = Ui.Make<CodexMain>("CodexMain", canvas, false);
+            CodexPanel codexPanel = Ui.Make<CodexPanel>("CodexPanel", canvas);
+            codexPanel.variableManager = variableManager;
+            codexPanel.codexMain = codexMain.gameObject;
+            codexPanel.codexEntryImages = codexPanel.gameObject.AddComponent<CodexEntryImages>();
+            codexPanel.codexPanelNavigation = codexPanel.gameObject.AddComponent<CodexPanelNavigation>();
+            codexPanel.codexPanelNavigation.codexPanel = codexPanel;
+            codexPanel.codexPanelNavigation.homeButton = Ui.Button("CodexHome", codexPanel.gameObject, "Home", codexPanel.codexPanelNavigation, "HomeButton", false);
+            codexPanel.codexPanelNavigation.backButton = Ui.Button("CodexBack", codexPanel.gameObject, "Back", codexPanel.codexPanelNavigation, "BackButton", false);
+            codexPanel.codexPanelNavigation.forwardButton = Ui.Button("CodexForward", codexPanel.gameObject, "Forward", codexPanel.codexPanelNavigation, "ForwardButton", false);
+            JournalPanel journalPanel = Ui.Make<JournalPanel>("JournalPanel", canvas);
+            journalPanel.variableManager = variableManager;
+            NewsPanel newsPanel = Ui.Make<NewsPanel>("NewsPanel", canvas);
+            newsPanel.variableManager = variableManager;
+            newsPanel.newsPanelNotificationPulse = Ui.Make("NewsPulse", newsButton, false);
+            OverviewPanel overviewPanel = Ui.Make<OverviewPanel>("OverviewPanel", canvas);
+            overviewPanel.variableManager = variableManager;
+            overviewPanel.notificationPanel = notificationPanel;
+            overviewPanel.tokenManager = tokenManager;
+            overviewPanel.cameraController = cameraController;
+            overviewPanel.lawPanel = Ui.Make<OverviewCategoryPanel>("LawPanel", overviewPanel.gameObject, false);
+            overviewPanel.economyPanel = Ui.Make<OverviewCategoryPanel>("EconomyPanel", overviewPanel.gameObject, false);
+            overviewPanel.militaryPanel = Ui.Make<OverviewCategoryPanel>("MilitaryPanel", overviewPanel.gameObject, false);
+            overviewPanel.welfarePanel = Ui.Make<OverviewCategoryPanel>("WelfarePanel", overviewPanel.gameObject, false);
+            overviewPanel.orderPanel = Ui.Make<OverviewCategoryPanel>("OrderPanel", overviewPanel.gameObject, false);
+            overviewPanel.diplomacyPanel = Ui.Make<OverviewCategoryPanel>("DiplomacyPanel", overviewPanel.gameObject, false);
+            PoliticalConnectionsPanel politicalConnectionsPanel = Ui.Make<PoliticalConnectionsPanel>("PoliticalConnectionsPanel", canvas);
+            politicalConnectionsPanel.gameObject.AddComponent<Animator>();
+            politicalConnectionsPanel.variableManager = variableManager;
+            politicalConnectionsPanel.tokenManager = tokenManager;
+            ReportPanel reportPanel = Ui.Make<ReportPanel>("ReportPanel", canvas);
+            reportPanel.variableManager = variableManager;
+            reportPanel.turnManager = turnManager;
+            reportPanel.tokenManager = tokenManager;
+            CountryReportPanel countryReportPanel = Ui.Make<CountryReportPanel>("CountryReportPanel", canvas);
+            countryReportPanel.variableManager = variableManager;
+            countryReportPanel.turnManager = turnManager;
+            countryReportPanel.tokenManager = tokenManager;
+            CityHubPanel cityHubPanel = Ui.Make<CityHubPanel>("CityHubPanel", canvas);
+            cityHubPanel.defaultCityHubState = Ui.Make<Animator>("DefaultCityHubState", cityHubPanel.gameObject, false).gameObject;
+            cityHubPanel.triggerCityHubState = Ui.Make<Animator>("TriggerCityHubState", cityHubPanel.gameObject, false).gameObject;
+            CountryHubPanel countryHubPanel = Ui.Make<CountryHubPanel>("CountryHubPanel", canvas);
+            countryHubPanel.defaultCountryHubState = Ui.Make<Animator>("DefaultCountryHubState", countryHubPanel.gameObject, false).gameObject;
+            countryHubPanel.triggerCountryHubState = Ui.Make<Animator>("TriggerCountryHubState", countryHubPanel.gameObject, false).gameObject;
+            CityInformationPanel cityInformationPanel = Ui.Make<CityInformationPanel>("CityInformationPanel", canvas);
+            cityInformationPanel.cityInformationContainer = Ui.Make("CityInformationContainer", cityInformationPanel.gameObject, false);
+            CountryInformationPanel countryInformationPanel = Ui.Make<CountryInformationPanel>("CountryInformationPanel", canvas);
+            countryInformationPanel.countryInformationContainer = Ui.Make("CountryInformationContainer", countryInformationPanel.gameObject, false);
+            BudgetPanel budgetPanel = Ui.Make<BudgetPanel>("BudgetPanel", canvas, false);
+            BillPanel billPanel = Ui.Make<BillPanel>("BillPanel", canvas);
+            DecisionPanel decisionPanel = Ui.Make<DecisionPanel>("DecisionPanel", canvas);
+            ContinueBillPanel continueBillPanel = Ui.Make<ContinueBillPanel>("ContinueBillPanel", canvas);
+            ContinueDecisionPanel continueDecisionPanel = Ui.Make<ContinueDecisionPanel>("ContinueDecisionPanel", canvas);
+            PresidentialPowersPanel presidentialPowersPanel = Ui.Make<PresidentialPowersPanel>("PresidentialPowersPanel", canvas);
+            PrivatisationNationalisationPanel privatisationNationalisationPanel = Ui.Make<PrivatisationNationalisationPanel>("PrivatisationNationalisationPanel", canvas);
+            ConstitutionalChangesPanel reformistPanel = Ui.Make<ConstitutionalChangesPanel>("ReformistConstitutionalChangesPanel", canvas, false);
+            ConstitutionalChangesPanel dictatorPanel = Ui.Make<ConstitutionalChangesPanel>("DictatorConstitutionalChangesPanel", canvas, false);
+            EmergencyActPanel emergencyActPanel = Ui.Make<EmergencyActPanel>("EmergencyActPanel", canvas, false);
+            CustomizationPanel customizationPanel = Ui.Make<CustomizationPanel>("CustomizationPanel", canvas, false);
+            PromisesPanel promisesPanel = Ui.Make<PromisesPanel>("PromisesPanel", canvas, false);
+            IngameMenu inGameMenu = Ui.Make<IngameMenu>("InGameMenu", canvas);
+            inGameMenu.gameObject.AddComponent<Animator>();
+            inGameMenu.loadingPanel = Ui.Make("LoadingPanel", inGameMenu.gameObject, false);
+            inGameMenu.masterVolumeSlider = Ui.Slider("MasterVolumeSlider", inGameMenu.gameObject, inGameMenu, "OnMasterVolumeChange");
+            inGameMenu.musicVolumeSlider = Ui.Slider("MusicVolumeSlider", inGameMenu.gameObject, inGameMenu, "OnMusicVolumeChange");
+            inGameMenu.soundEffectsVolumeSlider = Ui.Slider("SoundEffectsVolumeSlider", inGameMenu.gameObject, inGameMenu, "OnSoundEffectsVolumeChange");
+            inGameMenu.gameObject.SetActive(false);
+            DebugConsolePanel debugConsolePanel = Ui.Make<DebugConsolePanel>("DebugConsolePanel", canvas);
+            debugConsolePanel.gameObject.AddComponent<Animator>();
+
+            // The conversation: the dialogue panel in the centre, the continue bar, the portraits.
+            DialoguePanel dialoguePanel = Ui.Make<DialoguePanel>("CenterPanel", canvas);
+            GameObject dialogueBox = Ui.Make("DialogueBox", dialoguePanel.gameObject, false);
+            dialogueBox.tag = "CenterPanel";
+            dialoguePanel.gameObject.AddComponent<Animator>().Switch("isOn", dialogueBox, true);
+            dialoguePanel.hideButton = Ui.Button("HideButton", dialogueBox, "Hide", dialoguePanel, "ClosePanel").gameObject;
+            ScrollRect conversationScrollView = Ui.Make<ScrollRect>("ConversationScrollView", dialogueBox);
+            GameObject conversationLog = Ui.Make("ConversationLog", conversationScrollView.gameObject);
+            GameObject continueButton = Ui.Make("ContinueButton", dialogueBox, false);
+
+            ContinueDialoguePanel continueDialoguePanel = Ui.Make<ContinueDialoguePanel>("ContinueDialoguePanel", canvas);
+            GameObject continueBar = Ui.Make("ContinueDialogueBar", continueDialoguePanel.gameObject, false);
+            Ui.ShowHide(continueDialoguePanel.gameObject, continueBar);
+            continueDialoguePanel.button = Ui.Button("ContinueDialogue", continueBar, "Continue", dialoguePanel, "OpenPanel");
+            continueDialoguePanel.button.onClick.AddPersistentListener(continueDialoguePanel, "FocusOnToken");
+            continueDialoguePanel.conversationText = Ui.Text("LastLine", continueBar);
+            continueDialoguePanel.conversant = Portrait("Conversant", continueBar, false);
+            continueDialoguePanel.conversantsManager = conversantsManager;
+            continueDialoguePanel.tokenManager = tokenManager;
+            continueDialoguePanel.cameraController = cameraController;
+            continueDialoguePanel.rightPanel = rightPanel;
+            continueDialoguePanel.codexPanel = codexPanel;
+            continueDialoguePanel.codexMain = codexMain;
+
+            ConversantsPanel conversantsPanel = Ui.Make<ConversantsPanel>("ConversantsPanel", canvas);
+            conversantsPanel.gameObject.AddComponent<VerticalLayoutGroup>();
+            conversantsPanel.conversantsManager = conversantsManager;
+            conversantsPanel.codexPanel = codexPanel;
+            conversantsPanel.dialoguePanel = dialoguePanel.gameObject;
+            conversantsPanel.activeConversantSpacing = Ui.Make("ActiveConversantSpacing", conversantsPanel.gameObject, false);
+            conversantsPanel.templateConversant = Portrait("TemplateConversant", conversantsPanel.gameObject, false);
+            ConversantInfoPanel conversantInfoPanel = conversantsPanel.templateConversant.transform.Find("ConversantInformationPanel").gameObject.AddComponent<ConversantInfoPanel>();
+            conversantInfoPanel.templateConversant = conversantsPanel.templateConversant;
+            conversantInfoPanel.portrait = conversantsPanel.templateConversant.transform.Find("Portrait").gameObject;
+            conversantInfoPanel.conversantsManager = conversantsManager;
+            conversantInfoPanel.tooltipManager = tooltipManager;
+            conversantInfoPanel.variableManager = variableManager;
+            conversantInfoPanel.rightPanel = rightPanel;
+            conversantInfoPanel.codexMain = codexMain;
+            conversantInfoPanel.codexPanel = codexPanel.gameObject;
+
+            dialoguePanel.tokenManager = tokenManager;
+            dialoguePanel.cityHubPanel = cityHubPanel;
+            dialoguePanel.countryHubPanel = countryHubPanel;
+            dialoguePanel.cityInformationPanel = cityInformationPanel;
+            dialoguePanel.countryInformationPanel = countryInformationPanel;
+            dialoguePanel.reportPanel = reportPanel;
+            dialoguePanel.countryReportPanel = countryReportPanel;
+            dialoguePanel.politicalConnectionsPanel = politicalConnectionsPanel;
+            dialoguePanel.overviewPanel = overviewPanel;
+            dialoguePanel.continueDialoguePanel = continueDialoguePanel;
+            dialoguePanel.conversantsPanel = conversantsPanel;
+            dialoguePanel.variableManager = variableManager;
+            dialoguePanel.grainEffect = grainEffect;
+            dialoguePanel.cameraController = cameraController;
+
+            // The Dialogue Manager: its object is activated by the SceneLoader once the tokens are in.
+            GameObject dialogueManager = Ui.Make("Dialogue Manager", null, false);
+            dialogueManager.AddComponent<DialogueSystemController>();
+            ConversationLogUI conversationLogUI = dialogueManager.AddComponent<ConversationLogUI>();
+            conversationLogUI.linkNormalColor = new Color(0.85f, 0.65f, 0.2f);
+            conversationLogUI.linkReadColor = new Color(0.6f, 0.5f, 0.35f);
+            conversationLogUI.templateConversationText = Ui.Text("ConversationText", conversationLog).gameObject;
+            conversationLogUI.templateConversationText.tag = "ConversationText";
+            conversationLogUI.templateConversationText.AddComponent<TMPro.Examples.TMP_TextSelector_B>();
+            conversationLogUI.templateConversationText.SetActive(false);
+            conversationLogUI.templateResponse = Ui.Button("Response", conversationLog, "", null, null, false).gameObject;
+            conversationLogUI.conversationContent = conversationLog.transform;
+            conversationLogUI.variableManager = variableManager;
+            conversationLogUI.turnManager = turnManager;
+            conversationLogUI.dialoguePanel = dialoguePanel;
+            conversationLogUI.conversantsPanel = conversantsPanel;
+            conversationLogUI.continueDialoguePanel = continueDialoguePanel;
+            continueDialoguePanel.conversationLogUI = conversationLogUI;
+            DialogueTextEffect dialogueTextEffect = dialogueManager.AddComponent<DialogueTextEffect>();
+            dialogueTextEffect.continueButton = continueButton;
+            dialogueTextEffect.scrollRect = conversationScrollView;
+            dialogueTextEffect.centerPanelContainer = dialoguePanel.gameObject;
+            dialogueTextEffect.codexPanel = codexPanel.gameObject;
+            dialogueTextEffect.codexMain = codexMain;
+            dialogueTextEffect.notepadPanel = notepadPanel;
+            codexPanel.conversationLogUI = conversationLogUI;
+            newsPanel.conversationLogUI = conversationLogUI;
+            reportPanel.conversationLogUI = conversationLogUI;
+            countryReportPanel.conversationLogUI = conversationLogUI;
+
+            // The month's end: the End-Month button, the fades and the save icon.
+            Button endMonthButton = Ui.Button("EndMonth", canvas, "End Month", turnManager, "EndTurn", false);
+            turnManager.endMonthButton = endMonthButton.gameObject;
+            Ui.ShowHide(endMonthButton.gameObject, endMonthButton.gameObject);
+            turnManager.fadeIn = Ui.Make<Animator>("FadeIn", canvas, false).gameObject;
+            turnManager.fadeInDate = Ui.Make("FadeInDate", turnManager.fadeIn);
+            turnManager.saveIcon = Ui.Make<Animator>("SaveIcon", canvas);
+
+            InputManager inputManager = Ui.Make<InputManager>("InputManager");
+            inputManager.tokenManager = tokenManager;
+            inputManager.cityHubPanel = cityHubPanel;
+            inputManager.countryHubPanel = countryHubPanel;
+            inputManager.reportPanel = reportPanel;
+            inputManager.countryReportPanel = countryReportPanel;
+            inputManager.newsPanel = newsPanel;
+            inputManager.billPanel = billPanel;
+            inputManager.decisionPanel = decisionPanel;
+            inputManager.customizationPanelContainer = customizationPanel.gameObject;
+            inputManager.cityInformationPanel = cityInformationPanel.gameObject;
+            inputManager.cityInformationContainer = cityInformationPanel.cityInformationContainer;
+            inputManager.countryInformationPanel = countryInformationPanel.gameObject;
+            inputManager.countryInformationContainer = countryInformationPanel.countryInformationContainer;
+            inputManager.promisesPanelContainer = promisesPanel.gameObject;
+            inputManager.overviewPanelContainer = Ui.Make("OverviewPanelContainer", overviewPanel.gameObject, false);
+            inputManager.inGameMenuContainer = inGameMenu.gameObject;
+            inputManager.inGameMenu = inGameMenu;
+            inputManager.budgetPanelContainer = budgetPanel.gameObject;
+            inputManager.politicalConnectionsPanelContainer = Ui.Make("PoliticalConnectionsPanelContainer", politicalConnectionsPanel.gameObject, false);
+            inputManager.reformistConstitutionalChangesPanel = reformistPanel.gameObject;
+            inputManager.dictatorConstitutionalChangesPanel = dictatorPanel.gameObject;
+            inputManager.autocratEmergencyActPanel = emergencyActPanel.gameObject;
+            inputManager.presidentialPowersPanel = presidentialPowersPanel;
+            inputManager.privatisationNationalisationPanel = privatisationNationalisationPanel;
+            inputManager.notepadPanel = notepadPanel;
+            inputManager.rightPanel = rightPanel.gameObject;
+            inputManager.continueDialoguePanel = continueDialoguePanel;
+            inputManager.continueBillPanel = continueBillPanel;
+            inputManager.continueDecisionPanel = continueDecisionPanel;
+            inputManager.debugConsolePanel = debugConsolePanel;
+            inputManager.tooltipManager = tooltipManager;
+            inputManager.soundEffectManager = soundEffectManager;
+            inputManager.mainCamera = mainCamera;
+            inputManager.cameraController = cameraController;
+            mapScroller.inputManager = inputManager;
+
+            SceneLoader sceneLoader = Ui.Make<SceneLoader>("SceneLoader");
+            sceneLoader.activationDelay = 0.5f;
+            sceneLoader.fade = Ui.Make<Animator>("Fade", canvas).gameObject;
+            sceneLoader.loadingText = Ui.Text("LoadingText", canvas, "Loading...").gameObject;
+            sceneLoader.topLeftPanel = topLeftPanel;
+            sceneLoader.budgetPanel = budgetPanel;
+            sceneLoader.tokenManager = tokenManager;
+            sceneLoader.rightPanelButtonContainer = rightPanelButtonContainer;
+            sceneLoader.offScreenIndicatorManager = offScreenIndicatorManager;
+            sceneLoader.conversationOffScreenIndicatorManager = conversationOffScreenIndicatorManager;
+            sceneLoader.inputManager = inputManager.gameObject;
+            sceneLoader.dialogueManager = dialogueManager;
+            sceneLoader.turnManager = turnManager;
+            sceneLoader.soundEffectManager = soundEffectManager;
+            sceneLoader.variableUpdateManager = variableUpdateManager;
+            inputManager.sceneLoader = sceneLoader;
+
+            OnTurnStart onTurnStart = Ui.Make<OnTurnStart>("OnTurnStart");
+            onTurnStart.dialoguePanel = dialoguePanel;
+            onTurnStart.customizationPanel = customizationPanel;
+            onTurnStart.promisesPanel = promisesPanel.gameObject;
+            onTurnStart.variableManager = variableManager;
+            onTurnStart.tokenManager = tokenManager;
+            onTurnStart.budgetPanel = budgetPanel;
+            onTurnStart.newsButton = newsButton;
+            onTurnStart.reformistConsitutionalChangesPanel = reformistPanel;
+            onTurnStart.dictatorConsitutionalChangesPanel = dictatorPanel;
+            onTurnStart.autocratEmergencyActPanel = emergencyActPanel;
+            onTurnStart.presidentialPowersPanel = presidentialPowersPanel;
+            onTurnStart.privatisationNationalisationPanel = privatisationNationalisationPanel;
+            onTurnStart.mapScroller = mapScroller.gameObject;
+            onTurnStart.offScreenIndicatorManager = offScreenIndicatorManager;
+            onTurnStart.turnManager = turnManager.gameObject;
+            onTurnStart.characterCustomizationManager = characterCustomizationManager;
+            onTurnStart.bottomLeftPanel = bottomLeftPanel.gameObject;
+            onTurnStart.topLeftPanel = topLeftPanel.gameObject;
+            onTurnStart.rightPanelButtonContainer = rightPanelButtonContainer;
+            onTurnStart.notepadPanel = notepadPanel.gameObject;
+            onTurnStart.grainEffect = grainEffect;
+            inputManager.onTurnStart = onTurnStart;
+
+            variableUpdateManager.newsPanel = newsPanel;
+            variableUpdateManager.overviewPanel = overviewPanel;
+            variableUpdateManager.codexPanel = codexPanel;
+            variableUpdateManager.journalPanel = journalPanel;
+            variableUpdateManager.topLeftPanel = topLeftPanel;
+            variableUpdateManager.reportPanel = reportPanel;
+            variableUpdateManager.countryReportPanel = countryReportPanel;
+            variableUpdateManager.mapLayerManager = Ui.Make<MapLayerManager>("MapLayerManager");
+            variableUpdateManager.politicalConnectionsPanel = politicalConnectionsPanel;
+        }
+
+        /// <summary>A conversant's portrait: the image and the panel with the name and title that shows on hover.</summary>
+        static GameObject Portrait(string name, GameObject parent, bool active)
+        {
+            GameObject portrait = Ui.Make(name, parent, active);
+            portrait.AddComponent<Animator>();
+            portrait.AddComponent<Canvas>();
+            Ui.Make<Image>("Portrait", portrait).gameObject.AddComponent<Canvas>();
+            GameObject information = Ui.Make("ConversantInformationPanel", portrait, false);
+            information.AddComponent<Canvas>();
+            information.AddComponent<Animator>().Switch("isShowing", information, true);
+            Ui.Text("ConversantName", information);
+            Ui.Text("ConversantTitle", information);
+            return portrait;
+        }
+    }
+}
