@@ -68,8 +68,6 @@ namespace PixelCrushers.DialogueSystem
 
             public Result(DynValue value) { this.value = value ?? DynValue.Nil; }
 
-            public bool isNil { get { return value.IsNil(); } }
-
             public bool AsBool
             {
                 get

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public enum FontStyles { Normal = 0, Bold = 1, Italic = 2 }
+    public enum FontStyles { Normal, Italic }
 
     public class TMP_FontAsset : ScriptableObject { }
 
@@ -17,7 +17,6 @@ namespace TMPro
         public string text = "";
         public FontStyles fontStyle;
         public TMP_FontAsset font;
-        public float fontSize = 36f;
     }
 
     public class TextMeshProUGUI : TMP_Text { }
@@ -59,8 +58,6 @@ namespace TMPro
         {
             foreach (string option in options) this.options.Add(new OptionData { text = option });
         }
-
-        public void RefreshShownValue() { }
     }
 
     public class TMP_InputField : Selectable
@@ -69,8 +66,6 @@ namespace TMPro
         public class TextChangedEvent : UnityEvent<string> { }
 
         public TextChangedEvent onValueChanged = new TextChangedEvent();
-        public TextChangedEvent onSelect = new TextChangedEvent();
-        public TextChangedEvent onDeselect = new TextChangedEvent();
         [SerializeField] string fieldText = "";
 
         public string text

@@ -67,15 +67,12 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public bool loop;
-        public bool playOnAwake;
         public bool isPlaying { get; private set; }
 
         public void Play() { isPlaying = clip != null; }
         public void PlayScheduled(double time) { Play(); }
         public void PlayOneShot(AudioClip clip) { }
         public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
     }
 
     public static class AudioListener

@@ -32,10 +32,6 @@ namespace UnityEngine.Events
             persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
         }
 
-        public void RemoveAllListeners() { listeners.Clear(); }
-
-        public int GetPersistentEventCount() { return persistentCalls.Count; }
-
         protected void InvokePersistent(object value, bool hasValue)
         {
             foreach (PersistentCall call in persistentCalls.ToList())
@@ -64,8 +60,6 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call) { listeners.Add(call); }
 
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-
         public void Invoke()
         {
             InvokePersistent(null, false);
@@ -77,8 +71,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
 
         public void Invoke(T0 arg0)
         {

@@ -95,8 +95,6 @@ namespace UnityEngine
             EngineLoop.Refresh(this);
         }
 
-        public bool CompareTag(string tag) { return objectTag == tag; }
-
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
         public Component AddComponent(Type type)
@@ -129,16 +127,6 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T found = t.gameObject.GetComponent<T>();
-                if (found != null) return found;
-            }
-            return default(T);
-        }
-
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             EngineLoop.SendMessage(this, methodName, value, options);
@@ -155,8 +143,6 @@ namespace UnityEngine
         {
             return EngineLoop.LiveObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
         }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
     }
 
     public class Component : Object
@@ -174,8 +160,6 @@ namespace UnityEngine
         public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return owner.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
-        public bool CompareTag(string tag) { return owner.CompareTag(tag); }
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
@@ -213,9 +197,6 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) { EngineLoop.Invoke(this, methodName, time); }
 
-        public void CancelInvoke() { EngineLoop.CancelInvoke(this); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class Transform : Component, IEnumerable
@@ -235,8 +216,6 @@ namespace UnityEngine
             get { return parentTransform == null ? localPosition : parentTransform.position + localPosition; }
             set { localPosition = parentTransform == null ? value : value - parentTransform.position; }
         }
-
-        public Vector3 eulerAngles { get { return localEulerAngles; } set { localEulerAngles = value; } }
 
         public void SetParent(Transform newParent) { SetParent(newParent, true); }
 
@@ -280,8 +259,6 @@ namespace UnityEngine
 
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
-        public bool IsChildOf(Transform other) { return this == other || (parentTransform != null && parentTransform.IsChildOf(other)); }
-
         public void Translate(Vector3 translation) { localPosition = localPosition + translation; }
 
         public void Rotate(Vector3 eulers) { localEulerAngles = localEulerAngles + eulers; }
@@ -292,9 +269,7 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
-        public Vector2 anchoredPosition;
-        public Vector2 pivot = new Vector2(0.5f, 0.5f);
 
-        public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
+        public Rect rect { get { return new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y); } }
     }
 }

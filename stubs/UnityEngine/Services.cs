@@ -180,10 +180,6 @@ namespace UnityEngine
 
     public class Sprite : Object { }
 
-    public class Texture2D : Object { }
-
-    public class Material : Object { }
-
     public class Collider : Component { }
 
     public class BoxCollider : Collider { }
@@ -216,8 +212,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
-
         public Ray ScreenPointToRay(Vector3 pos) { return new Ray { origin = pos, direction = Vector3.forward }; }
 
         public Vector3 WorldToScreenPoint(Vector3 position) { return position; }

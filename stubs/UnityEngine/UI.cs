@@ -11,7 +11,6 @@ namespace UnityEngine.UI
     public class Graphic : Behaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
     }
 
     public class MaskableGraphic : Graphic { }
@@ -19,12 +18,8 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
-        public bool preserveAspect;
         public float alphaHitTestMinimumThreshold;
     }
-
-    public class RawImage : MaskableGraphic { }
 
     public class Text : MaskableGraphic
     {
@@ -77,8 +72,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public void SetIsOnWithoutNotify(bool value) { on = value; }
-
         public void OnPointerClick(PointerEventData eventData)
         {
             if (interactable && isActiveAndEnabled) isOn = !isOn;
@@ -95,14 +88,6 @@ namespace UnityEngine.UI
         }
 
         public bool AnyTogglesOn() { return ActiveToggles().Any(); }
-
-        public void SetAllTogglesOff()
-        {
-            bool oldAllowSwitchOff = allowSwitchOff;
-            allowSwitchOff = true;
-            foreach (Toggle toggle in ActiveToggles().ToList()) toggle.isOn = false;
-            allowSwitchOff = oldAllowSwitchOff;
-        }
     }
 
     public class Slider : Selectable
@@ -127,8 +112,6 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(sliderValue);
             }
         }
-
-        public void SetValueWithoutNotify(float input) { sliderValue = Mathf.Clamp(input, minValue, maxValue); }
     }
 
     public class Scrollbar : Selectable
@@ -151,7 +134,6 @@ namespace UnityEngine.UI
         public class SubmitEvent : UnityEvent<string> { }
 
         public SubmitEvent onValueChanged = new SubmitEvent();
-        public SubmitEvent onEndEdit = new SubmitEvent();
         [SerializeField] string fieldText = "";
 
         public string text
@@ -186,12 +168,4 @@ namespace UnityEngine.UI
 
     public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-
-    public class ContentSizeFitter : Behaviour { }
-
-    public static class LayoutRebuilder
-    {
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-    }
 }
