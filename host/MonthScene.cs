@@ -13,7 +13,7 @@ namespace Host
     /// first, then the map tokens, the Dialogue Manager and the panels of the HUD, with the names, tags and
     /// Inspector values their scripts use.
     /// </summary>
-    public static class MonthScene
+    public static partial class MonthScene
     {
         static readonly string[] cities = { "Lachaven", "Holsord" };
         static readonly string[] countries = { "Rumburg" };
