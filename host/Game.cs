@@ -12,7 +12,7 @@ namespace Host
 {
     /// <summary>
     /// One run of the game: Unity's part. Each typed command is followed by a few frames.
-    /// Commands: click NAME, hover NAME, set NAME VALUE, key KEY, wait SECONDS, show, quit.
+    /// Commands: click NAME, hover NAME (either with a KEYWORD: on that link of the text NAME), set NAME VALUE, key KEY, wait SECONDS, show, quit.
     /// </summary>
     public class Game
     {
@@ -56,10 +56,10 @@ namespace Host
                 case "":
                     return;
                 case "click":
-                    Click(Find(argument));
+                    Click(Point(argument));
                     break;
                 case "hover":
-                    Hover(Find(argument));
+                    Hover(Point(argument));
                     break;
                 case "set":
                     int space = argument.LastIndexOf(' ');
@@ -92,10 +92,26 @@ namespace Host
             return found;
         }
 
+        /// <summary>NAME, or NAME KEYWORD: the text NAME with the pointer on its link KEYWORD.</summary>
+        GameObject Point(string argument)
+        {
+            TMP_TextUtilities.PointedLink = null;
+            for (int space = argument.IndexOf(' '); space > 0 && GameObject.Find(argument) == null; space = argument.IndexOf(' ', space + 1))
+            {
+                string name = argument.Substring(0, space), keyword = argument.Substring(space + 1);
+                TMP_Text text = UnityEngine.Object.FindObjectsOfType<TMP_Text>().FirstOrDefault(t => t.name == name && t.textInfo.linkInfo.Any(link => string.Equals(link.GetLinkText(), keyword, StringComparison.OrdinalIgnoreCase)));
+                if (text == null) continue;
+                TMP_TextUtilities.PointedLink = keyword;
+                return text.gameObject;
+            }
+            return Find(argument);
+        }
+
         void Click(GameObject target)
         {
             if (target == null) return;
             Hover(target);
+            EventSystem.current?.SetSelectedGameObject(target.GetComponent<Selectable>() != null ? target : null);
             Frames(1);
             Input.PressMouseButton(0);
             for (Transform t = target.transform; t != null; t = t.parent)
@@ -127,7 +143,11 @@ namespace Host
             if (target == null) return;
             if (target.GetComponent<Slider>() != null) target.GetComponent<Slider>().value = float.Parse(value, CultureInfo.InvariantCulture);
             else if (target.GetComponent<Toggle>() != null) target.GetComponent<Toggle>().isOn = bool.Parse(value);
-            else if (target.GetComponent<TMP_InputField>() != null) target.GetComponent<TMP_InputField>().text = value;
+            else if (target.GetComponent<TMP_InputField>() != null)
+            {
+                target.GetComponent<TMP_InputField>().Select();
+                target.GetComponent<TMP_InputField>().text = value;
+            }
             else if (target.GetComponent<InputField>() != null) target.GetComponent<InputField>().text = value;
             else if (target.GetComponent<TMP_Dropdown>() != null)
             {

@@ -125,23 +125,11 @@ namespace Host
             CharacterCustomizationManager characterCustomizationManager = Ui.Make<CharacterCustomizationManager>("CharacterCustomizationManager", canvas);
 
             // The panels of the other jobs: present, closed, as the dialogue panel closes them when it opens.
-            RightPanel rightPanel = Ui.Make<RightPanel>("RightPanel", canvas);
-            rightPanel.gameObject.AddComponent<Animator>();
-            CodexMain codexMain = Ui.Make<CodexMain>("CodexMain", canvas, false);
-            CodexPanel codexPanel = Ui.Make<CodexPanel>("CodexPanel", canvas);
-            codexPanel.variableManager = variableManager;
-            codexPanel.codexMain = codexMain.gameObject;
-            codexPanel.codexEntryImages = codexPanel.gameObject.AddComponent<CodexEntryImages>();
-            codexPanel.codexPanelNavigation = codexPanel.gameObject.AddComponent<CodexPanelNavigation>();
-            codexPanel.codexPanelNavigation.codexPanel = codexPanel;
-            codexPanel.codexPanelNavigation.homeButton = Ui.Button("CodexHome", codexPanel.gameObject, "Home", codexPanel.codexPanelNavigation, "HomeButton", false);
-            codexPanel.codexPanelNavigation.backButton = Ui.Button("CodexBack", codexPanel.gameObject, "Back", codexPanel.codexPanelNavigation, "BackButton", false);
-            codexPanel.codexPanelNavigation.forwardButton = Ui.Button("CodexForward", codexPanel.gameObject, "Forward", codexPanel.codexPanelNavigation, "ForwardButton", false);
-            JournalPanel journalPanel = Ui.Make<JournalPanel>("JournalPanel", canvas);
-            journalPanel.variableManager = variableManager;
-            NewsPanel newsPanel = Ui.Make<NewsPanel>("NewsPanel", canvas);
-            newsPanel.variableManager = variableManager;
-            newsPanel.newsPanelNotificationPulse = Ui.Make("NewsPulse", newsButton, false);
+            RightPanel rightPanel = BuildRightPanel(canvas, rightPanelButtonContainer, variableManager);
+            CodexPanel codexPanel = rightPanel.codexPanel.GetComponent<CodexPanel>();
+            CodexMain codexMain = codexPanel.codexMain.GetComponent<CodexMain>();
+            JournalPanel journalPanel = rightPanel.journalPanel.GetComponent<JournalPanel>();
+            NewsPanel newsPanel = BuildNewsPanel(canvas, newsButton, variableManager);
             OverviewPanel overviewPanel = Ui.Make<OverviewPanel>("OverviewPanel", canvas);
             overviewPanel.variableManager = variableManager;
             overviewPanel.notificationPanel = notificationPanel;
@@ -327,6 +315,7 @@ namespace Host
             inputManager.mainCamera = mainCamera;
             inputManager.cameraController = cameraController;
             mapScroller.inputManager = inputManager;
+            ConnectCodex(canvas, rightPanel, newsPanel, inputManager, conversationLogUI, conversantInfoPanel, continueDialoguePanel, cityInformationPanel, countryInformationPanel);
 
             SceneLoader sceneLoader = Ui.Make<SceneLoader>("SceneLoader");
             sceneLoader.activationDelay = 0.5f;

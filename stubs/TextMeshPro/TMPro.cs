@@ -1,5 +1,6 @@
-// Stand-in for TextMesh Pro (TMPro): text components keep their text, style and colour; the dropdown and the
-// input field keep their value and call their listeners. Drawing is inert.
+// Stand-in for TextMesh Pro (TMPro): text components keep their text, style and colour, and give their <link>s;
+// the dropdown and the input field keep their value and call their listeners. Drawing is inert: the link under
+// the pointer is the one the host points at.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -17,6 +18,45 @@ namespace TMPro
         public string text = "";
         public FontStyles fontStyle;
         public TMP_FontAsset font;
+
+        /// <summary>The links of the text, in order, as the text's mesh would give them.</summary>
+        public TMP_TextInfo textInfo
+        {
+            get
+            {
+                List<TMP_LinkInfo> links = new List<TMP_LinkInfo>();
+                foreach (System.Text.RegularExpressions.Match link in System.Text.RegularExpressions.Regex.Matches(text ?? "", "<link[^>]*>(.*?)</link>"))
+                {
+                    links.Add(new TMP_LinkInfo { linkText = System.Text.RegularExpressions.Regex.Replace(link.Groups[1].Value, "<[^>]*>", "") });
+                }
+                return new TMP_TextInfo { linkInfo = links.ToArray() };
+            }
+        }
+    }
+
+    public class TMP_TextInfo
+    {
+        public TMP_LinkInfo[] linkInfo;
+    }
+
+    public struct TMP_LinkInfo
+    {
+        public string linkText;
+
+        public string GetLinkText() { return linkText; }
+    }
+
+    public static class TMP_TextUtilities
+    {
+        /// <summary>The link the host's pointer is on (its text), over the object the pointer is on; null when none.</summary>
+        public static string PointedLink { get; set; }
+
+        /// <summary>The index of the text's link under the pointer, or -1.</summary>
+        public static int FindIntersectingLink(TMP_Text text, Vector3 position, Camera camera)
+        {
+            if (PointedLink == null || UnityEngine.EventSystems.EventSystem.PointedObject != text.gameObject) return -1;
+            return Array.FindIndex(text.textInfo.linkInfo, link => string.Equals(link.GetLinkText(), PointedLink, StringComparison.OrdinalIgnoreCase));
+        }
     }
 
     public class TextMeshProUGUI : TMP_Text { }
@@ -77,30 +117,6 @@ namespace TMPro
                 fieldText = value ?? "";
                 onValueChanged.Invoke(fieldText);
             }
-        }
-    }
-}
-
-namespace TMPro.Examples
-{
-    /// <summary>
-    /// The TextMesh Pro example script that the game modified to track the keyword links under the pointer in a
-    /// conversation text. Finding the link under the pointer needs the rendered glyphs, so here the pointer is
-    /// only over the text object (isHoveringObject) and never over a link of it.
-    /// </summary>
-    public class TMP_TextSelector_B : MonoBehaviour, UnityEngine.EventSystems.IPointerEnterHandler, UnityEngine.EventSystems.IPointerExitHandler
-    {
-        public bool isHoveringObject;
-        public bool isOnKeyword;
-        public string selectedKeyword = "";
-
-        public void OnPointerEnter(UnityEngine.EventSystems.PointerEventData eventData) { isHoveringObject = true; }
-
-        public void OnPointerExit(UnityEngine.EventSystems.PointerEventData eventData)
-        {
-            isHoveringObject = false;
-            isOnKeyword = false;
-            selectedKeyword = "";
         }
     }
 }

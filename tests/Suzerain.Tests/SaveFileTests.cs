@@ -43,7 +43,7 @@ public class SaveFileTests
             play.Start();
             variableManager = LoadLists(play);
             Assert.True(variableManager.allCodexEntries[0].isEnabled);
-            Assert.Equal("President Sworn In", variableManager.allNews.Single().newsName);
+            Assert.Equal("President Sworn In", variableManager.allNews[0].newsName);
             Assert.Equal("Lachaven", variableManager.allCityDetails.Single().header);
             Assert.Equal("Metro Funding Bill", variableManager.allBills.Single().billName);
         }

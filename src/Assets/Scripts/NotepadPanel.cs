@@ -1,3 +1,4 @@
+using System;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -15,5 +16,33 @@ public class NotepadPanel : MonoBehaviour
     public bool isNotepadTextFocused
     {
         get { return EventSystem.current.currentSelectedGameObject == notepadInputField.gameObject; }
+    }
+
+    void Start()
+    {
+        try
+        {
+            notepadInputField.text = PersistenceManager.instance.suzerainUserSettings[0].playerNotepadNotes;
+        }
+        catch (Exception e)
+        {
+            Log.Error(e.StackTrace);
+        }
+    }
+
+    /// <summary>
+    /// Method that keeps the player's notes in the save as they are typed (the input field's On Value Changed).
+    /// </summary>
+    public void SaveNotes(string notes)
+    {
+        try
+        {
+            PersistenceManager.instance.suzerainUserSettings[0].playerNotepadNotes = notes;
+            PersistenceManager.instance.Save(PersistenceManager.instance.suzerainUserSettingsBasePath, PersistenceManager.instance.suzerainUserSettings);
+        }
+        catch (Exception e)
+        {
+            Log.Error(e.StackTrace);
+        }
     }
 }

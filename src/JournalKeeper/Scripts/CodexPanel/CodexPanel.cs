@@ -157,7 +157,7 @@ public class CodexPanel : MonoBehaviour
 		}
 	}
 
-	private void RemoveCodexEntry(CodexEntry codexEntry)
+	public void RemoveCodexEntry(CodexEntry codexEntry)
 	{
 		try
 		{

@@ -112,7 +112,7 @@ public class CodexSearchBar : MonoBehaviour
 				gameObject.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
 				gameObject.SetActive(true);
 				gameObject.name = codexEntry.title;
-				gameObject.GetComponentInChildren<TextMeshProUGUI>().text = codexEntry.title;
+				gameObject.GetComponentInChildren<TextMeshProUGUI>(true).text = codexEntry.title;
 				instantiatedCodexEntries.Add(gameObject);
 			}
 		}

@@ -240,7 +240,7 @@ public class JournalEntryParent : MonoBehaviour
 					}
 				}
 			}
-			journalEntryGameObject.GetComponentInChildren<TextMeshProUGUI>().text = jed;
+			journalEntryGameObject.GetComponentInChildren<TextMeshProUGUI>(true).text = jed;
 
 			if (journalEntry.isUserNotified == false)
 			{

@@ -301,7 +301,7 @@ public class CodexEntryParent : MonoBehaviour
                 instantiatedCodexEntry.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
                 instantiatedCodexEntry.SetActive(true);
                 instantiatedCodexEntry.name = codexEntry.title;
-                instantiatedCodexEntry.GetComponentInChildren<TextMeshProUGUI>().text = codexEntry.title;
+                instantiatedCodexEntry.GetComponentInChildren<TextMeshProUGUI>(true).text = codexEntry.title;
                 instantiatedCodexEntries.Add(instantiatedCodexEntry);
                 CalculateTotalHeight();
             }

@@ -459,5 +459,10 @@ public class CodexMain : MonoBehaviour
         {
             codexPanel.ShowCodexMainPage(false);
         }
+
+        if (codexPanel.codexSearchBar.isShowingSearchResults)
+        {
+            codexPanel.codexSearchBar.HideSearchResults();
+        }
     }
 }
