@@ -188,7 +188,7 @@ namespace Host
                 selector.codexMain = codexMain;
                 selector.codexPanel = codexPanel;
             }
-            Ui.Button("ConversantCodexButton", conversantInfoPanel.gameObject, "Codex", conversantInfoPanel, "GoToCodexEntry");
+            conversantInfoPanel.portrait.AddComponent<Button>().onClick.AddPersistentListener(conversantInfoPanel, "ShowCodexEntry");
             Ui.Button("ContinueCodexButton", continueDialoguePanel.button.transform.parent.gameObject, "Codex", continueDialoguePanel, "GoToCodexEntry");
             Ui.Button("CityCodexButton", cityInformationPanel.cityInformationContainer, "Codex", cityInformationPanel, "GoToCodexEntryPage");
             Ui.Button("CountryCodexButton", countryInformationPanel.countryInformationContainer, "Codex", countryInformationPanel, "GoToCodexEntryPage");
