@@ -170,10 +170,10 @@ public class CodexTests
             play.Start();
             Assert.Contains("NotepadText [input \"Holsord\"]", play.Run("click Continue", "wait 7", "show"));
 
-            DialogueLua.SetVariable("SuzVar.GovernmentBudget", 25);
             play.Run("click Map");
             play.Run(ToTheLastLine);
-            Assert.Contains("Budget \"25\"", play.Run("key Space", "wait 2", "show"));
+            Assert.Contains("Budget \"10\"", play.Run("show"));
+            Assert.Contains("Budget \"8\"", play.Run("key Space", "wait 2", "show"));
         }
     }
 }
