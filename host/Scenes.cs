@@ -17,7 +17,7 @@ namespace Host
             SceneManager.Register("TitleScreen", TitleScreen);
             SceneManager.Register("DemoEnding", () => { });
             SceneManager.Register("Intro", () => Ui.Make<IntroTimeline>("IntroTimeline"));
-            SceneManager.Register("Prologue", () => { });
+            SceneManager.Register("Prologue", PrologueScene.Build);
             for (int month = 1; month <= 11; month++)
             {
                 int turnNo = month;

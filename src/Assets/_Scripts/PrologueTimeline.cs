@@ -14,10 +14,14 @@ public class PrologueTimeline : MonoBehaviour
             timelineIndex = PersistenceManager.instance.suzerainUserSettings[0].timelineIndex;
             for (var i = 0; i <= timelineIndex; i++)
             {
+                if (timelineObjects[i] == null) continue;
+                timelineObjects[i].SetActive(true);
                 timelineObjects[i].GetComponent<Animator>().SetTrigger("Instant");
             }
         }
     }
+
+    public void MovePrologueTimeline(string index) { MovePrologueTimelineToIndex(int.Parse(index)); } //the Dialogue System's SendMessage passes a string
 
     public void MovePrologueTimelineToIndex(int index)
     {
