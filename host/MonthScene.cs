@@ -185,8 +185,9 @@ namespace Host
             ConstitutionalChangesPanel reformistPanel = Ui.Make<ConstitutionalChangesPanel>("ReformistConstitutionalChangesPanel", canvas, false);
             ConstitutionalChangesPanel dictatorPanel = Ui.Make<ConstitutionalChangesPanel>("DictatorConstitutionalChangesPanel", canvas, false);
             EmergencyActPanel emergencyActPanel = Ui.Make<EmergencyActPanel>("EmergencyActPanel", canvas, false);
-            CustomizationPanel customizationPanel = Ui.Make<CustomizationPanel>("CustomizationPanel", canvas, false);
-            PromisesPanel promisesPanel = Ui.Make<PromisesPanel>("PromisesPanel", canvas, false);
+            CustomizationPanel customizationPanel = Customization(canvas, characterCustomizationManager, stats);
+            PromisesPanel promisesPanel = Promises(canvas);
+            customizationPanel.promisesPanel = promisesPanel;
             IngameMenu inGameMenu = Ui.Make<IngameMenu>("InGameMenu", canvas);
             inGameMenu.gameObject.AddComponent<Animator>();
             inGameMenu.loadingPanel = Ui.Make("LoadingPanel", inGameMenu.gameObject, false);
@@ -300,12 +301,12 @@ namespace Host
             inputManager.newsPanel = newsPanel;
             inputManager.billPanel = billPanel;
             inputManager.decisionPanel = decisionPanel;
-            inputManager.customizationPanelContainer = customizationPanel.gameObject;
+            inputManager.customizationPanelContainer = customizationPanel.transform.Find("CustomizationContainer").gameObject;
             inputManager.cityInformationPanel = cityInformationPanel.gameObject;
             inputManager.cityInformationContainer = cityInformationPanel.cityInformationContainer;
             inputManager.countryInformationPanel = countryInformationPanel.gameObject;
             inputManager.countryInformationContainer = countryInformationPanel.countryInformationContainer;
-            inputManager.promisesPanelContainer = promisesPanel.gameObject;
+            inputManager.promisesPanelContainer = promisesPanel.promisesPanelContainer;
             inputManager.overviewPanelContainer = Ui.Make("OverviewPanelContainer", overviewPanel.gameObject, false);
             inputManager.inGameMenuContainer = inGameMenu.gameObject;
             inputManager.inGameMenu = inGameMenu;
@@ -349,6 +350,7 @@ namespace Host
             onTurnStart.dialoguePanel = dialoguePanel;
             onTurnStart.customizationPanel = customizationPanel;
             onTurnStart.promisesPanel = promisesPanel.gameObject;
+            promisesPanel.onTurnStart = onTurnStart;
             onTurnStart.variableManager = variableManager;
             onTurnStart.tokenManager = tokenManager;
             onTurnStart.budgetPanel = budgetPanel;
