@@ -22,6 +22,7 @@ public class NewGameTests
             Assert.Contains("BackgroundImage <Revolution>", screen);
             Assert.Contains("DateHeader \"April 1956\"", screen);
             Assert.Equal(3, Play.Settings.currentDialogueEntryId);
+            Assert.Contains("[\"SuzVar.Democratic\"]=0", Play.Settings.savedGameVariables);
             Assert.Equal(2, Play.Settings.timelineIndex);
 
             play.Start();
