@@ -12,7 +12,7 @@ namespace Host
 {
     /// <summary>
     /// One run of the game: Unity's part. Each typed command is followed by a few frames.
-    /// Commands: click NAME, hover NAME, set NAME VALUE, key KEY, wait SECONDS, show, quit.
+    /// Commands: click NAME, hover NAME, set NAME VALUE, type TEXT, key KEY, wait SECONDS, show, quit.
     /// </summary>
     public class Game
     {
@@ -21,8 +21,9 @@ namespace Host
         GameObject hovered;
 
         /// <summary>A run on the save folder dataPath; the game data is the project's own unless streamingAssetsPath is given.</summary>
-        public Game(string dataPath, TextWriter output, string streamingAssetsPath = null)
+        public Game(string dataPath, TextWriter output, string streamingAssetsPath = null, bool debugMode = false)
         {
+            Scenes.DebugMode = debugMode;
             this.output = output;
             EngineLoop.Reset();
             SceneManager.ClearRegistrations();
@@ -65,6 +66,11 @@ namespace Host
                     int space = argument.LastIndexOf(' ');
                     if (space > 0) Set(Find(argument.Substring(0, space)), argument.Substring(space + 1));
                     break;
+                case "type":
+                    InputField field = EventSystem.current?.currentSelectedGameObject?.GetComponent<InputField>();
+                    if (field != null) field.text = argument;
+                    else output.WriteLine("no input field is focused");
+                    break;
                 case "key":
                     if (Enum.TryParse(argument, true, out KeyCode key)) Input.PressKey(key);
                     else output.WriteLine("no key named " + argument);
@@ -79,7 +85,7 @@ namespace Host
                     Application.Quit();
                     return;
                 default:
-                    output.WriteLine("unknown command: " + words[0] + " (click, hover, set, key, wait, show, quit)");
+                    output.WriteLine("unknown command: " + words[0] + " (click, hover, set, type, key, wait, show, quit)");
                     return;
             }
             Frames(FramesPerCommand);

@@ -32,13 +32,7 @@ namespace Host
             Ui.Make<EventSystem>("EventSystem");
             Ui.Make<BoxCollider>("Map");
 
-            GameObject audio = Ui.Make("Audio");
-            AudioManager audioManager = audio.AddComponent<AudioManager>();
-            audioManager.musicAudioSource = audio.AddComponent<AudioSource>();
-            SoundEffectManager soundEffectManager = audio.AddComponent<SoundEffectManager>();
-            soundEffectManager.soundEffectAudioSource = audioManager.musicAudioSource;
-            soundEffectManager.notificationAudioSource = audioManager.musicAudioSource;
-            soundEffectManager.audioManager = audioManager;
+            AudioManager audioManager = Audio(out SoundEffectManager soundEffectManager);
             turnManager.audioManager = audioManager;
 
             AchievementsManager achievementsManager = Ui.Make<AchievementsManager>("AchievementsManager");
@@ -187,15 +181,8 @@ namespace Host
             EmergencyActPanel emergencyActPanel = Ui.Make<EmergencyActPanel>("EmergencyActPanel", canvas, false);
             CustomizationPanel customizationPanel = Ui.Make<CustomizationPanel>("CustomizationPanel", canvas, false);
             PromisesPanel promisesPanel = Ui.Make<PromisesPanel>("PromisesPanel", canvas, false);
-            IngameMenu inGameMenu = Ui.Make<IngameMenu>("InGameMenu", canvas);
-            inGameMenu.gameObject.AddComponent<Animator>();
-            inGameMenu.loadingPanel = Ui.Make("LoadingPanel", inGameMenu.gameObject, false);
-            inGameMenu.masterVolumeSlider = Ui.Slider("MasterVolumeSlider", inGameMenu.gameObject, inGameMenu, "OnMasterVolumeChange");
-            inGameMenu.musicVolumeSlider = Ui.Slider("MusicVolumeSlider", inGameMenu.gameObject, inGameMenu, "OnMusicVolumeChange");
-            inGameMenu.soundEffectsVolumeSlider = Ui.Slider("SoundEffectsVolumeSlider", inGameMenu.gameObject, inGameMenu, "OnSoundEffectsVolumeChange");
-            inGameMenu.gameObject.SetActive(false);
-            DebugConsolePanel debugConsolePanel = Ui.Make<DebugConsolePanel>("DebugConsolePanel", canvas);
-            debugConsolePanel.gameObject.AddComponent<Animator>();
+            IngameMenu inGameMenu = IngameMenuBuilder.Build(canvas);
+            DebugConsolePanel debugConsolePanel = DebugConsole(canvas);
 
             // The conversation: the dialogue panel in the centre, the continue bar, the portraits.
             DialoguePanel dialoguePanel = Ui.Make<DialoguePanel>("CenterPanel", canvas);
@@ -307,7 +294,7 @@ namespace Host
             inputManager.countryInformationContainer = countryInformationPanel.countryInformationContainer;
             inputManager.promisesPanelContainer = promisesPanel.gameObject;
             inputManager.overviewPanelContainer = Ui.Make("OverviewPanelContainer", overviewPanel.gameObject, false);
-            inputManager.inGameMenuContainer = inGameMenu.gameObject;
+            inputManager.inGameMenuContainer = inGameMenu.transform.Find("InGameMenuContainer").gameObject;
             inputManager.inGameMenu = inGameMenu;
             inputManager.budgetPanelContainer = budgetPanel.gameObject;
             inputManager.politicalConnectionsPanelContainer = Ui.Make("PoliticalConnectionsPanelContainer", politicalConnectionsPanel.gameObject, false);
@@ -378,6 +365,7 @@ namespace Host
             variableUpdateManager.countryReportPanel = countryReportPanel;
             variableUpdateManager.mapLayerManager = Ui.Make<MapLayerManager>("MapLayerManager");
             variableUpdateManager.politicalConnectionsPanel = politicalConnectionsPanel;
+            MenuAndEffects(canvas, inGameMenu, debugConsolePanel, inputManager, sceneLoader, turnManager, variableUpdateManager);
         }
 
         /// <summary>A conversant's portrait: the image and the panel with the name and title that shows on hover.</summary>

@@ -7,7 +7,7 @@ namespace Host
     /// <summary>
     /// The program's start, in Unity's place: sets the game's folders, registers the scenes, loads the title
     /// screen and runs frames, reading one typed command a line from standard input.
-    /// Usage: dotnet run --project host [--data DIR]
+    /// Usage: dotnet run --project host [--data DIR] [--debug]
     /// </summary>
     public static class Program
     {
@@ -19,7 +19,7 @@ namespace Host
                 if (args[i] == "--data") dataPath = Path.GetFullPath(args[i + 1]);
             }
 
-            Game game = new Game(dataPath, Console.Out);
+            Game game = new Game(dataPath, Console.Out, null, Array.IndexOf(args, "--debug") >= 0);
             string line;
             while (!game.Ended && (line = Console.ReadLine()) != null)
             {

@@ -12,6 +12,9 @@ namespace Host
     /// </summary>
     public static class Scenes
     {
+        /// <summary>The --debug option: GameManager's isDebugModeOn, as a debug build's scene sets it.</summary>
+        public static bool DebugMode;
+
         public static void Register()
         {
             SceneManager.Register("TitleScreen", TitleScreen);
@@ -29,7 +32,7 @@ namespace Host
         /// <summary>The objects that live through every scene, as their own Awake keeps them.</summary>
         static void PersistentObjects()
         {
-            Ui.Make<GameManager>("GameManager");
+            Ui.Make<GameManager>("GameManager").isDebugModeOn = DebugMode;
             GameObject persistenceManager = Ui.Make("PersistenceManager");
             persistenceManager.AddComponent<PersistenceManager>();
             persistenceManager.AddComponent<HotfixManager>();

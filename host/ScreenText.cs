@@ -10,7 +10,7 @@ namespace Host
 {
     /// <summary>
     /// The stand-in for the screen: the active objects that show something (texts, buttons, toggles, sliders,
-    /// dropdowns, input fields, Animator states), indented under their parents.
+    /// dropdowns, input fields, Animator states, audio sources and the listener's volume), indented under their parents.
     /// </summary>
     public static class ScreenText
     {
@@ -48,6 +48,12 @@ namespace Host
             if (gameObject.GetComponent<TMP_Text>() is TMP_Text text && text.text != "") parts.Add("\"" + text.text + "\"");
             if (gameObject.GetComponent<Text>() is Text legacyText && legacyText.text != "") parts.Add("\"" + legacyText.text + "\"");
             if (gameObject.GetComponent<Image>() is Image image && image.sprite != null) parts.Add("<" + image.sprite.name + ">");
+            if (gameObject.GetComponent<CanvasGroup>() is CanvasGroup group && group.alpha == 0f) parts.Add("[alpha 0]");
+            if (gameObject.GetComponent<AudioManager>() != null) parts.Add("[listener volume " + AudioListener.volume.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "]");
+            if (gameObject.GetComponent<AudioSource>() is AudioSource source && (source.clip != null || source.oneShotClip != null))
+            {
+                parts.Add("(" + string.Join(" ", new[] { source.clip?.name, source.isPlaying ? "playing" : null, source.oneShotClip != null ? "one-shot " + source.oneShotClip.name : null }.Where(s => s != null)) + ")");
+            }
             if (gameObject.GetComponent<Animator>() is Animator animator && animator.Describe() != "") parts.Add("{" + animator.Describe() + "}");
             return parts.Count == 0 ? "" : " " + string.Join(" ", parts);
         }

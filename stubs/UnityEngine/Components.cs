@@ -1,6 +1,6 @@
 // Stand-in for Unity's Animator (keeps its parameters; what a trigger or bool shows or hides comes from
 // animation assets, so the host gives an Animator that mapping with Switch), the audio components (inert:
-// they keep their settings and a playing flag), Canvas, CanvasGroup and the render pipeline settings.
+// they keep their settings, a playing flag and the last one-shot clip), Canvas, CanvasGroup and the render pipeline settings.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,7 +17,17 @@ namespace UnityEngine
             public bool active;
         }
 
+        [Serializable]
+        public class AnimationEvent
+        {
+            public string parameter;
+            public MonoBehaviour target;
+            public string method;
+            public float time;
+        }
+
         public List<Switching> switches = new List<Switching>();
+        public List<AnimationEvent> events = new List<AnimationEvent>();
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 
@@ -30,10 +40,17 @@ namespace UnityEngine
             switches.Add(new Switching { parameter = parameter, target = target, active = active });
         }
 
+        /// <summary>The host: the animation that the trigger plays calls target.method after time seconds (an animation event).</summary>
+        public void Event(string parameter, MonoBehaviour target, string method, float time)
+        {
+            events.Add(new AnimationEvent { parameter = parameter, target = target, method = method, time = time });
+        }
+
         public void SetTrigger(string name)
         {
             lastTrigger = name;
             foreach (Switching s in switches.Where(s => s.parameter == name).ToList()) s.target.SetActive(s.active);
+            foreach (AnimationEvent e in events.Where(e => e.parameter == name)) e.target.Invoke(e.method, e.time);
         }
 
         public void ResetTrigger(string name) { }
@@ -71,7 +88,10 @@ namespace UnityEngine
 
         public void Play() { isPlaying = clip != null; }
         public void PlayScheduled(double time) { Play(); }
-        public void PlayOneShot(AudioClip clip) { }
+        /// <summary>The last clip played over the source's own, for the host's screen.</summary>
+        public AudioClip oneShotClip;
+
+        public void PlayOneShot(AudioClip clip) { oneShotClip = clip; }
         public void Stop() { isPlaying = false; }
     }
 

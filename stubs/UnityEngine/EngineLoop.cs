@@ -36,6 +36,7 @@ namespace UnityEngine
             Time.Reset();
             Resources.Reset();
             PlayerPrefs.Reset();
+            AudioListener.volume = 1f;
             Physics.PointedCollider = null;
             EventSystems.EventSystem.PointedObject = null;
             PixelCrushers.DialogueSystem.DialogueManager.Reset();
