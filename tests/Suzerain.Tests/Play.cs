@@ -68,11 +68,11 @@ public sealed class Play : IDisposable
         Run("click Continue", "wait 7");
     }
 
-    /// <summary>Starts the program (again) on the same save folder.</summary>
-    public void Start()
+    /// <summary>Starts the program (again) on the same save folder (with debugMode, as --debug does).</summary>
+    public void Start(bool debugMode = false)
     {
         screen = new StringWriter();
-        game = new Game(dataPath, screen, gameData);
+        game = new Game(dataPath, screen, gameData, debugMode);
     }
 
     /// <summary>Types the commands; returns what the last command printed.</summary>
