@@ -16,12 +16,20 @@ namespace Host
         {
             GameObject audio = Ui.Make("AudioManager");
             AudioManager audioManager = audio.AddComponent<AudioManager>();
+            // The month's music: its intro, then its loop, on the source that the scene music fades out and in.
             GameObject turnMusic = Ui.Make("TurnMusic", audio);
             audioManager.musicAudioSource = turnMusic.AddComponent<AudioSource>();
             audioManager.turnMusicAnimator = turnMusic.AddComponent<Animator>();
             audioManager.currentTurnMusicAudioClip = audioManager.musicAudioSource.clip = Clips("TurnMusic")[0];
-            audioManager.musicAudioSource.Play();
+            audioManager.musicAudioSource.loop = true;
+            CrossFadeMusicLoop crossFadeMusicLoop = turnMusic.AddComponent<CrossFadeMusicLoop>();
+            crossFadeMusicLoop.loopAudioSource = audioManager.musicAudioSource;
+            crossFadeMusicLoop.introAudioSource = Ui.Make<AudioSource>("TurnMusicIntro", audio);
+            crossFadeMusicLoop.introAudioSource.clip = Clips("TurnMusicIntro")[0];
+            crossFadeMusicLoop.introAudioSource.clip.samples *= 2;
+            crossFadeMusicLoop.dspOffset = 0.1f;
             audioManager.templateSceneMusicAudioSource = Ui.Make<AudioSource>("SceneMusic", audio, false).gameObject;
+            audioManager.templateSceneMusicAudioSource.GetComponent<AudioSource>().loop = true;
             audioManager.templateSceneMusicAudioSource.AddComponent<Animator>();
             audioManager.musicLibrary = Clips("Tension", "Resolve");
 

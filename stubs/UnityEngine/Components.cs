@@ -1,6 +1,6 @@
 // Stand-in for Unity's Animator (keeps its parameters; what a trigger or bool shows or hides comes from
 // animation assets, so the host gives an Animator that mapping with Switch), the audio components (inert:
-// they keep their settings, a playing flag and the last one-shot clip), Canvas, CanvasGroup and the render pipeline settings.
+// they keep their settings, when they play and the last one-shot clip), Canvas, CanvasGroup and the render pipeline settings.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -84,15 +84,27 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public bool isPlaying { get; private set; }
+        public bool loop;
+        bool played;
+        double startTime;
 
-        public void Play() { isPlaying = clip != null; }
-        public void PlayScheduled(double time) { Play(); }
+        /// <summary>From the scheduled start to the clip's end, or on while it loops.</summary>
+        public bool isPlaying
+        {
+            get
+            {
+                return played && clip != null && AudioSettings.dspTime >= startTime
+                    && (loop || AudioSettings.dspTime < startTime + (double)clip.samples / clip.frequency);
+            }
+        }
+
+        public void Play() { PlayScheduled(AudioSettings.dspTime); }
+        public void PlayScheduled(double time) { played = true; startTime = time; }
         /// <summary>The last clip played over the source's own, for the host's screen.</summary>
         public AudioClip oneShotClip;
 
         public void PlayOneShot(AudioClip clip) { oneShotClip = clip; }
-        public void Stop() { isPlaying = false; }
+        public void Stop() { played = false; }
     }
 
     public static class AudioListener
