@@ -88,9 +88,13 @@ namespace Host
                 debugConsolePanel.allCanvasGroups.Add(hud.AddComponent<CanvasGroup>());
             }
 
-            // The save icon's animation calls SaveIcon.Show and Hide from its events.
+            // The save icon's animation calls SaveIcon.Show and Hide from its events; they show and hide its image.
             SaveIcon saveIcon = turnManager.saveIcon.gameObject.AddComponent<SaveIcon>();
-            saveIcon.grainEffect = canvas.GetComponentInChildren<GrainEffect>(true);
+            GameObject saveIconImage = Ui.Make("SaveIconImage", saveIcon.gameObject);
+            GameObject saving = Ui.Text("Saving", saveIconImage, "Saving...").gameObject;
+            saving.SetActive(false);
+            Ui.ShowHide(saveIconImage, saving);
+            saveIcon.grainEffect = saveIconImage.AddComponent<GrainEffect>();
             turnManager.saveIcon.Event("SaveIcon", saveIcon, "Show", 0f);
             turnManager.saveIcon.Event("SaveIcon", saveIcon, "Hide", 1f);
             sceneLoader.loadingText.AddComponent<LoadingText>();

@@ -6,7 +6,7 @@ using Xunit;
 
 public class MenuTests
 {
-    static readonly string[] ToTheEndOfTheOpening = { "key Space", "click DialogueBox", "key Space", "key Space", "click Response1", "key Space", "wait 3" };
+    static readonly string[] ToTheEndOfTheOpening = { "key Space", "click DialogueBox", "key Space", "key Space", "click Response1", "key Space" };
 
     /// <summary>Month 2 continued with --debug and the console opened.</summary>
     static Play DebugConsole()
@@ -48,6 +48,8 @@ public class MenuTests
             play.ContinueAt(2);
             PersistenceManager.instance.UpdateBackupSaveFile();
             play.Run(ToTheEndOfTheOpening);
+            Assert.Contains("Saving \"Saving...\"", play.Run("wait 0.3", "show"));
+            Assert.DoesNotContain("Saving...", play.Run("wait 3", "show"));
             Assert.Contains("\"isConversationDone\": true", File.ReadAllText(Path.Combine(play.SaveDirectory, "SaveGame.suze")));
 
             string screen = play.Run("key Escape", "click LoadLastCheckpoint", "show");
