@@ -12,7 +12,7 @@ namespace Host
 {
     /// <summary>
     /// One run of the game: Unity's part. Each typed command is followed by a few frames.
-    /// Commands: click NAME, hover NAME, set NAME VALUE, key KEY, wait SECONDS, show, quit.
+    /// Commands: click NAME, hover NAME, point X Y, set NAME VALUE, key KEY, wait SECONDS, show, quit.
     /// </summary>
     public class Game
     {
@@ -32,6 +32,7 @@ namespace Host
             Application.streamingAssetsPath = streamingAssetsPath ?? Path.Combine(ProjectRoot(), "src", "Assets", "StreamingAssets");
             Application.persistentDataPath = dataPath;
             Directory.CreateDirectory(dataPath);
+            Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
             Scenes.Register();
             SceneManager.LoadScene(0);
             Frames(FramesPerCommand);
@@ -65,6 +66,10 @@ namespace Host
                     int space = argument.LastIndexOf(' ');
                     if (space > 0) Set(Find(argument.Substring(0, space)), argument.Substring(space + 1));
                     break;
+                case "point":
+                    string[] xy = argument.Split(' ');
+                    Input.mousePosition = new Vector3(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture), 0);
+                    break;
                 case "key":
                     if (Enum.TryParse(argument, true, out KeyCode key)) Input.PressKey(key);
                     else output.WriteLine("no key named " + argument);
@@ -79,7 +84,7 @@ namespace Host
                     Application.Quit();
                     return;
                 default:
-                    output.WriteLine("unknown command: " + words[0] + " (click, hover, set, key, wait, show, quit)");
+                    output.WriteLine("unknown command: " + words[0] + " (click, hover, point, set, key, wait, show, quit)");
                     return;
             }
             Frames(FramesPerCommand);
@@ -87,7 +92,7 @@ namespace Host
 
         GameObject Find(string name)
         {
-            GameObject found = GameObject.Find(name);
+            GameObject found = GameObject.Find(name) ?? UnityEngine.Object.FindObjectsOfType<TMP_Text>().FirstOrDefault(t => t.text == name)?.gameObject;
             if (found == null) output.WriteLine("no active object named " + name);
             return found;
         }
@@ -98,6 +103,7 @@ namespace Host
             Hover(target);
             Frames(1);
             Input.PressMouseButton(0);
+            EventSystem.current?.SetSelectedGameObject(target.GetComponent<Selectable>() != null ? target : null);
             for (Transform t = target.transform; t != null; t = t.parent)
             {
                 IPointerClickHandler[] handlers = t.GetComponents<IPointerClickHandler>();
@@ -113,13 +119,22 @@ namespace Host
             if (target == null || target == hovered) return;
             if (hovered != null)
             {
-                foreach (IPointerExitHandler handler in hovered.GetComponents<IPointerExitHandler>()) handler.OnPointerExit(new PointerEventData(EventSystem.current));
+                foreach (IPointerExitHandler handler in InParents<IPointerExitHandler>(hovered)) handler.OnPointerExit(new PointerEventData(EventSystem.current));
             }
             hovered = target;
             Collider collider = target.GetComponent<Collider>();
             Physics.PointedCollider = collider ?? GameObject.Find("Map")?.GetComponent<Collider>();
             EventSystem.PointedObject = collider == null ? target : null;
-            foreach (IPointerEnterHandler handler in target.GetComponents<IPointerEnterHandler>()) handler.OnPointerEnter(new PointerEventData(EventSystem.current));
+            foreach (IPointerEnterHandler handler in InParents<IPointerEnterHandler>(target)) handler.OnPointerEnter(new PointerEventData(EventSystem.current));
+        }
+
+        /// <summary>The handlers of the object and of its parents, which the pointer enters and leaves with it.</summary>
+        static System.Collections.Generic.IEnumerable<T> InParents<T>(GameObject gameObject)
+        {
+            for (Transform t = gameObject.transform; t != null; t = t.parent)
+            {
+                foreach (T handler in t.GetComponents<T>()) yield return handler;
+            }
         }
 
         void Set(GameObject target, string value)

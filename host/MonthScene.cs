@@ -16,7 +16,7 @@ namespace Host
     public static partial class MonthScene
     {
         static readonly string[] cities = { "Lachaven", "Holsord" };
-        static readonly string[] countries = { "Rumburg" };
+        static readonly string[] countries = { "Rumburg", "Wehlen" };
 
         public static void Build(int turnNo)
         {
@@ -166,11 +166,7 @@ namespace Host
             countryReportPanel.turnManager = turnManager;
             countryReportPanel.tokenManager = tokenManager;
             CityHubPanel cityHubPanel = Ui.Make<CityHubPanel>("CityHubPanel", canvas);
-            cityHubPanel.defaultCityHubState = Ui.Make<Animator>("DefaultCityHubState", cityHubPanel.gameObject, false).gameObject;
-            cityHubPanel.triggerCityHubState = Ui.Make<Animator>("TriggerCityHubState", cityHubPanel.gameObject, false).gameObject;
             CountryHubPanel countryHubPanel = Ui.Make<CountryHubPanel>("CountryHubPanel", canvas);
-            countryHubPanel.defaultCountryHubState = Ui.Make<Animator>("DefaultCountryHubState", countryHubPanel.gameObject, false).gameObject;
-            countryHubPanel.triggerCountryHubState = Ui.Make<Animator>("TriggerCountryHubState", countryHubPanel.gameObject, false).gameObject;
             CityInformationPanel cityInformationPanel = Ui.Make<CityInformationPanel>("CityInformationPanel", canvas);
             cityInformationPanel.cityInformationContainer = Ui.Make("CityInformationContainer", cityInformationPanel.gameObject, false);
             CountryInformationPanel countryInformationPanel = Ui.Make<CountryInformationPanel>("CountryInformationPanel", canvas);
@@ -378,6 +374,7 @@ namespace Host
             variableUpdateManager.countryReportPanel = countryReportPanel;
             variableUpdateManager.mapLayerManager = Ui.Make<MapLayerManager>("MapLayerManager");
             variableUpdateManager.politicalConnectionsPanel = politicalConnectionsPanel;
+            Map(turnNo, inputManager, canvas);
         }
 
         /// <summary>A conversant's portrait: the image and the panel with the name and title that shows on hover.</summary>

@@ -48,6 +48,15 @@ namespace Host
             if (gameObject.GetComponent<TMP_Text>() is TMP_Text text && text.text != "") parts.Add("\"" + text.text + "\"");
             if (gameObject.GetComponent<Text>() is Text legacyText && legacyText.text != "") parts.Add("\"" + legacyText.text + "\"");
             if (gameObject.GetComponent<Image>() is Image image && image.sprite != null) parts.Add("<" + image.sprite.name + ">");
+            if (gameObject.GetComponent<Greyman.OffScreenIndicator>() is Greyman.OffScreenIndicator indicator && indicator.targets.Count > 0)
+            {
+                parts.Add("[indicators " + string.Join(", ", indicator.targets.Select(t => t.name)) + "]");
+            }
+            if (gameObject.GetComponent<Camera>() != null || gameObject.GetComponent<MapScroller>() != null)
+            {
+                Vector3 position = gameObject.transform.position;
+                parts.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "(x {0:0.#} y {1:0.#} z {2:0.#})", position.x, position.y, position.z));
+            }
             if (gameObject.GetComponent<Animator>() is Animator animator && animator.Describe() != "") parts.Add("{" + animator.Describe() + "}");
             return parts.Count == 0 ? "" : " " + string.Join(" ", parts);
         }

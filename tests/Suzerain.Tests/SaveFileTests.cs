@@ -44,7 +44,7 @@ public class SaveFileTests
             variableManager = LoadLists(play);
             Assert.True(variableManager.allCodexEntries[0].isEnabled);
             Assert.Equal("President Sworn In", variableManager.allNews.Single().newsName);
-            Assert.Equal("Lachaven", variableManager.allCityDetails.Single().header);
+            Assert.Equal("Lachaven", variableManager.allCityDetails[0].header);
             Assert.Equal("Metro Funding Bill", variableManager.allBills.Single().billName);
         }
     }

@@ -1,0 +1,191 @@
+using System.Collections.Generic;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+    /// <summary>
+    /// The map of a month scene: where the tokens lie, the condition lists of the month (SceneAttributes), the city
+    /// and country hubs with their states and trigger templates, the camera rig with its scroll bounds, the map
+    /// layers and the hotkey buttons of the HUD.
+    /// </summary>
+    public static partial class MonthScene
+    {
+        static readonly Dictionary<string, Vector3> tokenPositions = new Dictionary<string, Vector3>
+        {
+            { "Lachaven", new Vector3(10, 0, -5) }, { "Holsord", new Vector3(-20, 0, 10) },
+            { "Rumburg", new Vector3(30, 0, 40) }, { "Wehlen", new Vector3(-40, 0, 0) },
+        };
+
+        static void Map(int turnNo, InputManager inputManager, GameObject canvas)
+        {
+            foreach (GameObject token in inputManager.tokenManager.allTokens) token.transform.position = tokenPositions[token.name];
+            Conditions(GameObject.Find("SceneAttributes").GetComponent<SceneAttributes>(), turnNo);
+
+            CityHubPanel cityHubPanel = inputManager.cityHubPanel;
+            CountryHubPanel countryHubPanel = inputManager.countryHubPanel;
+            ContinuePanel continuePanel = canvas.GetComponentInChildren<ContinuePanel>(true) ?? Ui.Make<ContinuePanel>("ContinuePanel", canvas);
+            cityHubPanel.countryHubPanel = countryHubPanel;
+            countryHubPanel.cityHubPanel = cityHubPanel;
+            foreach (MonoBehaviour hub in new MonoBehaviour[] { cityHubPanel, countryHubPanel })
+            {
+                Wire(hub, inputManager, inputManager.cameraController, inputManager.soundEffectManager, inputManager.billPanel, inputManager.decisionPanel,
+                    inputManager.continueBillPanel, inputManager.continueDecisionPanel, inputManager.continueDialoguePanel.conversationLogUI.dialoguePanel,
+                    inputManager.presidentialPowersPanel, inputManager.privatisationNationalisationPanel, continuePanel,
+                    canvas.GetComponentInChildren<BudgetPanel>(true), inputManager.autocratEmergencyActPanel.GetComponent<EmergencyActPanel>(),
+                    inputManager.cityInformationPanel.GetComponent<CityInformationPanel>(), inputManager.countryInformationPanel.GetComponent<CountryInformationPanel>());
+                foreach (FieldInfo field in hub.GetType().GetFields())
+                {
+                    if (field.FieldType == typeof(Sprite)) field.SetValue(hub, new Sprite { name = field.Name });
+                }
+            }
+            cityHubPanel.reformistConstitutionalChangesPanel = inputManager.reformistConstitutionalChangesPanel.GetComponent<ConstitutionalChangesPanel>();
+            cityHubPanel.dictatorConstitutionalChangesPanel = inputManager.dictatorConstitutionalChangesPanel.GetComponent<ConstitutionalChangesPanel>();
+            countryHubPanel.reformistConstitutionalChangesPanel = cityHubPanel.reformistConstitutionalChangesPanel;
+            countryHubPanel.dictatorConstitutionalChangesPanel = cityHubPanel.dictatorConstitutionalChangesPanel;
+
+            DefaultCityHubState defaultCity = Ui.Make<DefaultCityHubState>("DefaultCityHubState", cityHubPanel.gameObject, false);
+            defaultCity.cityName = Ui.Text("CityName", defaultCity.gameObject);
+            defaultCity.capitolIcon = Ui.Make<Image>("CapitolIcon", defaultCity.gameObject).gameObject;
+            cityHubPanel.defaultCityHubState = defaultCity.gameObject;
+            TriggerCityHubState triggerCity = Ui.Make<TriggerCityHubState>("TriggerCityHubState", cityHubPanel.gameObject, false);
+            triggerCity.cityHubPanel = cityHubPanel;
+            triggerCity.cityName = Ui.Text("CityName", triggerCity.gameObject);
+            triggerCity.capitolIcon = Ui.Make<Image>("CapitolIcon", triggerCity.gameObject).gameObject;
+            triggerCity.scrollView = ScrollView(triggerCity.gameObject, out triggerCity.content);
+            CityHubTriggerButton cityTrigger = Trigger(triggerCity.content).AddComponent<CityHubTriggerButton>();
+            triggerCity.templateConversationTrigger = cityTrigger.gameObject;
+            cityTrigger.GetComponent<Button>().onClick.AddPersistentListener(cityTrigger, "OnClick");
+            cityTrigger.cityHubPanel = cityHubPanel;
+            cityTrigger.triggerCityHubState = triggerCity;
+            cityTrigger.reportPanel = inputManager.reportPanel;
+            cityTrigger.tokenManager = inputManager.tokenManager;
+            cityHubPanel.triggerCityHubState = triggerCity.gameObject;
+
+            DefaultCountryHubState defaultCountry = Ui.Make<DefaultCountryHubState>("DefaultCountryHubState", countryHubPanel.gameObject, false);
+            defaultCountry.countryName = Ui.Text("CountryName", defaultCountry.gameObject);
+            countryHubPanel.defaultCountryHubState = defaultCountry.gameObject;
+            TriggerCountryHubState triggerCountry = Ui.Make<TriggerCountryHubState>("TriggerCountryHubState", countryHubPanel.gameObject, false);
+            triggerCountry.countryHubPanel = countryHubPanel;
+            triggerCountry.countryName = Ui.Text("CountryName", triggerCountry.gameObject);
+            triggerCountry.scrollView = ScrollView(triggerCountry.gameObject, out triggerCountry.content);
+            CountryHubTriggerButton countryTrigger = Trigger(triggerCountry.content).AddComponent<CountryHubTriggerButton>();
+            triggerCountry.templateConversationTrigger = countryTrigger.gameObject;
+            countryTrigger.GetComponent<Button>().onClick.AddPersistentListener(countryTrigger, "OnClick");
+            countryTrigger.countryHubPanel = countryHubPanel;
+            countryTrigger.triggerCountryHubState = triggerCountry;
+            countryTrigger.countryReportPanel = inputManager.countryReportPanel;
+            countryTrigger.tokenManager = inputManager.tokenManager;
+            countryHubPanel.triggerCountryHubState = triggerCountry.gameObject;
+            foreach (GameObject state in new[] { defaultCity.gameObject, triggerCity.gameObject, defaultCountry.gameObject, triggerCountry.gameObject })
+            {
+                state.AddComponent<Animator>();
+            }
+            if (inputManager.tooltipManager.tooltip.GetComponent<LayoutElement>() == null) inputManager.tooltipManager.tooltip.AddComponent<LayoutElement>();
+
+            CameraRig(inputManager);
+            MapLayers(inputManager.sceneLoader.variableUpdateManager.mapLayerManager, turnNo);
+            Hotkeys(inputManager, canvas);
+        }
+
+        /// <summary>Sets the same-named public fields of the target (the Inspector's references) to the given objects.</summary>
+        static void Wire(object target, params object[] values)
+        {
+            foreach (object value in values)
+            {
+                foreach (FieldInfo field in target.GetType().GetFields())
+                {
+                    if (value != null && field.FieldType == value.GetType() && field.GetValue(target) == null) field.SetValue(target, value);
+                }
+            }
+        }
+
+        /// <summary>A scroll view with its vertical scrollbar and the content that the triggers go in.</summary>
+        static GameObject ScrollView(GameObject parent, out GameObject content)
+        {
+            ScrollRect scrollRect = Ui.Make<ScrollRect>("ScrollView", parent);
+            scrollRect.verticalScrollbar = Ui.Make<Scrollbar>("Scrollbar", scrollRect.gameObject);
+            content = Ui.Make("Content", scrollRect.gameObject);
+            Ui.Make("Header", content);
+            return scrollRect.gameObject;
+        }
+
+        /// <summary>The trigger template: a button with its title, subtitle and icon.</summary>
+        static GameObject Trigger(GameObject content)
+        {
+            Button trigger = Ui.Button("Trigger", content, "", null, null, false);
+            Object.DestroyImmediate(trigger.transform.Find("Text").gameObject);
+            GameObject textContainer = Ui.Make("TextContainer", trigger.gameObject);
+            Ui.Text("Title", textContainer);
+            Ui.Text("Subtitle", textContainer);
+            Ui.Make<Image>("TriggerIcon", Ui.Make("IconContainer", trigger.gameObject));
+            return trigger.gameObject;
+        }
+
+        /// <summary>The condition lists the month's scene holds: an optional conversation that a Lua variable enables.</summary>
+        static void Conditions(SceneAttributes sceneAttributes, int turnNo)
+        {
+            if (turnNo != 2) return;
+            sceneAttributes.conversationConditions.Add(new ConversationConditionDetails
+            {
+                conversationName = "Story/Turn02/RailwayProtest",
+                tokenName = "Lachaven",
+                conditions = new List<ConversationConditionVariable> { new ConversationConditionVariable { variableName = "GameCondition.Turn02_Holsord_Done", expectedValue = "true" } },
+            });
+        }
+
+        /// <summary>
+        /// The camera rig: the map scroller that the screen border and the keys move within its bounds, the rig that
+        /// follows it (AxisHelper) and the main camera in it, which the CameraController locks on tokens and zooms.
+        /// </summary>
+        static void CameraRig(InputManager inputManager)
+        {
+            MapScroller mapScroller = inputManager.onTurnStart.mapScroller.GetComponent<MapScroller>();
+            mapScroller.scrollDistance = 10;
+            mapScroller.scrollSpeed = 60;
+            mapScroller.MIN_X = mapScroller.MIN_Z = -50;
+            mapScroller.MAX_X = mapScroller.MAX_Z = 50;
+            ScreenBorderCameraMovement movement = mapScroller.gameObject.AddComponent<ScreenBorderCameraMovement>();
+            movement.mapScroller = mapScroller;
+            movement.notepadPanel = inputManager.notepadPanel;
+            AxisHelper rig = Ui.Make<AxisHelper>("CameraRig");
+            rig.mapScroller = mapScroller.transform;
+            inputManager.cameraController.transform.SetParent(rig.transform);
+        }
+
+        /// <summary>The map layers of the month: the old and the new look of a place, switched by a Lua variable.</summary>
+        static void MapLayers(MapLayerManager mapLayerManager, int turnNo)
+        {
+            if (turnNo < 2) return;
+            GameObject map = GameObject.Find("Map");
+            mapLayerManager.mapLayers.Add(new MapLayer
+            {
+                mapLayerGameObject_Old = Ui.Make<Image>("BorderOpen", map).gameObject,
+                mapLayerGameObject_New = Ui.Make<Image>("BorderClosed", map, false).gameObject,
+                variableName = "MapVar.Turn02_BorderClosed",
+            });
+            foreach (MapLayer layer in mapLayerManager.mapLayers)
+            {
+                layer.mapLayerGameObject_Old.GetComponent<Image>().sprite = new Sprite { name = layer.mapLayerGameObject_Old.name };
+                layer.mapLayerGameObject_New.GetComponent<Image>().sprite = new Sprite { name = layer.mapLayerGameObject_New.name };
+            }
+        }
+
+        /// <summary>The HUD buttons that the hotkeys J, N, C, O and P press, wired to the panels they open.</summary>
+        static void Hotkeys(InputManager inputManager, GameObject canvas)
+        {
+            GameObject buttons = inputManager.onTurnStart.rightPanelButtonContainer;
+            RightPanel rightPanel = inputManager.rightPanel.GetComponent<RightPanel>();
+            inputManager.journalButton = Ui.Button("JournalButton", buttons, "Journal", rightPanel, "OpenJournalPanel");
+            inputManager.codexButton = Ui.Button("CodexButton", buttons, "Codex", rightPanel, "OpenCodexPanel");
+            inputManager.newsButton = inputManager.onTurnStart.newsButton.AddComponent<Button>();
+            inputManager.newsButton.onClick.AddPersistentListener(inputManager.newsPanel, "OpenNewsPanel");
+            OverviewPanel overviewPanel = canvas.GetComponentInChildren<OverviewPanel>(true);
+            inputManager.overviewButton = Ui.Button("OverviewButton", buttons, "Overview", overviewPanel, "OpenOverviewPanel");
+            PoliticalConnectionsPanel politicalConnectionsPanel = canvas.GetComponentInChildren<PoliticalConnectionsPanel>(true);
+            inputManager.connectionsButton = Ui.Button("ConnectionsButton", buttons, "Connections", politicalConnectionsPanel, "OpenPoliticalConnectionsPanel");
+        }
+    }
+}
