@@ -122,6 +122,7 @@ namespace Host
                 foreach (IPointerExitHandler handler in InParents<IPointerExitHandler>(hovered)) handler.OnPointerExit(new PointerEventData(EventSystem.current));
             }
             hovered = target;
+            Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
             Collider collider = target.GetComponent<Collider>();
             Physics.PointedCollider = collider ?? GameObject.Find("Map")?.GetComponent<Collider>();
             EventSystem.PointedObject = collider == null ? target : null;

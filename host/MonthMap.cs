@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
@@ -131,14 +132,14 @@ namespace Host
             sceneAttributes.conversationConditions.Add(new ConversationConditionDetails
             {
                 conversationName = "Story/Turn02/RailwayProtest",
-                tokenName = "Lachaven",
+                tokenName = "Holsord",
                 conditions = new List<ConversationConditionVariable> { new ConversationConditionVariable { variableName = "GameCondition.Turn02_Holsord_Done", expectedValue = "true" } },
             });
         }
 
         /// <summary>
-        /// The camera rig: the map scroller that the screen border and the keys move within its bounds, the rig that
-        /// follows it (AxisHelper) and the main camera in it, which the CameraController locks on tokens and zooms.
+        /// The camera rig: the main camera, which the keys and the screen border scroll within the map scroller's
+        /// bounds and which the CameraController locks on tokens and zooms, and the axis that follows it (AxisHelper).
         /// </summary>
         static void CameraRig(InputManager inputManager)
         {
@@ -147,12 +148,10 @@ namespace Host
             mapScroller.scrollSpeed = 60;
             mapScroller.MIN_X = mapScroller.MIN_Z = -50;
             mapScroller.MAX_X = mapScroller.MAX_Z = 50;
-            ScreenBorderCameraMovement movement = mapScroller.gameObject.AddComponent<ScreenBorderCameraMovement>();
+            ScreenBorderCameraMovement movement = inputManager.cameraController.gameObject.AddComponent<ScreenBorderCameraMovement>();
             movement.mapScroller = mapScroller;
             movement.notepadPanel = inputManager.notepadPanel;
-            AxisHelper rig = Ui.Make<AxisHelper>("CameraRig");
-            rig.mapScroller = mapScroller.transform;
-            inputManager.cameraController.transform.SetParent(rig.transform);
+            Ui.Make<AxisHelper>("MapAxis").mapScroller = inputManager.cameraController.transform;
         }
 
         /// <summary>The map layers of the month: the old and the new look of a place, switched by a Lua variable.</summary>
@@ -186,6 +185,37 @@ namespace Host
             inputManager.overviewButton = Ui.Button("OverviewButton", buttons, "Overview", overviewPanel, "OpenOverviewPanel");
             PoliticalConnectionsPanel politicalConnectionsPanel = canvas.GetComponentInChildren<PoliticalConnectionsPanel>(true);
             inputManager.connectionsButton = Ui.Button("ConnectionsButton", buttons, "Connections", politicalConnectionsPanel, "OpenPoliticalConnectionsPanel");
+
+            // What the open methods reach: the right panel's containers, fade and buttons, the panels' Animators.
+            rightPanel.journalPanel = inputManager.sceneLoader.variableUpdateManager.journalPanel.gameObject;
+            rightPanel.codexPanel = inputManager.sceneLoader.variableUpdateManager.codexPanel.gameObject;
+            rightPanel.journalPanelContainer = Ui.Make("JournalPanelContainer", rightPanel.journalPanel, false);
+            rightPanel.codexPanelContainer = Ui.Make("CodexPanelContainer", rightPanel.codexPanel, false);
+            rightPanel.rightPanelFade = Ui.Make<Animator>("RightPanelFade", rightPanel.gameObject).gameObject;
+            rightPanel.journalButton = inputManager.journalButton.gameObject;
+            rightPanel.codexButton = inputManager.codexButton.gameObject;
+            rightPanel.journalIcon = inputManager.journalButton.GetComponent<Image>();
+            rightPanel.codexIcon = inputManager.codexButton.GetComponent<Image>();
+            if (inputManager.newsPanel.GetComponent<Animator>() == null) inputManager.newsPanel.gameObject.AddComponent<Animator>();
+            if (overviewPanel.GetComponent<Animator>() == null) overviewPanel.gameObject.AddComponent<Animator>();
+            overviewPanel.politicalConnectionsPanelContainer = inputManager.politicalConnectionsPanelContainer;
+            politicalConnectionsPanel.overviewPanelContainer = inputManager.overviewPanelContainer;
+            Wire(overviewPanel, politicalConnectionsPanel);
+            Wire(politicalConnectionsPanel, overviewPanel, inputManager.cameraController);
+            overviewPanel.GetComponent<Animator>().Switch("ShowOverviewPanel", inputManager.overviewPanelContainer, true);
+            politicalConnectionsPanel.GetComponent<Animator>().Switch("Open", inputManager.politicalConnectionsPanelContainer, true);
+
+            // The in-game menu that Escape opens and closes: its container, which its Animator shows and hides.
+            IngameMenu inGameMenu = inputManager.inGameMenu;
+            GameObject container = Ui.Make("InGameMenuContainer", inGameMenu.gameObject, false);
+            foreach (Transform child in inGameMenu.transform.Cast<Transform>().ToList())
+            {
+                if (child.gameObject != container) child.SetParent(container.transform);
+            }
+            inGameMenu.GetComponent<Animator>().Switch("ShowInGameMenu", container, true);
+            inGameMenu.GetComponent<Animator>().Switch("HideInGameMenu", container, false);
+            inputManager.inGameMenuContainer = container;
+            inGameMenu.gameObject.SetActive(true);
         }
     }
 }

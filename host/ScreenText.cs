@@ -52,7 +52,7 @@ namespace Host
             {
                 parts.Add("[indicators " + string.Join(", ", indicator.targets.Select(t => t.name)) + "]");
             }
-            if (gameObject.GetComponent<Camera>() != null || gameObject.GetComponent<MapScroller>() != null)
+            if (gameObject.GetComponent<Camera>() != null)
             {
                 Vector3 position = gameObject.transform.position;
                 parts.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "(x {0:0.#} y {1:0.#} z {2:0.#})", position.x, position.y, position.z));
