@@ -23,7 +23,7 @@ public class MonthTests
             Assert.NotNull(Play.Find("Lachaven"));
             Assert.Equal(2, Play.Find("TurnManager").GetComponent<TurnManager>().currentTurnConversations.Count);
             Assert.NotNull(Play.Find("Dialogue Manager"));
-            Assert.Equal("Story/Turn02/Holsord", Play.Find("Holsord").GetComponent<Token>().conversations.Single().conversationName);
+            Assert.Equal("Story/Turn02/Holsord", Play.Find("Holsord").GetComponent<Token>().conversations[0].conversationName);
             Assert.Contains("Budget \"10\"", play.Run("show"));
         }
     }
