@@ -180,7 +180,7 @@ public class TriggerCityHubState : MonoBehaviour
                 newConversationTrigger.transform.Find("TextContainer").Find("Title").GetComponent<TextMeshProUGUI>().color = disabledTextColor;
                 newConversationTrigger.transform.Find("TextContainer").Find("Subtitle").GetComponent<TextMeshProUGUI>().color = disabledTextColor;
                 newConversationTrigger.AddComponent<UnityEngine.EventSystems.EventTrigger>();
-                newConversationTrigger.GetComponent<UnityEngine.EventSystems.EventTrigger>().AddListener(UnityEngine.EventSystems.EventTriggerType.PointerEnter, a => { cityHubPanel.inputManager.ShowTooltipOnHover("Finish the currently minimized scene, bill or decision to sign a new bill."); });
+                newConversationTrigger.GetComponent<UnityEngine.EventSystems.EventTrigger>().AddListener(UnityEngine.EventSystems.EventTriggerType.PointerEnter, a => { cityHubPanel.inputManager.ShowTooltipOnHover("Finish the currently minimized scene, bill or decision to make a new decision."); });
                 newConversationTrigger.GetComponent<UnityEngine.EventSystems.EventTrigger>().AddListener(UnityEngine.EventSystems.EventTriggerType.PointerExit, a => { cityHubPanel.inputManager.HideTooltipOnExit(); });
             }
             else
