@@ -49,12 +49,12 @@ namespace Host
 
             DefaultCityHubState defaultCity = Ui.Make<DefaultCityHubState>("DefaultCityHubState", cityHubPanel.gameObject, false);
             defaultCity.cityName = Ui.Text("CityName", defaultCity.gameObject);
-            defaultCity.capitolIcon = Ui.Make<Image>("CapitolIcon", defaultCity.gameObject).gameObject;
+            defaultCity.capitolIcon = Picture("CapitolIcon", defaultCity.gameObject);
             cityHubPanel.defaultCityHubState = defaultCity.gameObject;
             TriggerCityHubState triggerCity = Ui.Make<TriggerCityHubState>("TriggerCityHubState", cityHubPanel.gameObject, false);
             triggerCity.cityHubPanel = cityHubPanel;
             triggerCity.cityName = Ui.Text("CityName", triggerCity.gameObject);
-            triggerCity.capitolIcon = Ui.Make<Image>("CapitolIcon", triggerCity.gameObject).gameObject;
+            triggerCity.capitolIcon = Picture("CapitolIcon", triggerCity.gameObject);
             triggerCity.scrollView = ScrollView(triggerCity.gameObject, out triggerCity.content);
             CityHubTriggerButton cityTrigger = Trigger(triggerCity.content).AddComponent<CityHubTriggerButton>();
             triggerCity.templateConversationTrigger = cityTrigger.gameObject;
@@ -161,15 +161,18 @@ namespace Host
             GameObject map = GameObject.Find("Map");
             mapLayerManager.mapLayers.Add(new MapLayer
             {
-                mapLayerGameObject_Old = Ui.Make<Image>("BorderOpen", map).gameObject,
-                mapLayerGameObject_New = Ui.Make<Image>("BorderClosed", map, false).gameObject,
+                mapLayerGameObject_Old = Picture("BorderOpen", map),
+                mapLayerGameObject_New = Picture("BorderClosed", map, false),
                 variableName = "MapVar.Turn02_BorderClosed",
             });
-            foreach (MapLayer layer in mapLayerManager.mapLayers)
-            {
-                layer.mapLayerGameObject_Old.GetComponent<Image>().sprite = new Sprite { name = layer.mapLayerGameObject_Old.name };
-                layer.mapLayerGameObject_New.GetComponent<Image>().sprite = new Sprite { name = layer.mapLayerGameObject_New.name };
-            }
+        }
+
+        /// <summary>An image showing a placeholder sprite of the same name.</summary>
+        static GameObject Picture(string name, GameObject parent, bool active = true)
+        {
+            Image image = Ui.Make<Image>(name, parent, active);
+            image.sprite = new Sprite { name = name };
+            return image.gameObject;
         }
 
         /// <summary>The HUD buttons that the hotkeys J, N, C, O and P press, wired to the panels they open.</summary>
