@@ -20,6 +20,7 @@ namespace Host
             { "Rumburg", new Vector3(30, 0, 40) }, { "Wehlen", new Vector3(-40, 0, 0) },
         };
 
+        /// <summary>Places the tokens and builds the map's parts around the month's objects (reached from the InputManager).</summary>
         static void Map(int turnNo, InputManager inputManager, GameObject canvas)
         {
             foreach (GameObject token in inputManager.tokenManager.allTokens) token.transform.position = tokenPositions[token.name];
