@@ -23,7 +23,10 @@ namespace Host
         /// <summary>Places the tokens and builds the map's parts around the month's objects (reached from the InputManager).</summary>
         static void Map(int turnNo, InputManager inputManager, GameObject canvas)
         {
-            foreach (GameObject token in inputManager.tokenManager.allTokens) token.transform.position = tokenPositions[token.name];
+            foreach (GameObject token in inputManager.tokenManager.allTokens)
+            {
+                if (tokenPositions.TryGetValue(token.name, out Vector3 position)) token.transform.position = position;
+            }
             Conditions(GameObject.Find("SceneAttributes").GetComponent<SceneAttributes>(), turnNo);
 
             CityHubPanel cityHubPanel = inputManager.cityHubPanel;

@@ -64,6 +64,8 @@ public class MapTests
             Assert.Contains("[button, disabled]", screen);
             Assert.Contains("Tooltip \"Current scene, bill, decision or panel needs to be finished to proceed.\"", screen);
             Assert.DoesNotContain("Tooltip", play.Run("hover Map", "show"));
+            screen = play.Run("click Lachaven", "wait 3", "hover Capital Budget", "show");
+            Assert.Contains("Tooltip \"Finish the currently minimized scene, bill or decision to make a new decision.\"", screen);
         }
         using (Play play = AfterTheOpening())
         {
