@@ -54,6 +54,15 @@ namespace Host
             {
                 parts.Add("(" + string.Join(" ", new[] { source.clip?.name, source.isPlaying ? "playing" : null, source.oneShotClip != null ? "one-shot " + source.oneShotClip.name : null }.Where(s => s != null)) + ")");
             }
+            if (gameObject.GetComponent<Greyman.OffScreenIndicator>() is Greyman.OffScreenIndicator indicator && indicator.targets.Count > 0)
+            {
+                parts.Add("[indicators " + string.Join(", ", indicator.targets.Select(t => t.name)) + "]");
+            }
+            if (gameObject.GetComponent<Camera>() != null)
+            {
+                Vector3 position = gameObject.transform.position;
+                parts.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "(x {0:0.#} y {1:0.#} z {2:0.#})", position.x, position.y, position.z));
+            }
             if (gameObject.GetComponent<Animator>() is Animator animator && animator.Describe() != "") parts.Add("{" + animator.Describe() + "}");
             return parts.Count == 0 ? "" : " " + string.Join(" ", parts);
         }
