@@ -154,10 +154,7 @@ namespace Host
             CountryInformationPanel countryInformationPanel = Ui.Make<CountryInformationPanel>("CountryInformationPanel", canvas);
             countryInformationPanel.countryInformationContainer = Ui.Make("CountryInformationContainer", countryInformationPanel.gameObject, false);
             BudgetPanel budgetPanel = Ui.Make<BudgetPanel>("BudgetPanel", canvas, false);
-            BillPanel billPanel = Ui.Make<BillPanel>("BillPanel", canvas);
-            DecisionPanel decisionPanel = Ui.Make<DecisionPanel>("DecisionPanel", canvas);
-            ContinueBillPanel continueBillPanel = Ui.Make<ContinueBillPanel>("ContinueBillPanel", canvas);
-            ContinueDecisionPanel continueDecisionPanel = Ui.Make<ContinueDecisionPanel>("ContinueDecisionPanel", canvas);
+            Decisions(canvas, out BillPanel billPanel, out DecisionPanel decisionPanel, out ContinueBillPanel continueBillPanel, out ContinueDecisionPanel continueDecisionPanel);
             PresidentialPowersPanel presidentialPowersPanel = Ui.Make<PresidentialPowersPanel>("PresidentialPowersPanel", canvas);
             PrivatisationNationalisationPanel privatisationNationalisationPanel = Ui.Make<PrivatisationNationalisationPanel>("PrivatisationNationalisationPanel", canvas);
             ConstitutionalChangesPanel reformistPanel = Ui.Make<ConstitutionalChangesPanel>("ReformistConstitutionalChangesPanel", canvas, false);
@@ -354,6 +351,7 @@ namespace Host
             variableUpdateManager.politicalConnectionsPanel = politicalConnectionsPanel;
             MenuAndEffects(canvas, inGameMenu, debugConsolePanel, inputManager, sceneLoader, turnManager, variableUpdateManager);
             Map(turnNo, inputManager, canvas);
+            ConnectDecisions(inputManager, variableManager, turnManager, grainEffect);
         }
 
         /// <summary>A conversant's portrait: the image and the panel with the name and title that shows on hover.</summary>

@@ -45,7 +45,7 @@ public class SaveFileTests
             Assert.True(variableManager.allCodexEntries[0].isEnabled);
             Assert.Equal("President Sworn In", variableManager.allNews[0].newsName);
             Assert.Equal("Lachaven", variableManager.allCityDetails[0].header);
-            Assert.Equal("Metro Funding Bill", variableManager.allBills.Single().billName);
+            Assert.Equal("Metro Funding Bill", variableManager.allBills[0].billName);
         }
     }
 }

@@ -154,6 +154,7 @@ public class DecisionPanel : MonoBehaviour
                 animator.SetTrigger("Hide");
                 StartCoroutine(WaitAndZoomOut());
 
+                grainEffect.HideGrainEffect();
                 tokenManager.EnableAllIndicators();
 
                 isDecisionPanelOn = false;
