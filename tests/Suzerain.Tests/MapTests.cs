@@ -7,9 +7,9 @@ using Xunit;
 public class MapTests
 {
     /// <summary>Month 2 continued and its opening conversation played to its end.</summary>
-    static Play AfterTheOpening()
+    internal static Play AfterTheOpening(Play play = null)
     {
-        Play play = new Play();
+        play = play ?? new Play();
         play.ContinueAt(2);
         play.Run("key Space", "click DialogueBox", "key Space", "key Space", "click Response1", "key Space", "wait 3");
         return play;

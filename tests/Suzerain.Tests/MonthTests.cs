@@ -11,7 +11,7 @@ public class MonthTests
 {
     static readonly string[] ToTheResponses = { "key Space", "click DialogueBox", "key Space", "key Space" };
 
-    static string Save(Play play, string file = "SaveGame.suze") { return File.ReadAllText(Path.Combine(play.SaveDirectory, file)); }
+    internal static string Save(Play play, string file = "SaveGame.suze") { return File.ReadAllText(Path.Combine(play.SaveDirectory, file)); }
 
     [Fact]
     public void LoadingAMonthBringsBackTheSavedVariablesAndTheMap()
