@@ -29,12 +29,15 @@ namespace Host
 
             billPanel = Ui.Make<BillPanel>("BillPanel", canvas);
             GameObject billContainer = Container("BillContainer", billPanel.gameObject);
-            billContainer.AddComponent<CanvasGroup>();
             billPanel.billName = Ui.Text("BillName", billContainer);
             billPanel.billDescription = Ui.Text("BillDescription", billContainer);
             Ui.Button("MinimiseBill", billContainer, "Minimise", billPanel, "HideBillPanel");
-            Ui.Button("SignButton", billContainer, "Sign", ConfirmationOverlay("SignConfirmation", canvas, billContainer, billPanel, "SignBill"), "OpenConfirmationPanel");
-            Ui.Button("VetoButton", billContainer, "Veto", ConfirmationOverlay("VetoConfirmation", canvas, billContainer, billPanel, "VetoBill"), "OpenConfirmationPanel");
+            foreach (string choice in new[] { "Sign", "Veto" })
+            {
+                ConfirmationPanel confirmation = ConfirmationOverlay<ConfirmationPanel>(choice + "Confirmation", canvas, billContainer, billPanel, choice + "Bill");
+                confirmation.currentlyActivePanel = billContainer;
+                Ui.Button(choice + "Button", billContainer, choice, confirmation, "OpenConfirmationPanel");
+            }
 
             continueDecisionPanel = Ui.Make<ContinueDecisionPanel>("ContinueDecisionPanel", canvas);
             GameObject decisionBar = Container("ContinueDecisionBar", continueDecisionPanel.gameObject);
@@ -82,13 +85,14 @@ namespace Host
         }
 
         /// <summary>
-        /// The "Are you sure?" overlay over a panel (whose CanvasGroup it makes non-interactable while it shows):
-        /// Confirm calls target.method and hides the overlay, Back only hides it.
+        /// The "Are you sure?" overlay (ConfirmationPanel or its panel-specific twins) over a panel with a CanvasGroup,
+        /// which the overlay makes non-interactable while it shows: Confirm calls target.method and hides the
+        /// overlay, Back only hides it. The caller sets the overlay's panel field (currentlyActivePanel, panelCanvasGroup).
         /// </summary>
-        public static ConfirmationPanel ConfirmationOverlay(string name, GameObject canvas, GameObject activePanel, Object target, string method)
+        public static T ConfirmationOverlay<T>(string name, GameObject canvas, GameObject activePanel, Object target, string method) where T : Component
         {
-            ConfirmationPanel confirmationPanel = Ui.Make<ConfirmationPanel>(name, canvas);
-            confirmationPanel.currentlyActivePanel = activePanel;
+            T confirmationPanel = Ui.Make<T>(name, canvas);
+            if (activePanel.GetComponent<CanvasGroup>() == null) activePanel.AddComponent<CanvasGroup>();
             GameObject overlay = Container(name + "Overlay", confirmationPanel.gameObject);
             Ui.Text("Question", overlay, "Are you sure?");
             Button confirm = Ui.Button("Confirm", overlay, "Confirm", target, method);
