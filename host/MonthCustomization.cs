@@ -11,22 +11,10 @@ namespace Host
     /// </summary>
     public static partial class MonthScene
     {
-        /// <summary>The customisation panel, its container shown and hidden by its Animator, and the option lists (blank placeholder sprites; no sprite draws nothing).</summary>
+        /// <summary>The customisation panel, its container shown and hidden by its Animator, with the option lists and the player's portrait.</summary>
         static CustomizationPanel Customization(GameObject canvas, CharacterCustomizationManager manager, GameObject portraitParent)
         {
-            manager.customizationHairs = new List<CustomizationHair> { new CustomizationHair { hairName = "Side Part", hairSprite = Placeholder("HairSidePart") }, new CustomizationHair { hairName = "Bald" }, new CustomizationHair { hairName = "Slicked Back", hairSprite = Placeholder("HairSlickedBack") } };
-            manager.customizationFacialHair = new List<CustomizationFacialHair> { new CustomizationFacialHair { facialHairName = "Clean Shaven" }, new CustomizationFacialHair { facialHairName = "Moustache", facialHairSprite = Placeholder("FacialHairMoustache") } };
-            manager.customizationAccessories = new List<CustomizationAccessories> { new CustomizationAccessories { accessoriesName = "None" }, new CustomizationAccessories { accessoriesName = "Glasses", accessoriesSprite = Placeholder("AccessoriesGlasses") } };
-            manager.customizationBackgrounds = new List<CustomizationBackground> { new CustomizationBackground { backgroundName = "Office", backgroundSprite = Placeholder("BackgroundOffice") }, new CustomizationBackground { backgroundName = "Flag", backgroundSprite = Placeholder("BackgroundFlag") } };
-            manager.customizationAttires = new List<CustomizationAttire> { new CustomizationAttire { attireName = "Suit", attireSprite = Placeholder("AttireSuit") }, new CustomizationAttire { attireName = "Uniform", attireSprite = Placeholder("AttireUniform") } };
-
-            GameObject portrait = Ui.Make("PlayerPortrait", portraitParent);
-            manager.portraitBackground = Ui.Make<Image>("PortraitBackground", portrait);
-            manager.portraitAttire = Ui.Make<Image>("PortraitAttire", portrait);
-            manager.portraitHairStyle = Ui.Make<Image>("PortraitHairStyle", portrait);
-            manager.portraitFacialHair = Ui.Make<Image>("PortraitFacialHair", portrait);
-            manager.portraitAccessories = Ui.Make<Image>("PortraitAccessories", portrait);
-
+            PlayerPortrait(manager, portraitParent);
             CustomizationPanel panel = Ui.Make<CustomizationPanel>("CustomizationPanel", canvas);
             GameObject container = Ui.Make("CustomizationContainer", panel.gameObject, false);
             Ui.ShowHide(panel.gameObject, container);
@@ -51,6 +39,23 @@ namespace Host
             panel.attireOption.optionLabel = label;
             Ui.Button("Done", container, "Done", panel, "CloseCustomizationPanel");
             return panel;
+        }
+
+        /// <summary>The customisation's option lists (blank placeholder sprites; no sprite draws nothing) and the player's portrait that InitializePortrait composes from them.</summary>
+        public static void PlayerPortrait(CharacterCustomizationManager manager, GameObject portraitParent)
+        {
+            manager.customizationHairs = new List<CustomizationHair> { new CustomizationHair { hairName = "Side Part", hairSprite = Placeholder("HairSidePart") }, new CustomizationHair { hairName = "Bald" }, new CustomizationHair { hairName = "Slicked Back", hairSprite = Placeholder("HairSlickedBack") } };
+            manager.customizationFacialHair = new List<CustomizationFacialHair> { new CustomizationFacialHair { facialHairName = "Clean Shaven" }, new CustomizationFacialHair { facialHairName = "Moustache", facialHairSprite = Placeholder("FacialHairMoustache") } };
+            manager.customizationAccessories = new List<CustomizationAccessories> { new CustomizationAccessories { accessoriesName = "None" }, new CustomizationAccessories { accessoriesName = "Glasses", accessoriesSprite = Placeholder("AccessoriesGlasses") } };
+            manager.customizationBackgrounds = new List<CustomizationBackground> { new CustomizationBackground { backgroundName = "Office", backgroundSprite = Placeholder("BackgroundOffice") }, new CustomizationBackground { backgroundName = "Flag", backgroundSprite = Placeholder("BackgroundFlag") } };
+            manager.customizationAttires = new List<CustomizationAttire> { new CustomizationAttire { attireName = "Suit", attireSprite = Placeholder("AttireSuit") }, new CustomizationAttire { attireName = "Uniform", attireSprite = Placeholder("AttireUniform") } };
+
+            GameObject portrait = Ui.Make("PlayerPortrait", portraitParent);
+            manager.portraitBackground = Ui.Make<Image>("PortraitBackground", portrait);
+            manager.portraitAttire = Ui.Make<Image>("PortraitAttire", portrait);
+            manager.portraitHairStyle = Ui.Make<Image>("PortraitHairStyle", portrait);
+            manager.portraitFacialHair = Ui.Make<Image>("PortraitFacialHair", portrait);
+            manager.portraitAccessories = Ui.Make<Image>("PortraitAccessories", portrait);
         }
 
         /// <summary>An option of the customisation: its arrows, its label and its preview image, showing the first choice.</summary>

@@ -22,9 +22,8 @@ namespace Host
             achievementsManager.steamAchievementsManager = achievementsManager.gameObject.AddComponent<SteamAchievementsManager>();
 
             GameObject canvas = Ui.Make("Canvas");
-            GameObject backgroundImage = Ui.Make<Animator>("BackgroundImage", canvas).gameObject;
             List<Sprite> backgroundImages = new List<Sprite> { new Sprite { name = "Palace" }, new Sprite { name = "Revolution" } };
-            backgroundImage.AddComponent<Image>().sprite = backgroundImages[0];
+            GameObject backgroundImage = Background(canvas, backgroundImages);
 
             // The timeline of the years along the top: its second slot is empty.
             PrologueTimeline timeline = Ui.Make<PrologueTimeline>("PrologueTimeline", canvas);
@@ -39,22 +38,42 @@ namespace Host
             prologueManager.achievementsManager = achievementsManager;
 
             // The Dialogue Manager with the stock dialogue UI and the prologue's listener to the conversation's messages.
-            GameObject dialogueManager = Ui.Make("Dialogue Manager");
-            dialogueManager.AddComponent<DialogueSystemController>();
-            dialogueManager.AddComponent<Animator>();
-            PrologueDialogueUI prologueDialogueUI = dialogueManager.AddComponent<PrologueDialogueUI>();
+            PrologueDialogueUI prologueDialogueUI = StockDialogueUI<PrologueDialogueUI>(dialogueUI, "Continue", out GameObject responsePanel);
+            prologueDialogueUI.responsePanel = responsePanel;
             prologueDialogueUI.prologueManager = prologueManager;
             prologueDialogueUI.dialogueUI = dialogueUI;
             prologueDialogueUI.fade = fade;
             prologueDialogueUI.backgroundImage = backgroundImage;
             prologueDialogueUI.backgroundImages = backgroundImages;
             prologueDialogueUI.dateHeader = Ui.Text("DateHeader", canvas);
+        }
+
+        /// <summary>The background image of a narrated scene, showing the first of its images; its Animator fades it when a dialogue entry changes it.</summary>
+        public static GameObject Background(GameObject canvas, List<Sprite> backgroundImages)
+        {
+            GameObject backgroundImage = Ui.Make<Animator>("BackgroundImage", canvas).gameObject;
+            backgroundImage.AddComponent<Image>().sprite = backgroundImages[0];
+            return backgroundImage;
+        }
+
+        /// <summary>
+        /// The Dialogue Manager with the scene's listener T to the conversation's messages (beside it, with its Animator)
+        /// and the stock dialogue UI in dialoguePanel, whose continue button calls the listener's continueMethod and
+        /// whose response buttons its OnResponseClick.
+        /// </summary>
+        public static T StockDialogueUI<T>(GameObject dialoguePanel, string continueMethod, out GameObject responsePanel) where T : MonoBehaviour
+        {
+            GameObject dialogueManager = Ui.Make("Dialogue Manager");
+            dialogueManager.AddComponent<DialogueSystemController>();
+            dialogueManager.AddComponent<Animator>();
+            T listener = dialogueManager.AddComponent<T>();
             StandardDialogueUI standardDialogueUI = dialogueManager.AddComponent<StandardDialogueUI>();
-            standardDialogueUI.dialoguePanel = dialogueUI;
-            standardDialogueUI.subtitleText = Ui.Text("SubtitleText", dialogueUI);
-            standardDialogueUI.continueButton = Ui.Button("ContinueButton", dialogueUI, "Continue", prologueDialogueUI, "Continue").gameObject;
-            standardDialogueUI.responsePanel = prologueDialogueUI.responsePanel = Ui.Make<CanvasGroup>("ResponsePanel", dialogueUI, false).gameObject;
-            standardDialogueUI.responseButtonTemplate = Ui.Button("ResponseButton", standardDialogueUI.responsePanel, "", prologueDialogueUI, "OnResponseClick", false);
+            standardDialogueUI.dialoguePanel = dialoguePanel;
+            standardDialogueUI.subtitleText = Ui.Text("SubtitleText", dialoguePanel);
+            standardDialogueUI.continueButton = Ui.Button("ContinueButton", dialoguePanel, "Continue", listener, continueMethod).gameObject;
+            standardDialogueUI.responsePanel = responsePanel = Ui.Make<CanvasGroup>("ResponsePanel", dialoguePanel, false).gameObject;
+            standardDialogueUI.responseButtonTemplate = Ui.Button("ResponseButton", responsePanel, "", listener, "OnResponseClick", false);
+            return listener;
         }
     }
 }

@@ -23,7 +23,7 @@ namespace Host
                 int turnNo = month;
                 SceneManager.Register("Month" + month, () => MonthScene.Build(turnNo));
             }
-            SceneManager.Register("Epilogue", () => { });
+            SceneManager.Register("Epilogue", EpilogueScene.Build);
         }
 
         /// <summary>The objects that live through every scene, as their own Awake keeps them.</summary>

@@ -48,6 +48,7 @@ namespace Host
             if (gameObject.GetComponent<TMP_Text>() is TMP_Text text && text.text != "") parts.Add("\"" + text.text + "\"");
             if (gameObject.GetComponent<Text>() is Text legacyText && legacyText.text != "") parts.Add("\"" + legacyText.text + "\"");
             if (gameObject.GetComponent<Image>() is Image image && image.sprite != null && image.enabled) parts.Add("<" + image.sprite.name + ">");
+            if (gameObject.GetComponent<PoliticalCompass>() is PoliticalCompass compass) parts.Add("(marker at " + compass.playerMarker.localPosition + ")");
             if (gameObject.GetComponent<Animator>() is Animator animator && animator.Describe() != "") parts.Add("{" + animator.Describe() + "}");
             return parts.Count == 0 ? "" : " " + string.Join(" ", parts);
         }
