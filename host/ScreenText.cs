@@ -63,6 +63,7 @@ namespace Host
                 Vector3 position = gameObject.transform.position;
                 parts.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "(x {0:0.#} y {1:0.#} z {2:0.#})", position.x, position.y, position.z));
             }
+            if (gameObject.GetComponent<PoliticalCompass>() is PoliticalCompass compass) parts.Add("(marker at " + compass.playerMarker.localPosition + ")");
             if (gameObject.GetComponent<Animator>() is Animator animator && animator.Describe() != "") parts.Add("{" + animator.Describe() + "}");
             return parts.Count == 0 ? "" : " " + string.Join(" ", parts);
         }
