@@ -124,35 +124,16 @@ namespace Host
             CodexMain codexMain = codexPanel.codexMain.GetComponent<CodexMain>();
             JournalPanel journalPanel = rightPanel.journalPanel.GetComponent<JournalPanel>();
             NewsPanel newsPanel = BuildNewsPanel(canvas, newsButton, variableManager);
-            OverviewPanel overviewPanel = Ui.Make<OverviewPanel>("OverviewPanel", canvas);
-            overviewPanel.variableManager = variableManager;
-            overviewPanel.notificationPanel = notificationPanel;
-            overviewPanel.tokenManager = tokenManager;
-            overviewPanel.cameraController = cameraController;
-            overviewPanel.lawPanel = Ui.Make<OverviewCategoryPanel>("LawPanel", overviewPanel.gameObject, false);
-            overviewPanel.economyPanel = Ui.Make<OverviewCategoryPanel>("EconomyPanel", overviewPanel.gameObject, false);
-            overviewPanel.militaryPanel = Ui.Make<OverviewCategoryPanel>("MilitaryPanel", overviewPanel.gameObject, false);
-            overviewPanel.welfarePanel = Ui.Make<OverviewCategoryPanel>("WelfarePanel", overviewPanel.gameObject, false);
-            overviewPanel.orderPanel = Ui.Make<OverviewCategoryPanel>("OrderPanel", overviewPanel.gameObject, false);
-            overviewPanel.diplomacyPanel = Ui.Make<OverviewCategoryPanel>("DiplomacyPanel", overviewPanel.gameObject, false);
+            OverviewPanel overviewPanel = Overview(canvas, variableManager, notificationPanel, tokenManager, cameraController);
             PoliticalConnectionsPanel politicalConnectionsPanel = Ui.Make<PoliticalConnectionsPanel>("PoliticalConnectionsPanel", canvas);
             politicalConnectionsPanel.gameObject.AddComponent<Animator>();
             politicalConnectionsPanel.variableManager = variableManager;
             politicalConnectionsPanel.tokenManager = tokenManager;
-            ReportPanel reportPanel = Ui.Make<ReportPanel>("ReportPanel", canvas);
-            reportPanel.variableManager = variableManager;
-            reportPanel.turnManager = turnManager;
-            reportPanel.tokenManager = tokenManager;
-            CountryReportPanel countryReportPanel = Ui.Make<CountryReportPanel>("CountryReportPanel", canvas);
-            countryReportPanel.variableManager = variableManager;
-            countryReportPanel.turnManager = turnManager;
-            countryReportPanel.tokenManager = tokenManager;
+            ReportPanel reportPanel = Reports(canvas, out CountryReportPanel countryReportPanel, variableManager, turnManager, tokenManager, cameraController);
             CityHubPanel cityHubPanel = Ui.Make<CityHubPanel>("CityHubPanel", canvas);
             CountryHubPanel countryHubPanel = Ui.Make<CountryHubPanel>("CountryHubPanel", canvas);
-            CityInformationPanel cityInformationPanel = Ui.Make<CityInformationPanel>("CityInformationPanel", canvas);
-            cityInformationPanel.cityInformationContainer = Ui.Make("CityInformationContainer", cityInformationPanel.gameObject, false);
-            CountryInformationPanel countryInformationPanel = Ui.Make<CountryInformationPanel>("CountryInformationPanel", canvas);
-            countryInformationPanel.countryInformationContainer = Ui.Make("CountryInformationContainer", countryInformationPanel.gameObject, false);
+            CityInformationPanel cityInformationPanel = CityInformation(canvas, tokenManager, soundEffectManager, variableManager, cameraController);
+            CountryInformationPanel countryInformationPanel = CountryInformation(canvas, tokenManager, soundEffectManager, variableManager, cameraController);
             BudgetPanel budgetPanel = Ui.Make<BudgetPanel>("BudgetPanel", canvas, false);
             BillPanel billPanel = Ui.Make<BillPanel>("BillPanel", canvas);
             DecisionPanel decisionPanel = Ui.Make<DecisionPanel>("DecisionPanel", canvas);
@@ -278,7 +259,7 @@ namespace Host
             inputManager.countryInformationPanel = countryInformationPanel.gameObject;
             inputManager.countryInformationContainer = countryInformationPanel.countryInformationContainer;
             inputManager.promisesPanelContainer = promisesPanel.promisesPanelContainer;
-            inputManager.overviewPanelContainer = Ui.Make("OverviewPanelContainer", overviewPanel.gameObject, false);
+            inputManager.overviewPanelContainer = overviewPanel.transform.Find("OverviewPanelContainer").gameObject;
             inputManager.inGameMenuContainer = inGameMenu.transform.Find("InGameMenuContainer").gameObject;
             inputManager.inGameMenu = inGameMenu;
             inputManager.budgetPanelContainer = budgetPanel.gameObject;
@@ -354,6 +335,7 @@ namespace Host
             variableUpdateManager.politicalConnectionsPanel = politicalConnectionsPanel;
             MenuAndEffects(canvas, inGameMenu, debugConsolePanel, inputManager, sceneLoader, turnManager, variableUpdateManager);
             Map(turnNo, inputManager, canvas);
+            InformationButtons(inputManager, overviewPanel);
         }
 
         /// <summary>A conversant's portrait: the image and the panel with the name and title that shows on hover.</summary>

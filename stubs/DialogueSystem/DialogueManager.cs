@@ -264,7 +264,8 @@ namespace PixelCrushers.DialogueSystem
                 int open = command.IndexOf('(');
                 string name = (open < 0 ? command : command.Substring(0, open)).Trim();
                 string[] parameters = open < 0 ? new string[0]
-                    : command.Substring(open + 1, Math.Max(0, command.LastIndexOf(')') - open - 1)).Split(',').Select(p => p.Trim()).Where(p => p != "").ToArray();
+                    : System.Text.RegularExpressions.Regex.Matches(command.Substring(open + 1, Math.Max(0, command.LastIndexOf(')') - open - 1)), "\"[^\"]*\"|[^,\"]+")
+                        .Select(p => p.Value.Trim().Trim('"')).Where(p => p != "").ToArray(); // a parameter in double quotes may hold commas
                 switch (name)
                 {
                     case "None":
