@@ -582,6 +582,11 @@ public class OverviewPanel : MonoBehaviour
                 //Set the bool so that it is true.
                 isOverviewPanelOn = true;
             }
+            else
+            {
+                //The overview button and its hotkey O close it again.
+                CloseOverviewPanel();
+            }
         }
         catch(System.Exception e)
         {

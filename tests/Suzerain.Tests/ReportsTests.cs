@@ -106,6 +106,8 @@ public class ReportsTests
             Assert.Contains("OverviewItemDescription \"The streets close at ten.\"", screen);
             Assert.Equal((Color)Play.Find("OverviewPanel").GetComponent<OverviewPanel>().mediumSeveritySituationColor, TextColor("Protests"));
             Assert.DoesNotContain("OverviewPanelContainer", play.Run("click CloseOverview", "wait 1", "show"));
+            play.Run("key O", "wait 1");
+            Assert.DoesNotContain("OverviewPanelContainer", play.Run("key O", "wait 1", "show"));
 
             play.Run(TheTradeOffer);
             Assert.Contains("OverviewButton [button]\n      Text \"Overview\"\n      NotificationPulse {Pulsate}", play.Run("show"));
