@@ -354,6 +354,7 @@ namespace Host
             variableUpdateManager.politicalConnectionsPanel = politicalConnectionsPanel;
             MenuAndEffects(canvas, inGameMenu, debugConsolePanel, inputManager, sceneLoader, turnManager, variableUpdateManager);
             Map(turnNo, inputManager, canvas);
+            Connections(canvas, inputManager, sceneLoader, politicalConnectionsPanel);
         }
 
         /// <summary>A conversant's portrait: the image and the panel with the name and title that shows on hover.</summary>

@@ -69,7 +69,7 @@ public class ConstructionPanel : MonoBehaviour
     {
         try
         {
-            Construction construction = constructions.Where(c => c.cityName == cityName).FirstOrDefault();
+            Construction construction = constructions.Where(c => c.cityName == cityName || c.constructionName == cityName).FirstOrDefault();
 
             if (construction == null)
             {
@@ -78,7 +78,7 @@ public class ConstructionPanel : MonoBehaviour
 
             construction.constructionProgress = constructionProgress;
 
-            GameObject uiConstructionSlider = GameObject.Find(cityName + "Construction");
+            GameObject uiConstructionSlider = GameObject.Find(construction.cityName + "Construction");
 
             if (uiConstructionSlider == null || uiConstructionSlider.GetComponentInChildren<Slider>() == null)
             {
@@ -90,6 +90,7 @@ public class ConstructionPanel : MonoBehaviour
             if (uiConstructionSlider.GetComponentInChildren<Slider>().value == 1)
             {
                 constructions.Remove(construction);
+                instantiatedConstructions.Remove(uiConstructionSlider);
                 DestroyImmediate(uiConstructionSlider);
             }
 
