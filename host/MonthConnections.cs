@@ -85,7 +85,7 @@ namespace Host
             toggle.isOn = panel.activeSelf;
             Ui.Text("ClickedLabel", toggle.gameObject, category).gameObject.SetActive(panel.activeSelf);
             Ui.Text("Label", toggle.gameObject, category).gameObject.SetActive(!panel.activeSelf);
-            notificationIcon = Ui.Make("NotificationIcon", toggle.gameObject, false);
+            notificationIcon = Picture("NotificationIcon", toggle.gameObject, false);
             toggle.onValueChanged.AddPersistentListener(politicalConnectionsPanel, "OnTabChange", panel);
             return toggle.gameObject;
         }
