@@ -4,15 +4,6 @@ using Xunit;
 
 public class ConnectionsTests
 {
-    /// <summary>Month 2 continued and its opening conversation played to its end.</summary>
-    static Play AfterTheOpening()
-    {
-        Play play = new Play();
-        play.ContinueAt(2);
-        play.Run("key Space", "click DialogueBox", "key Space", "key Space", "click Response1", "key Space", "wait 3");
-        return play;
-    }
-
     static float Progress(string construction) { return Play.Find(construction).GetComponentInChildren<Slider>().value; }
 
     /// <summary>What the screen shows over the next seconds (the notifications come one after the other).</summary>
@@ -26,7 +17,7 @@ public class ConnectionsTests
     [Fact]
     public void AConstructionShowsOverItsCityMovesOnFromDialogueCompletesAndTheStartedOneMovesOnAfterAReload()
     {
-        using (Play play = AfterTheOpening())
+        using (Play play = MapTests.AfterTheOpening())
         {
             play.Run("wait 2");
             Assert.Equal(0.25f, Progress("LachavenConstruction"));
@@ -41,6 +32,7 @@ public class ConnectionsTests
             play.Run("key Space", "wait 0.5");
             Assert.Equal(0.25f, Progress("HolsordConstruction"));
             Assert.Equal(new Vector3(-20, 5, 10), Play.Find("HolsordConstruction").transform.position);
+            Assert.Equal(new[] { Play.Find("HolsordConstruction") }, Play.Find("ConstructionPanel").GetComponent<ConstructionPanel>().instantiatedConstructions);
             string screens = Screens(play, 10);
             Assert.Contains("NotificationTitle \"Construction Completed\"\n      NotificationText \"Lachaven Metro\"", screens);
             Assert.Contains("NotificationTitle \"Construction Progress Updated\"\n      NotificationText \"Holsord Port\"", screens);
@@ -55,7 +47,7 @@ public class ConnectionsTests
     [Fact]
     public void PoliticalConnectionsOpenSwitchTabsOpenPortraitEntriesAndKeepTheUpdatesOfTheirConditions()
     {
-        using (Play play = AfterTheOpening())
+        using (Play play = MapTests.AfterTheOpening())
         {
             play.Run("key P");
             Assert.NotNull(Play.Find("PoliticalConnectionsPanelContainer"));

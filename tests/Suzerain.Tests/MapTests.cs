@@ -7,7 +7,7 @@ using Xunit;
 public class MapTests
 {
     /// <summary>Month 2 continued and its opening conversation played to its end.</summary>
-    static Play AfterTheOpening()
+    internal static Play AfterTheOpening()
     {
         Play play = new Play();
         play.ContinueAt(2);
