@@ -334,6 +334,7 @@ namespace Host
             Map(turnNo, inputManager, canvas);
             ConnectDecisions(inputManager, variableManager, turnManager, grainEffect);
             InformationButtons(inputManager, overviewPanel);
+            Connections(canvas, inputManager, sceneLoader, politicalConnectionsPanel);
         }
 
         /// <summary>A conversant's portrait: the image and the panel with the name and title that shows on hover.</summary>
