@@ -73,27 +73,32 @@ namespace Host
             panel.promisesPanelContainer = Ui.Make("PromisesContainer", panel.gameObject, false);
             Ui.ShowHide(panel.gameObject, panel.promisesPanelContainer);
             panel.promisesPanelContainerAnimator = panel.promisesPanelContainer.AddComponent<Animator>();
-            panel.economyToggleGroup = PromiseSection(panel, "Economy", "Diplomacy", "Privatise", "Welfare");
-            panel.diplomacyToggleGroup = PromiseSection(panel, "Diplomacy", "Immigration", "Bluco", "Neutral");
-            panel.immigrationToggleGroup = PromiseSection(panel, "Immigration", "Summary", "Open", "Closed");
+            panel.economyToggleGroup = Section(panel, panel.promisesPanelContainer, panel.sectionOptionsPanels, "PromiseVar.", "Economy", "Diplomacy", "Privatise", "Welfare");
+            panel.diplomacyToggleGroup = Section(panel, panel.promisesPanelContainer, panel.sectionOptionsPanels, "PromiseVar.", "Diplomacy", "Immigration", "Bluco", "Neutral");
+            panel.immigrationToggleGroup = Section(panel, panel.promisesPanelContainer, panel.sectionOptionsPanels, "PromiseVar.", "Immigration", "Summary", "Open", "Closed");
             panel.nextButton = Ui.Button("Next", panel.promisesPanelContainer, "Next", panel, "ClosePromisesPanel");
             return panel;
         }
 
-        /// <summary>A section of promises: a toggle a choice, setting the Lua variable PromiseVar.Section_Choice when the section is confirmed.</summary>
-        static ToggleGroup PromiseSection(PromisesPanel panel, string section, string nextSection, params string[] choices)
+        /// <summary>
+        /// A section page of a panel (promises, constitutional changes, emergency act, budget): a toggle a choice, setting
+        /// the Lua variable {variablePrefix}Section_Choice when the section is saved; with a next section, its Confirm button
+        /// saves the section (the panel's SaveSectionOptions) and goes on (GoToSection).
+        /// </summary>
+        static ToggleGroup Section(MonoBehaviour panel, GameObject container, List<GameObject> sectionOptionsPanels, string variablePrefix, string section, string nextSection, params string[] choices)
         {
-            GameObject sectionPanel = Ui.Make(section + "Section", panel.promisesPanelContainer);
-            panel.sectionOptionsPanels.Add(sectionPanel);
+            GameObject sectionPanel = Ui.Make(section + "Section", container);
+            sectionOptionsPanels.Add(sectionPanel);
             ToggleGroup group = sectionPanel.AddComponent<ToggleGroup>();
             SectionOptionToggleGroup sectionGroup = sectionPanel.AddComponent<SectionOptionToggleGroup>();
             foreach (string choice in choices)
             {
                 Toggle toggle = Ui.Toggle(section + choice, sectionPanel, sectionGroup, "OnToggleValueChanged");
                 toggle.group = group;
-                toggle.gameObject.AddComponent<SectionOptionToggle>().variableName = "PromiseVar." + section + "_" + choice;
+                toggle.gameObject.AddComponent<SectionOptionToggle>().variableName = variablePrefix + section + "_" + choice;
                 sectionGroup.toggles.Add(toggle);
             }
+            if (nextSection == null) return group;
             sectionGroup.buttonToEnable = Ui.Button(section + "Confirm", sectionPanel, "Confirm", null, null);
             sectionGroup.buttonToEnable.interactable = false;
             sectionGroup.buttonToEnable.onClick.AddPersistentListener(panel, "SaveSectionOptions", sectionGroup);

@@ -39,15 +39,15 @@ namespace Host
                 Wire(hub, inputManager, inputManager.cameraController, inputManager.soundEffectManager, inputManager.billPanel, inputManager.decisionPanel,
                     inputManager.continueBillPanel, inputManager.continueDecisionPanel, inputManager.continueDialoguePanel.conversationLogUI.dialoguePanel,
                     inputManager.presidentialPowersPanel, inputManager.privatisationNationalisationPanel, continuePanel,
-                    canvas.GetComponentInChildren<BudgetPanel>(true), inputManager.autocratEmergencyActPanel.GetComponent<EmergencyActPanel>(),
+                    canvas.GetComponentInChildren<BudgetPanel>(true), inputManager.autocratEmergencyActPanel.transform.parent.GetComponent<EmergencyActPanel>(),
                     inputManager.cityInformationPanel.GetComponent<CityInformationPanel>(), inputManager.countryInformationPanel.GetComponent<CountryInformationPanel>());
                 foreach (FieldInfo field in hub.GetType().GetFields())
                 {
                     if (field.FieldType == typeof(Sprite)) field.SetValue(hub, new Sprite { name = field.Name });
                 }
             }
-            cityHubPanel.reformistConstitutionalChangesPanel = inputManager.reformistConstitutionalChangesPanel.GetComponent<ConstitutionalChangesPanel>();
-            cityHubPanel.dictatorConstitutionalChangesPanel = inputManager.dictatorConstitutionalChangesPanel.GetComponent<ConstitutionalChangesPanel>();
+            cityHubPanel.reformistConstitutionalChangesPanel = inputManager.reformistConstitutionalChangesPanel.transform.parent.GetComponent<ConstitutionalChangesPanel>();
+            cityHubPanel.dictatorConstitutionalChangesPanel = inputManager.dictatorConstitutionalChangesPanel.transform.parent.GetComponent<ConstitutionalChangesPanel>();
             countryHubPanel.reformistConstitutionalChangesPanel = cityHubPanel.reformistConstitutionalChangesPanel;
             countryHubPanel.dictatorConstitutionalChangesPanel = cityHubPanel.dictatorConstitutionalChangesPanel;
 

@@ -69,8 +69,8 @@ namespace Host
             inGameMenu.newsPanel = canvas.GetComponentInChildren<NewsPanel>(true);
             inGameMenu.overviewPanel = canvas.GetComponentInChildren<OverviewPanel>(true);
             inGameMenu.politicalConnectionsPanel = canvas.GetComponentInChildren<PoliticalConnectionsPanel>(true);
-            inGameMenu.reformistConstitutionalChangesPanel = inputManager.reformistConstitutionalChangesPanel.GetComponent<ConstitutionalChangesPanel>();
-            inGameMenu.dictatorConstitutionalChangesPanel = inputManager.dictatorConstitutionalChangesPanel.GetComponent<ConstitutionalChangesPanel>();
+            inGameMenu.reformistConstitutionalChangesPanel = inputManager.reformistConstitutionalChangesPanel.transform.parent.GetComponent<ConstitutionalChangesPanel>();
+            inGameMenu.dictatorConstitutionalChangesPanel = inputManager.dictatorConstitutionalChangesPanel.transform.parent.GetComponent<ConstitutionalChangesPanel>();
             inGameMenu.emergencyActPanel = canvas.GetComponentInChildren<EmergencyActPanel>(true);
             inGameMenu.presidentialPowersPanel = canvas.GetComponentInChildren<PresidentialPowersPanel>(true);
             inGameMenu.budgetPanel = canvas.GetComponentInChildren<BudgetPanel>(true);

@@ -153,13 +153,9 @@ namespace Host
             cityInformationPanel.cityInformationContainer = Ui.Make("CityInformationContainer", cityInformationPanel.gameObject, false);
             CountryInformationPanel countryInformationPanel = Ui.Make<CountryInformationPanel>("CountryInformationPanel", canvas);
             countryInformationPanel.countryInformationContainer = Ui.Make("CountryInformationContainer", countryInformationPanel.gameObject, false);
-            BudgetPanel budgetPanel = Ui.Make<BudgetPanel>("BudgetPanel", canvas, false);
             Decisions(canvas, out BillPanel billPanel, out DecisionPanel decisionPanel, out ContinueBillPanel continueBillPanel, out ContinueDecisionPanel continueDecisionPanel);
-            PresidentialPowersPanel presidentialPowersPanel = Ui.Make<PresidentialPowersPanel>("PresidentialPowersPanel", canvas);
-            PrivatisationNationalisationPanel privatisationNationalisationPanel = Ui.Make<PrivatisationNationalisationPanel>("PrivatisationNationalisationPanel", canvas);
-            ConstitutionalChangesPanel reformistPanel = Ui.Make<ConstitutionalChangesPanel>("ReformistConstitutionalChangesPanel", canvas, false);
-            ConstitutionalChangesPanel dictatorPanel = Ui.Make<ConstitutionalChangesPanel>("DictatorConstitutionalChangesPanel", canvas, false);
-            EmergencyActPanel emergencyActPanel = Ui.Make<EmergencyActPanel>("EmergencyActPanel", canvas, false);
+            Policies(canvas, out BudgetPanel budgetPanel, out PresidentialPowersPanel presidentialPowersPanel, out PrivatisationNationalisationPanel privatisationNationalisationPanel,
+                out ConstitutionalChangesPanel reformistPanel, out ConstitutionalChangesPanel dictatorPanel, out EmergencyActPanel emergencyActPanel);
             CustomizationPanel customizationPanel = Customization(canvas, characterCustomizationManager, stats);
             PromisesPanel promisesPanel = Promises(canvas);
             customizationPanel.promisesPanel = promisesPanel;
@@ -278,11 +274,11 @@ namespace Host
             inputManager.overviewPanelContainer = Ui.Make("OverviewPanelContainer", overviewPanel.gameObject, false);
             inputManager.inGameMenuContainer = inGameMenu.transform.Find("InGameMenuContainer").gameObject;
             inputManager.inGameMenu = inGameMenu;
-            inputManager.budgetPanelContainer = budgetPanel.gameObject;
+            inputManager.budgetPanelContainer = budgetPanel.transform.GetChild(0).gameObject;
             inputManager.politicalConnectionsPanelContainer = Ui.Make("PoliticalConnectionsPanelContainer", politicalConnectionsPanel.gameObject, false);
-            inputManager.reformistConstitutionalChangesPanel = reformistPanel.gameObject;
-            inputManager.dictatorConstitutionalChangesPanel = dictatorPanel.gameObject;
-            inputManager.autocratEmergencyActPanel = emergencyActPanel.gameObject;
+            inputManager.reformistConstitutionalChangesPanel = reformistPanel.constitutionalChangesContainer;
+            inputManager.dictatorConstitutionalChangesPanel = dictatorPanel.constitutionalChangesContainer;
+            inputManager.autocratEmergencyActPanel = emergencyActPanel.emergencyActPanelContainer;
             inputManager.presidentialPowersPanel = presidentialPowersPanel;
             inputManager.privatisationNationalisationPanel = privatisationNationalisationPanel;
             inputManager.notepadPanel = notepadPanel;
@@ -352,6 +348,7 @@ namespace Host
             MenuAndEffects(canvas, inGameMenu, debugConsolePanel, inputManager, sceneLoader, turnManager, variableUpdateManager);
             Map(turnNo, inputManager, canvas);
             ConnectDecisions(inputManager, variableManager, turnManager, grainEffect);
+            ConnectPolicies(canvas, onTurnStart, dialoguePanel, tooltipManager, conversationLogUI);
         }
 
         /// <summary>A conversant's portrait: the image and the panel with the name and title that shows on hover.</summary>

@@ -264,7 +264,8 @@ namespace PixelCrushers.DialogueSystem
                 int open = command.IndexOf('(');
                 string name = (open < 0 ? command : command.Substring(0, open)).Trim();
                 string[] parameters = open < 0 ? new string[0]
-                    : command.Substring(open + 1, Math.Max(0, command.LastIndexOf(')') - open - 1)).Split(',').Select(p => p.Trim()).Where(p => p != "").ToArray();
+                    : command.Substring(open + 1, Math.Max(0, command.LastIndexOf(')') - open - 1)).Split(',').Select(p => p.Trim()).ToArray();
+                if (parameters.All(p => p == "")) parameters = new string[0];
                 switch (name)
                 {
                     case "None":

@@ -61,6 +61,7 @@ public class BudgetPanel : MonoBehaviour
                 PersistenceManager.instance.Save(PersistenceManager.instance.suzerainUserSettingsBasePath, PersistenceManager.instance.suzerainUserSettings);
 
                 animator.SetTrigger("Show");
+                currentBudget = DialogueLua.GetVariable("SuzVar.GovernmentBudget").AsInt;
                 currentBudgetText.text = currentBudget.ToString();
 
                 isBudgetPanelOn = true;

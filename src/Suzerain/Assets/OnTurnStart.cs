@@ -348,6 +348,21 @@ public class OnTurnStart : MonoBehaviour
         ActivateUI();
     }
 
+    /// <summary>
+    /// A panel's follow-up conversation has ended: clear the panel's state so that a later load no longer restarts it.
+    /// </summary>
+    public void ClearPanelState(string conversationName)
+    {
+        SuzerainUserSettings settings = PersistenceManager.instance.suzerainUserSettings[0];
+        if (conversationName == budgetPanel.conversationToStart) settings.budgetState = "";
+        if (conversationName == reformistConsitutionalChangesPanel.conversationToStart) settings.reformistConstitutionState = "";
+        if (conversationName == dictatorConsitutionalChangesPanel.conversationToStart) settings.dictatorConstitutionState = "";
+        if (conversationName == autocratEmergencyActPanel.conversationToStart) settings.autocratConstitutionState = "";
+        if (conversationName == presidentialPowersPanel.conversationToStart) settings.presidentialPowersState = "";
+        if (conversationName == privatisationNationalisationPanel.conversationToStart) settings.privatisationNationalisationState = "";
+        PersistenceManager.instance.Save(PersistenceManager.instance.suzerainUserSettingsBasePath, PersistenceManager.instance.suzerainUserSettings);
+    }
+
     public void ActivateUI()
     {
         try

@@ -26,6 +26,7 @@ public class ConversationLogUI : MonoBehaviour, IDialogueUI
     public DialoguePanel dialoguePanel;
     public ConversantsPanel conversantsPanel;
     public ContinueDialoguePanel continueDialoguePanel;
+    public OnTurnStart onTurnStart;
 
     private List<string> conversationLines = new List<string>();
 
@@ -119,6 +120,7 @@ public class ConversationLogUI : MonoBehaviour, IDialogueUI
             continueDialoguePanel.HideContinueDialoguePanel();
             continueDialoguePanel.DeactivateContinueDialoguePanelConversant();
             conversantsPanel.RemoveAllConversants();
+            onTurnStart.ClearPanelState(DialogueManager.LastConversationStarted);
         }
         catch (Exception e)
         {
