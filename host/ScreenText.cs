@@ -37,7 +37,7 @@ namespace Host
         {
             List<string> parts = new List<string>();
             if (gameObject.GetComponent<Button>() is Button button) parts.Add(button.interactable ? "[button]" : "[button, disabled]");
-            if (gameObject.GetComponent<Toggle>() is Toggle toggle) parts.Add(toggle.isOn ? "[x]" : "[ ]");
+            if (gameObject.GetComponent<Toggle>() is Toggle toggle) parts.Add((toggle.isOn ? "[x" : "[ ") + (toggle.interactable ? "]" : ", disabled]"));
             if (gameObject.GetComponent<Slider>() is Slider slider) parts.Add("[slider " + slider.value.ToString(System.Globalization.CultureInfo.InvariantCulture) + "]");
             if (gameObject.GetComponent<TMP_Dropdown>() is TMP_Dropdown dropdown)
             {
