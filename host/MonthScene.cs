@@ -134,13 +134,9 @@ namespace Host
             CountryHubPanel countryHubPanel = Ui.Make<CountryHubPanel>("CountryHubPanel", canvas);
             CityInformationPanel cityInformationPanel = CityInformation(canvas, tokenManager, soundEffectManager, variableManager, cameraController);
             CountryInformationPanel countryInformationPanel = CountryInformation(canvas, tokenManager, soundEffectManager, variableManager, cameraController);
-            BudgetPanel budgetPanel = Ui.Make<BudgetPanel>("BudgetPanel", canvas, false);
             Decisions(canvas, out BillPanel billPanel, out DecisionPanel decisionPanel, out ContinueBillPanel continueBillPanel, out ContinueDecisionPanel continueDecisionPanel);
-            PresidentialPowersPanel presidentialPowersPanel = Ui.Make<PresidentialPowersPanel>("PresidentialPowersPanel", canvas);
-            PrivatisationNationalisationPanel privatisationNationalisationPanel = Ui.Make<PrivatisationNationalisationPanel>("PrivatisationNationalisationPanel", canvas);
-            ConstitutionalChangesPanel reformistPanel = Ui.Make<ConstitutionalChangesPanel>("ReformistConstitutionalChangesPanel", canvas, false);
-            ConstitutionalChangesPanel dictatorPanel = Ui.Make<ConstitutionalChangesPanel>("DictatorConstitutionalChangesPanel", canvas, false);
-            EmergencyActPanel emergencyActPanel = Ui.Make<EmergencyActPanel>("EmergencyActPanel", canvas, false);
+            Policies(canvas, out BudgetPanel budgetPanel, out PresidentialPowersPanel presidentialPowersPanel, out PrivatisationNationalisationPanel privatisationNationalisationPanel,
+                out ConstitutionalChangesPanel reformistPanel, out ConstitutionalChangesPanel dictatorPanel, out EmergencyActPanel emergencyActPanel);
             CustomizationPanel customizationPanel = Customization(canvas, characterCustomizationManager, stats);
             PromisesPanel promisesPanel = Promises(canvas);
             customizationPanel.promisesPanel = promisesPanel;
@@ -259,11 +255,11 @@ namespace Host
             inputManager.overviewPanelContainer = overviewPanel.transform.Find("OverviewPanelContainer").gameObject;
             inputManager.inGameMenuContainer = inGameMenu.transform.Find("InGameMenuContainer").gameObject;
             inputManager.inGameMenu = inGameMenu;
-            inputManager.budgetPanelContainer = budgetPanel.gameObject;
+            inputManager.budgetPanelContainer = budgetPanel.transform.GetChild(0).gameObject;
             inputManager.politicalConnectionsPanelContainer = Ui.Make("PoliticalConnectionsPanelContainer", politicalConnectionsPanel.gameObject, false);
-            inputManager.reformistConstitutionalChangesPanel = reformistPanel.gameObject;
-            inputManager.dictatorConstitutionalChangesPanel = dictatorPanel.gameObject;
-            inputManager.autocratEmergencyActPanel = emergencyActPanel.gameObject;
+            inputManager.reformistConstitutionalChangesPanel = reformistPanel.constitutionalChangesContainer;
+            inputManager.dictatorConstitutionalChangesPanel = dictatorPanel.constitutionalChangesContainer;
+            inputManager.autocratEmergencyActPanel = emergencyActPanel.emergencyActPanelContainer;
             inputManager.presidentialPowersPanel = presidentialPowersPanel;
             inputManager.privatisationNationalisationPanel = privatisationNationalisationPanel;
             inputManager.notepadPanel = notepadPanel;
@@ -335,6 +331,7 @@ namespace Host
             ConnectDecisions(inputManager, variableManager, turnManager, grainEffect);
             InformationButtons(inputManager, overviewPanel);
             Connections(canvas, inputManager, sceneLoader, politicalConnectionsPanel);
+            ConnectPolicies(canvas, onTurnStart, dialoguePanel, tooltipManager, conversationLogUI);
         }
 
         /// <summary>A conversant's portrait: the image and the panel with the name and title that shows on hover.</summary>

@@ -264,8 +264,9 @@ namespace PixelCrushers.DialogueSystem
                 int open = command.IndexOf('(');
                 string name = (open < 0 ? command : command.Substring(0, open)).Trim();
                 string[] parameters = open < 0 ? new string[0]
-                    : System.Text.RegularExpressions.Regex.Matches(command.Substring(open + 1, Math.Max(0, command.LastIndexOf(')') - open - 1)), "\"[^\"]*\"|[^,\"]+")
-                        .Select(p => p.Value.Trim().Trim('"')).Where(p => p != "").ToArray(); // a parameter in double quotes may hold commas
+                    : System.Text.RegularExpressions.Regex.Split(command.Substring(open + 1, Math.Max(0, command.LastIndexOf(')') - open - 1)), ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)")
+                        .Select(p => p.Trim().Trim('"')).ToArray(); // a parameter in double quotes may hold commas
+                if (parameters.All(p => p == "")) parameters = new string[0];
                 switch (name)
                 {
                     case "None":
