@@ -353,14 +353,21 @@ public class OnTurnStart : MonoBehaviour
     /// </summary>
     public void ClearPanelState(string conversationName)
     {
-        SuzerainUserSettings settings = PersistenceManager.instance.suzerainUserSettings[0];
-        if (conversationName == budgetPanel.conversationToStart) settings.budgetState = "";
-        if (conversationName == reformistConsitutionalChangesPanel.conversationToStart) settings.reformistConstitutionState = "";
-        if (conversationName == dictatorConsitutionalChangesPanel.conversationToStart) settings.dictatorConstitutionState = "";
-        if (conversationName == autocratEmergencyActPanel.conversationToStart) settings.autocratConstitutionState = "";
-        if (conversationName == presidentialPowersPanel.conversationToStart) settings.presidentialPowersState = "";
-        if (conversationName == privatisationNationalisationPanel.conversationToStart) settings.privatisationNationalisationState = "";
-        PersistenceManager.instance.Save(PersistenceManager.instance.suzerainUserSettingsBasePath, PersistenceManager.instance.suzerainUserSettings);
+        try
+        {
+            SuzerainUserSettings settings = PersistenceManager.instance.suzerainUserSettings[0];
+            if (conversationName == budgetPanel.conversationToStart) settings.budgetState = "";
+            if (conversationName == reformistConsitutionalChangesPanel.conversationToStart) settings.reformistConstitutionState = "";
+            if (conversationName == dictatorConsitutionalChangesPanel.conversationToStart) settings.dictatorConstitutionState = "";
+            if (conversationName == autocratEmergencyActPanel.conversationToStart) settings.autocratConstitutionState = "";
+            if (conversationName == presidentialPowersPanel.conversationToStart) settings.presidentialPowersState = "";
+            if (conversationName == privatisationNationalisationPanel.conversationToStart) settings.privatisationNationalisationState = "";
+            PersistenceManager.instance.Save(PersistenceManager.instance.suzerainUserSettingsBasePath, PersistenceManager.instance.suzerainUserSettings);
+        }
+        catch (System.Exception ex)
+        {
+            Log.Error(ex.StackTrace);
+        }
     }
 
     public void ActivateUI()
