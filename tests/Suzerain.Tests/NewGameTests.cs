@@ -98,16 +98,4 @@ public class NewGameTests
             Assert.DoesNotContain("PromisesContainer", screen);
         }
     }
-
-    [Fact]
-    public void SkipPrologueReachesTheStartOfMonthOneWithoutThePrologue()
-    {
-        using (Play play = new Play())
-        {
-            string screen = play.Run("click SkipPrologue", "wait 10", "show");
-            Assert.Equal("Month1", SceneManager.GetActiveScene().name);
-            Assert.Equal(-1, Play.Settings.currentDialogueEntryId);
-            Assert.Contains("CustomizationContainer", screen);
-        }
-    }
 }

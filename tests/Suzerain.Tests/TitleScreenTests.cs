@@ -94,6 +94,7 @@ public class TitleScreenTests
             play.Run("click SkipPrologue", "wait 4.5");
             Assert.Equal(4, SceneManager.GetActiveScene().buildIndex);
             Assert.Equal("", Settings.playerNotepadNotes);
+            Assert.Contains("CustomizationContainer", play.Run("wait 6", "show"));
         }
     }
 
