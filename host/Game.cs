@@ -12,7 +12,7 @@ namespace Host
 {
     /// <summary>
     /// One run of the game: Unity's part. Each typed command is followed by a few frames.
-    /// Commands: click NAME, hover NAME (either with a KEYWORD: on that link of the text NAME), point X Y, set NAME VALUE, type TEXT, key KEY, wait SECONDS, show, quit.
+    /// Commands: click NAME, hover NAME (either with a KEYWORD: on that link of the text NAME), point X Y, scroll AMOUNT, set NAME VALUE, type TEXT, key KEY, wait SECONDS, show, quit.
     /// </summary>
     public class Game
     {
@@ -64,7 +64,7 @@ namespace Host
                     Hover(Point(argument));
                     break;
                 case "set":
-                    int space = argument.LastIndexOf(' ');
+                    int space = argument.IndexOf(' ');
                     if (space > 0) Set(Find(argument.Substring(0, space)), argument.Substring(space + 1));
                     break;
                 case "type":
@@ -75,6 +75,9 @@ namespace Host
                 case "point":
                     string[] xy = argument.Split(' ');
                     Input.mousePosition = new Vector3(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture), 0);
+                    break;
+                case "scroll":
+                    Input.ScrollWheel(float.Parse(argument, CultureInfo.InvariantCulture));
                     break;
                 case "key":
                     if (Enum.TryParse(argument, true, out KeyCode key)) Input.PressKey(key);
@@ -90,7 +93,7 @@ namespace Host
                     Application.Quit();
                     return;
                 default:
-                    output.WriteLine("unknown command: " + words[0] + " (click, hover, point, set, type, key, wait, show, quit)");
+                    output.WriteLine("unknown command: " + words[0] + " (click, hover, point, scroll, set, type, key, wait, show, quit)");
                     return;
             }
             Frames(FramesPerCommand);

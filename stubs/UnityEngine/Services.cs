@@ -74,6 +74,7 @@ namespace UnityEngine
     {
         static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
         static readonly HashSet<int> buttons = new HashSet<int>();
+        static float scrollWheel;
 
         public static Vector3 mousePosition { get; set; }
 
@@ -83,10 +84,14 @@ namespace UnityEngine
         /// <summary>The host presses a mouse button for the next frame.</summary>
         public static void PressMouseButton(int button) { buttons.Add(button); }
 
+        /// <summary>The host turns the mouse wheel for the next frame.</summary>
+        public static void ScrollWheel(float amount) { scrollWheel = amount; }
+
         internal static void EndFrame()
         {
             pressed.Clear();
             buttons.Clear();
+            scrollWheel = 0f;
         }
 
         public static bool GetKeyDown(KeyCode key) { return pressed.Contains(key); }
@@ -96,7 +101,7 @@ namespace UnityEngine
             return Enum.TryParse(name, true, out KeyCode key) && pressed.Contains(key);
         }
         public static bool GetMouseButtonDown(int button) { return buttons.Contains(button); }
-        public static float GetAxis(string axisName) { return 0f; }
+        public static float GetAxis(string axisName) { return axisName == "Mouse ScrollWheel" ? scrollWheel : 0f; }
     }
 
     public static class PlayerPrefs

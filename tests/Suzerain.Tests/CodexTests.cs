@@ -86,7 +86,7 @@ public class CodexTests
             string screen = play.Run("key C", "click Organisations", "set CodexSearchBar VECT", "show");
             Assert.Contains("SearchResults\n            Petr Vectern [button]", screen);
             Assert.DoesNotContain("CodexCategories", screen);
-            Assert.Contains("National Party [button]", play.Run("set CodexSearchBar party", "show"));
+            Assert.Contains("National Party [button]", play.Run("set CodexSearchBar National Party", "show"));
 
             play.Run("click CodexBack");
             Assert.False(Shown("SearchResults"));
@@ -163,12 +163,12 @@ public class CodexTests
         using (Play play = new Play())
         {
             play.ContinueAt(2);
-            play.Run("set NotepadText Holsord", "key J", "key Space");
+            play.Run("set NotepadText meet in Holsord", "key J", "key Space");
             Assert.False(Shown("RightPanelContent"));
             Assert.Single(Play.Find("Dialogue Manager").GetComponent<ConversationLogUI>().instantiatedConversationTexts);
 
             play.Start();
-            Assert.Contains("NotepadText [input \"Holsord\"]", play.Run("click Continue", "wait 7", "show"));
+            Assert.Contains("NotepadText [input \"meet in Holsord\"]", play.Run("click Continue", "wait 7", "show"));
 
             play.Run("click Map");
             play.Run(ToTheLastLine);

@@ -113,7 +113,7 @@ public class MapTests
     }
 
     [Fact]
-    public void TheCameraScrollsByKeysAndScreenEdgeWithinItsBoundsButNotWhileTheNotepadHasFocus()
+    public void TheCameraScrollsByKeysAndScreenEdgeAndZoomsByTheWheelWithinItsBoundsButNotWhileTheNotepadHasFocus()
     {
         using (Play play = new Play())
         {
@@ -124,6 +124,10 @@ public class MapTests
             Assert.Equal(1f, camera.position.x, 3);
             play.Run("point 1919 540", "wait 2");
             Assert.Equal(-50f, camera.position.z, 3);
+            play.Run("scroll 1", "wait 2");
+            Assert.Equal(70f, camera.position.y, 3);
+            play.Run("scroll 5", "wait 3");
+            Assert.Equal(40f, camera.position.y, 3);
 
             play.Run("click NotepadText", "point 960 1079", "wait 1", "key S");
             Assert.Equal(1f, camera.position.x, 3);
