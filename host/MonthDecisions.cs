@@ -17,7 +17,7 @@ namespace Host
             decisionPanel = Ui.Make<DecisionPanel>("DecisionPanel", canvas);
             GameObject decisionContainer = Container("DecisionContainer", decisionPanel.gameObject);
             decisionPanel.decisionName = Ui.Text("DecisionName", decisionContainer);
-            decisionPanel.decisionDescription = Ui.Text("DecisionDescription", decisionContainer);
+            decisionPanel.decisionDescription = Selectable(Ui.Text("DecisionDescription", decisionContainer));
             Ui.Button("MinimiseDecision", decisionContainer, "Minimise", decisionPanel, "HideDecisionPanel");
             // The option template: a button whose click calls its own TemplateDecision (re-targeted in each clone).
             Button option = Ui.Button("DecisionOption", Ui.Make("DecisionOptions", decisionContainer), "", null, null, false);
@@ -30,7 +30,7 @@ namespace Host
             billPanel = Ui.Make<BillPanel>("BillPanel", canvas);
             GameObject billContainer = Container("BillContainer", billPanel.gameObject);
             billPanel.billName = Ui.Text("BillName", billContainer);
-            billPanel.billDescription = Ui.Text("BillDescription", billContainer);
+            billPanel.billDescription = Selectable(Ui.Text("BillDescription", billContainer));
             Ui.Button("MinimiseBill", billContainer, "Minimise", billPanel, "HideBillPanel");
             foreach (string choice in new[] { "Sign", "Veto" })
             {

@@ -26,6 +26,9 @@ public class DecisionTests
             Assert.Contains("Title \"Schools\"", screen);
             Assert.DoesNotContain("Metro Stations", screen);
             Assert.True(Get<GrainEffect>("GrainEffect").isGrainEffectOn);
+            screen = play.Run("click DecisionDescription Lachaven", "wait 1", "show");
+            Assert.Contains("CodexEntryTitle \"Lachaven\"", screen);
+            Assert.Contains("DecisionPanel {Show}", screen);
 
             screen = play.Run("click Schools", "wait 3", "show");
             Assert.Contains("DecisionPanel {Hide}", screen);
