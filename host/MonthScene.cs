@@ -183,6 +183,11 @@ namespace Host
             conversantInfoPanel.rightPanel = rightPanel;
             conversantInfoPanel.codexMain = codexMain;
             conversantInfoPanel.codexPanel = codexPanel.gameObject;
+            EventTrigger portraitHover = conversantInfoPanel.portrait.AddComponent<EventTrigger>();
+            portraitHover.triggers.Add(new EventTrigger.Entry { eventID = EventTriggerType.PointerEnter });
+            portraitHover.triggers.Add(new EventTrigger.Entry { eventID = EventTriggerType.PointerExit });
+            portraitHover.triggers[0].callback.AddPersistentListener(conversantInfoPanel, "ShowConversantInfoPanel");
+            portraitHover.triggers[1].callback.AddPersistentListener(conversantInfoPanel, "HideConversantInfoPanel");
 
             dialoguePanel.tokenManager = tokenManager;
             dialoguePanel.cityHubPanel = cityHubPanel;

@@ -100,7 +100,7 @@ public class CodexTests
     }
 
     [Fact]
-    public void AKeywordLinkOrACodexButtonOpensTheCodexEntryWithoutMovingTheConversation()
+    public void AKeywordLinkOrACodexButtonOpensTheCodexEntryWithoutMovingTheConversationAndAHoveredPortraitShowsItsConversant()
     {
         using (Play play = new Play())
         {
@@ -115,6 +115,16 @@ public class CodexTests
             Assert.Equal("Petr Vectern", Text("CodexEntryTitle"));
             play.Run("click The Cabinet", "click Portrait");
             Assert.Equal("Petr Vectern", Text("CodexEntryTitle"));
+        }
+        using (Play play = new Play())
+        {
+            play.ContinueAt(2, "Variable[\"CodexVar.Vectern\"]=false");
+            string screen = play.Run("hover Portrait", "show");
+            Assert.Contains("ConversantInformationPanel {isShowing}\n        ConversantName \"PETR VECTERN\"\n        ConversantTitle \"Chief of Staff\"", screen);
+            Assert.Contains("Tooltip \"No codex entry available.\"", screen);
+            screen = play.Run("hover Map", "show");
+            Assert.DoesNotContain("ConversantInformationPanel", screen);
+            Assert.DoesNotContain("Tooltip", screen);
         }
     }
 
