@@ -151,7 +151,8 @@ namespace Host
             dialoguePanel.hideButton = Ui.Button("HideButton", dialogueBox, "Hide", dialoguePanel, "ClosePanel").gameObject;
             ScrollRect conversationScrollView = Ui.Make<ScrollRect>("ConversationScrollView", dialogueBox);
             GameObject conversationLog = Ui.Make("ConversationLog", conversationScrollView.gameObject);
-            GameObject continueButton = Ui.Make("ContinueButton", dialogueBox, false);
+            GameObject continueButton = Ui.Button("ContinueButton", dialogueBox, "Continue", null, null, false).gameObject;
+            continueButton.tag = "CenterPanel";
 
             ContinueDialoguePanel continueDialoguePanel = Ui.Make<ContinueDialoguePanel>("ContinueDialoguePanel", canvas);
             GameObject continueBar = Ui.Make("ContinueDialogueBar", continueDialoguePanel.gameObject, false);

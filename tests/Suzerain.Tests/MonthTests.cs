@@ -37,11 +37,12 @@ public class MonthTests
             string screen = play.Run("show");
             Assert.Contains("\"PETR VECTERN - A new month begins, Mr. President.\"", screen);
             Assert.Contains("Petr Vectern {Show isActive}", screen);
+            Assert.Contains("ContinueButton [button]", screen);
 
             screen = play.Run("key Space", "show");
             Assert.Contains("The treasury reports are ready for you.", screen);
             Assert.Contains("Lucian Galade {Show isActive}", screen);
-            Assert.Contains("The cabinet has agreed", play.Run("click DialogueBox", "show"));
+            Assert.Contains("The cabinet has agreed", play.Run("click ContinueButton", "show"));
 
             screen = play.Run("key Space", "key Space", "show");
             Assert.Contains("Response2 [button]", screen);

@@ -51,12 +51,13 @@ public class ConversationLogUI : MonoBehaviour, IDialogueUI
     }
 
     /// <summary>
-    /// Add the line to the log, bring up the speaker's portrait and give the line to the minimised conversation bar.
+    /// Add the line to the log, bring up the speaker's portrait, give the line to the minimised conversation bar and show the continue button.
     /// </summary>
     public void ShowSubtitle(Subtitle subtitle)
     {
         try
         {
+            GetComponent<DialogueTextEffect>().OnCharacter();
             string speakerName = subtitle.speakerInfo.nameInDatabase;
             string line = speakerName.ToUpper() + " - " + subtitle.formattedText.text;
 
@@ -69,6 +70,7 @@ public class ConversationLogUI : MonoBehaviour, IDialogueUI
             conversantsPanel.ActivateConversant(speakerName);
             continueDialoguePanel.UpdateContinueDialoguePanelText(subtitle.formattedText.text, conversationText.GetComponent<TextMeshProUGUI>().font);
             continueDialoguePanel.ActivateContinueDialoguePanelConversant(speakerName);
+            GetComponent<DialogueTextEffect>().ShowContinueButton();
         }
         catch (Exception e)
         {
