@@ -338,6 +338,11 @@ namespace Host
             InformationButtons(inputManager, overviewPanel);
             Connections(canvas, inputManager, sceneLoader, politicalConnectionsPanel);
             ConnectPolicies(canvas, onTurnStart, dialoguePanel, tooltipManager, conversationLogUI);
+            // Each button's click sound comes first in its On Click list, before the sound that its action may play.
+            foreach (Button button in canvas.GetComponentsInChildren<Button>(true))
+            {
+                button.onClick.persistentCalls.Insert(0, new UnityEngine.Events.PersistentCall { target = soundEffectManager, methodName = "PlayClickSound" });
+            }
         }
 
         /// <summary>A conversant's portrait: the image and the panel with the name and title that shows on hover.</summary>

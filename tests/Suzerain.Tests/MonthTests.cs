@@ -61,6 +61,7 @@ public class MonthTests
             string screen = play.Run("click HideButton", "show");
             Assert.DoesNotContain("DialogueBox", screen);
             Assert.Contains("LastLine \"A new month begins, Mr. President.\"", screen);
+            Assert.Contains("SoundEffects (one-shot Click)", screen);
 
             screen = play.Run("key Space", "show");
             Assert.Contains("DialogueBox", screen);
