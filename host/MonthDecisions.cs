@@ -65,9 +65,15 @@ namespace Host
                 Wire(panel, variableManager, turnManager, grainEffect, inputManager.tokenManager, inputManager.cameraController, inputManager.continueDialoguePanel.conversationLogUI);
             }
 
-            // Month 2's tax bill is enabled once the metro bill is signed.
+            // Month 2's tax bill is enabled once the metro bill is signed, Holsord's factory aid once the railway protest is over.
             SceneAttributes sceneAttributes = GameObject.Find("SceneAttributes").GetComponent<SceneAttributes>();
             if (turnManager.turnNo != 2) return;
+            sceneAttributes.decisionConditions.Add(new DecisionConditionDetails
+            {
+                decisionName = "Factory Aid",
+                tokenName = "Holsord",
+                conditions = new List<DecisionConditionVariable> { new DecisionConditionVariable { variableName = "GameCondition.Turn02_RailwayProtest_Done", expectedValue = "true" } },
+            });
             sceneAttributes.billConditions.Add(new BillConditionDetails
             {
                 billName = "Harbour Tax Bill",

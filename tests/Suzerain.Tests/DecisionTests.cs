@@ -14,9 +14,9 @@ public class DecisionTests
     {
         using (Play play = new Play(copyGameData: true))
         {
-            // The month's decision made required: the month cannot end before it is taken.
+            // The capital budget made required: the month cannot end before it is taken.
             string decisions = Path.Combine(play.gameData, "Release", "Decisions_Base.json");
-            File.WriteAllText(decisions, File.ReadAllText(decisions).Replace("\"isDecisionOptional\":true", "\"isDecisionOptional\":false"));
+            File.WriteAllText(decisions, File.ReadAllText(decisions).Replace("\"isDecisionOptional\":true,\"hubDecisionName\":\"Capital", "\"isDecisionOptional\":false,\"hubDecisionName\":\"Capital"));
             play.Start();
             MapTests.AfterTheOpening(play);
             Assert.DoesNotContain("EndMonth", play.Run("show"));

@@ -84,7 +84,7 @@ public class MapTests
     }
 
     [Fact]
-    public void AFinishedCityConversationLeavesTheHubAndItsConditionEnablesAnOptionalConversationWithItsIndicator()
+    public void AFinishedCityConversationLeavesTheHubAndItsConditionEnablesAnOptionalConversationThenADecisionWithTheirIndicators()
     {
         using (Play play = AfterTheOpening())
         {
@@ -109,6 +109,12 @@ public class MapTests
             string screen = play.Run("click Holsord", "wait 3", "show");
             Assert.DoesNotContain("A New Railway", screen);
             Assert.Contains("Title \"Railway Protest\"", screen);
+
+            // The protest's end meets the condition of Holsord's disabled decision, which comes into its hub with its indicator.
+            play.Run("click Railway Protest", "key Space", "key Space", "wait 1");
+            Assert.True(Get<Token>("Holsord").decisions.Single(d => d.decisionName == "Factory Aid").isEnabled);
+            Assert.True(Indicated("ConversationOffScreenIndicatorManager", "Holsord"));
+            Assert.Contains("Title \"Factory Aid\"", play.Run("click Holsord", "wait 3", "show"));
         }
     }
 
