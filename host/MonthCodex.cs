@@ -12,7 +12,7 @@ namespace Host
     public static partial class MonthScene
     {
         static readonly string[] codexCategories = { "Characters", "History", "Locations", "Organisations" };
-        static readonly string[][] codexTopics = { new[] { "Cabinet" }, new[] { "Events" }, new[] { "Cities", "Countries" }, new[] { "Government", "Parties" } };
+        static readonly string[][] codexTopics = { new[] { "Cabinet" }, new[] { "Events" }, new[] { "Cities", "Countries" }, new[] { "Government", "Parties", "Companies" } };
 
         /// <summary>The right panel: its journal and codex buttons, and the two panels whose container it shows.</summary>
         static RightPanel BuildRightPanel(GameObject canvas, GameObject rightPanelButtonContainer, VariableManager variableManager)
@@ -168,7 +168,7 @@ namespace Host
 
         /// <summary>
         /// The links to the codex from the rest of the scene: the hotkeys, the keyword links of the texts, the codex
-        /// buttons of the conversant portraits, the continue bar and the information panels; the notepad's notes.
+        /// buttons of the conversant portraits, the continue bar, the information panels and the companies; the notepad's notes.
         /// </summary>
         static void ConnectCodex(GameObject canvas, RightPanel rightPanel, NewsPanel newsPanel, InputManager inputManager, ConversationLogUI conversationLogUI, ConversantInfoPanel conversantInfoPanel, ContinueDialoguePanel continueDialoguePanel, CityInformationPanel cityInformationPanel, CountryInformationPanel countryInformationPanel)
         {
@@ -192,6 +192,7 @@ namespace Host
             Ui.Button("ContinueCodexButton", continueDialoguePanel.button.transform.parent.gameObject, "Codex", continueDialoguePanel, "GoToCodexEntry");
             Ui.Button("CityCodexButton", cityInformationPanel.cityInformationContainer, "Codex", cityInformationPanel, "GoToCodexEntryPage");
             Ui.Button("CountryCodexButton", countryInformationPanel.countryInformationContainer, "Codex", countryInformationPanel, "GoToCodexEntryPage");
+            Wire(inputManager.privatisationNationalisationPanel, rightPanel, codexMain, codexPanel);
             cityInformationPanel.rightPanel = countryInformationPanel.rightPanel = rightPanel;
             cityInformationPanel.codexMain = countryInformationPanel.codexMain = codexMain;
             cityInformationPanel.codexPanel = countryInformationPanel.codexPanel = codexPanel.gameObject;

@@ -65,10 +65,10 @@ namespace Host
             GameObject companiesContainer = Container("CompaniesContainer", companies.gameObject);
             companies.privatisationPanel = Ui.Make("PrivatisationPage", companiesContainer);
             companies.nationalisationPanel = Ui.Make("NationalisationPage", companiesContainer);
-            companies.SSCSlider = CompanySlider(companies, companies.privatisationPanel, "SSC", "Fully State Owned", out companies.SSCSliderText, out companies.SSCVariableName);
-            companies.NedamSlider = CompanySlider(companies, companies.privatisationPanel, "Nedam", "Fully State Owned", out companies.NedamSliderText, out companies.NedamVariableName);
-            companies.HOSSlider = CompanySlider(companies, companies.nationalisationPanel, "HOS", "Fully Privatised", out companies.HOSSliderText, out companies.HOSVariableName);
-            companies.BergiaSteelSlider = CompanySlider(companies, companies.nationalisationPanel, "BergiaSteel", "Fully Privatised", out companies.BergiaSteelSliderText, out companies.BergiaSteelVariableName);
+            companies.SSCSlider = CompanySlider(companies, companies.privatisationPanel, "SSC", "SSC", "Fully State Owned", out companies.SSCSliderText, out companies.SSCVariableName);
+            companies.NedamSlider = CompanySlider(companies, companies.privatisationPanel, "Nedam", "Nedam", "Fully State Owned", out companies.NedamSliderText, out companies.NedamVariableName);
+            companies.HOSSlider = CompanySlider(companies, companies.nationalisationPanel, "HOS", "HOS", "Fully Privatised", out companies.HOSSliderText, out companies.HOSVariableName);
+            companies.BergiaSteelSlider = CompanySlider(companies, companies.nationalisationPanel, "BergiaSteel", "Bergia Steel", "Fully Privatised", out companies.BergiaSteelSliderText, out companies.BergiaSteelVariableName);
             Ui.Button("MinimiseCompanies", companiesContainer, "Minimise", companies, "HidePrivatisationNationalisationPanel");
             PrivatisationNationalisationPanelsConfirmationPanel confirmation = ConfirmationOverlay<PrivatisationNationalisationPanelsConfirmationPanel>("CompaniesConfirmation", canvas, companiesContainer, companies, "ClosePrivatisationNationalisationPanel");
             confirmation.panelCanvasGroup = companiesContainer.GetComponent<CanvasGroup>();
@@ -137,9 +137,10 @@ namespace Host
             panel.presidentialPowerToggles.Add(toggle);
         }
 
-        /// <summary>A company's slider (0..3, whole numbers) on its page, with its scale label and its variable.</summary>
-        static Slider CompanySlider(PrivatisationNationalisationPanel panel, GameObject page, string company, string label, out TMPro.TextMeshProUGUI text, out string variable)
+        /// <summary>A company's slider (0..3, whole numbers) on its page, with its scale label, its variable and the button to its codex entry.</summary>
+        static Slider CompanySlider(PrivatisationNationalisationPanel panel, GameObject page, string company, string codexEntry, string label, out TMPro.TextMeshProUGUI text, out string variable)
         {
+            Ui.Button(company + "Codex", page, "Codex", null, null).onClick.AddPersistentListener(panel, "GoToCodexEntry", codexEntry);
             Slider slider = Ui.Slider(company + "Slider", page, panel, "On" + company + "SliderChange");
             slider.minValue = 0;
             slider.maxValue = 3;

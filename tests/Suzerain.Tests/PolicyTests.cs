@@ -86,7 +86,7 @@ public class PolicyTests
     }
 
     [Fact]
-    public void PrivatisationSlidersWriteTheirVariablesAndDoneWaitsForAChange()
+    public void PrivatisationSlidersWriteTheirVariablesAndDoneWaitsForAChangeAndACompanysCodexButtonOpensItsEntry()
     {
         using (Play play = Agenda("Response6"))
         {
@@ -104,6 +104,9 @@ public class PolicyTests
             Assert.DoesNotContain("PrivatisationPage", screen);
             Assert.Contains("HOSSliderText \"Minority State Owned\"", screen);
             Assert.Contains("NationalisationDone [button]", screen);
+            screen = play.Run("click BergiaSteelCodex", "show");
+            Assert.Contains("CodexEntryTitle \"Bergia Steel\"", screen);
+            Assert.Contains("NationalisationPage", screen);
         }
     }
 
