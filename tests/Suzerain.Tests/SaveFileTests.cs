@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using PixelCrushers.DialogueSystem;
@@ -39,6 +40,10 @@ public class SaveFileTests
 
             variableManager.allCodexEntries[0].isEnabled = true;
             variableManager.SaveCodexEntries(variableManager.allCodexEntries);
+            List<Policy> policies = variableManager.allPolicies;
+            variableManager.SavePolicies(new List<Policy>());
+            variableManager.SaveSituations(new List<Situation>());
+            variableManager.SavePolicies(policies);
 
             play.Start();
             variableManager = LoadLists(play);
@@ -46,6 +51,17 @@ public class SaveFileTests
             Assert.Equal("President Sworn In", variableManager.allNews[0].newsName);
             Assert.Equal("Lachaven", variableManager.allCityDetails[0].header);
             Assert.Equal("Metro Funding Bill", variableManager.allBills[0].billName);
+            Assert.Equal(3, variableManager.allPolicies.Count);
+            Assert.Empty(variableManager.allSituations);
+
+            // A codex segment that can't be read, in the save and its backup, leaves the other lists loaded.
+            foreach (string file in new[] { "SaveGame.suze", "SaveGame_Backup.suze" })
+            {
+                string path = Path.Combine(play.SaveDirectory, file);
+                File.WriteAllText(path, File.ReadAllText(path).Replace("Conversations_Base.json", "Conversations_Base.json{"));
+            }
+            play.Start();
+            Assert.Equal("Lachaven", LoadLists(play).allCityDetails[0].header);
         }
     }
 }

@@ -42,7 +42,6 @@ public class VariableManager : MonoBehaviour
             allReports = PersistenceManager.instance.Load<Report>(PersistenceManager.instance.reportsBasePath);
             allCountryReports = PersistenceManager.instance.Load<CountryReport>(PersistenceManager.instance.countryReportsBasePath);
             allCodexEntries = PersistenceManager.instance.Load<CodexEntry>(PersistenceManager.instance.codexEntriesBasePath);
-            allCodexEntriesSortedByKeyword = SortCodexEntriesByKeywordLength(allCodexEntries);
             allCityDetails = PersistenceManager.instance.Load<CityDetails>(PersistenceManager.instance.cityDetailsBasePath);
             allCountryDetails = PersistenceManager.instance.Load<CountryDetails>(PersistenceManager.instance.countryDetailsBasePath);
             allConstructions = PersistenceManager.instance.Load<Construction>(PersistenceManager.instance.constructionsBasePath);
@@ -53,6 +52,7 @@ public class VariableManager : MonoBehaviour
             allJournalEntries = PersistenceManager.instance.Load<JournalEntry>(PersistenceManager.instance.journalEntriesBasePath);
             allBills = PersistenceManager.instance.Load<Bill>(PersistenceManager.instance.billsBasePath);
             allDecisions = PersistenceManager.instance.Load<Decision>(PersistenceManager.instance.decisionBasePath);
+            allCodexEntriesSortedByKeyword = SortCodexEntriesByKeywordLength(allCodexEntries);
         }
         catch (Exception e)
         {

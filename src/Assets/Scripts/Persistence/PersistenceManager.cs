@@ -58,6 +58,7 @@ public class PersistenceManager : MonoBehaviour
         else if (instance != this)
         {
             Destroy(gameObject);
+            return;
         }
 
         if (FindObjectsOfType(GetType()).Length > 1)
@@ -369,12 +370,12 @@ public class PersistenceManager : MonoBehaviour
             int previousBasePathNameEnd = saveFileContent.IndexOf(Path.GetFileName(previousBasePath)) + Path.GetFileName(previousBasePath).Length;
             int currentBasePathNameStart = saveFileContent.IndexOf(Path.GetFileName(basePath));
 
-            saveFileContent = saveFileContent.Replace(saveFileContent.Substring(previousBasePathNameEnd, (currentBasePathNameStart - previousBasePathNameEnd)), jsonContent);
+            saveFileContent = saveFileContent.Remove(previousBasePathNameEnd, (currentBasePathNameStart - previousBasePathNameEnd)).Insert(previousBasePathNameEnd, jsonContent);
         }
         else
         {
             int firstBasePathNameStart = saveFileContent.IndexOf(Path.GetFileName(basePath));
-            saveFileContent = saveFileContent.Replace(saveFileContent.Substring(0, firstBasePathNameStart), jsonContent);
+            saveFileContent = saveFileContent.Remove(0, firstBasePathNameStart).Insert(0, jsonContent);
         }
         File.Create(saveFilePath).Close();
 
