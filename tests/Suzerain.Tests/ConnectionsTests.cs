@@ -1,3 +1,5 @@
+using System.IO;
+using System.IO.Compression;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -41,6 +43,22 @@ public class ConnectionsTests
             play.Run("click Continue", "wait 7");
             Assert.Null(Play.Find("LachavenConstruction"));
             Assert.Equal(0.25f, Progress("HolsordConstruction"));
+        }
+    }
+
+    [Fact]
+    public void AProgressThatIsNoNumberEndsItsCommandAndTheConversationGoesOn()
+    {
+        using (Play play = new Play(copyGameData: true))
+        {
+            string database = Path.Combine(play.gameData, "Release", "SuzerainDatabase.json.gz");
+            string json;
+            using (StreamReader reader = new StreamReader(new GZipStream(File.OpenRead(database), CompressionMode.Decompress))) json = reader.ReadToEnd();
+            using (StreamWriter writer = new StreamWriter(new GZipStream(File.Create(database), CompressionMode.Compress))) writer.Write(json.Replace("Lachaven Metro, 0.5", "Lachaven Metro, half"));
+            play.Start();
+            MapTests.AfterTheOpening(play);
+            play.Run("click Lachaven", "wait 3", "click Metro Works", "wait 2", "key Space", "wait 0.5");
+            Assert.Null(Play.Find("LachavenConstruction"));
         }
     }
 

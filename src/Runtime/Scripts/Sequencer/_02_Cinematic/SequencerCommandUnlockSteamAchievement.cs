@@ -26,6 +26,7 @@ namespace PixelCrushers.DialogueSystem.SequencerCommands
 			catch (System.Exception e)
 			{
 				Log.Error(e.StackTrace);
+				Stop();
 			}
 		}
 	}

@@ -23,6 +23,7 @@ namespace PixelCrushers.DialogueSystem.SequencerCommands
 			catch (System.Exception e)
 			{
 				Log.Error(e.StackTrace);
+				Stop();
 			}
 		}
 	}

@@ -34,6 +34,7 @@ namespace PixelCrushers.DialogueSystem.SequencerCommands
 			catch (System.Exception e)
 			{
 				Log.Error(e.StackTrace);
+				Stop();
 			}
 		}
 	}

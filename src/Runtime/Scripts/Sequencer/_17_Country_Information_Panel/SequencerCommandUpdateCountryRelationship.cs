@@ -24,6 +24,7 @@ namespace PixelCrushers.DialogueSystem.SequencerCommands
 			catch (System.Exception e)
 			{
 				Log.Error(e.StackTrace);
+				Stop();
 			}
 		}
 	}
