@@ -102,7 +102,8 @@ public class MenuTests
             Assert.Contains("[\"GameCondition.Turn02_Resignation\"]=true", Play.Settings.savedGameVariables);
             Assert.Contains("TopLeftPanel [alpha 0]", Type(play, "disable-ui"));
             Assert.DoesNotContain("[alpha 0]", Type(play, "enable-ui"));
-            Assert.Contains("at DebugConsolePanel.VariableCommand", Type(play, "SuzVar.Democratic = high"));
+            Assert.Contains("Please enter a number, true or false", Type(play, "SuzVar.Democratic = high"));
+            Assert.Contains("\"SuzVar.Democratic\" has the current value of \"3\"", Type(play, "SuzVar.Democratic 5"));
         }
     }
 

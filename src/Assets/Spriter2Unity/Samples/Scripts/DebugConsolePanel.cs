@@ -278,7 +278,7 @@ public class DebugConsolePanel : MonoBehaviour
             {
                 if (command.Contains(variable.fields[0].value))
                 {
-                    if (Regex.IsMatch(command, variableSetPattern) || Regex.IsMatch(command, numberSetPattern))
+                    if (command.Contains("=") && (Regex.IsMatch(command, variableSetPattern) || Regex.IsMatch(command, numberSetPattern)))
                     {
                         string variableToSet = command.Split(' ')[0];
                         string variableSetValue = command.Split('=')[1].Substring(1);
@@ -288,9 +288,14 @@ public class DebugConsolePanel : MonoBehaviour
                         {
                             DialogueLua.SetVariable(variableToSet, int.Parse(variableSetValue));
                         }
+                        else if (bool.TryParse(variableSetValue, out bool variableSetBool))
+                        {
+                            DialogueLua.SetVariable(variableToSet, variableSetBool);
+                        }
                         else
                         {
-                            DialogueLua.SetVariable(variableToSet, bool.Parse(variableSetValue));
+                            LogText("Please enter a number, true or false");
+                            break;
                         }
 
                         if (command.Contains("-save"))
