@@ -24,6 +24,7 @@ public class ConversationConditionDetails
     [HideInInspector]
     public bool ConditionsPass()
     {
+        this.conditionPassList.Clear();
         foreach (ConversationConditionVariable conversationConditionVariable in this.conditions)
         {
             if (DialogueLua.GetVariable(conversationConditionVariable.variableName.Trim()).AsString == conversationConditionVariable.expectedValue.Trim())
@@ -78,7 +79,10 @@ public class ConversationCondition : MonoBehaviour
                                 this.turnManager.currentTurnConversations.Add(conversation);
                             }
 
-                            this.turnManager.CalculateTurnEndValues();
+                            if (this.turnManager != null)
+                            {
+                                this.turnManager.CalculateTurnEndValues();
+                            }
 
                             conversationConditionDetails.isConversationAddedToTurnManager = true;
                             this.token.ResetIndicators();

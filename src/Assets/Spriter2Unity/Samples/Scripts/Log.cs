@@ -41,7 +41,10 @@ public static class Log
 
             if (GameManager.instance.isDebugModeOn)
             {
-                GameObject.Find("DebugConsolePanel").GetComponent<DebugConsolePanel>().LogText(datedMessage);
+                if (GameObject.Find("DebugConsolePanel") != null && GameObject.Find("DebugConsolePanel").GetComponent<DebugConsolePanel>() != null)
+                {
+                    GameObject.Find("DebugConsolePanel").GetComponent<DebugConsolePanel>().LogText(datedMessage);
+                }
             }
 
             if (!File.Exists(ErrorFilePath()))
