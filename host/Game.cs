@@ -69,7 +69,9 @@ namespace Host
                     break;
                 case "type":
                     InputField field = EventSystem.current?.currentSelectedGameObject?.GetComponent<InputField>();
+                    TMP_InputField textMeshField = EventSystem.current?.currentSelectedGameObject?.GetComponent<TMP_InputField>();
                     if (field != null) field.text = argument;
+                    else if (textMeshField != null) textMeshField.text = argument;
                     else output.WriteLine("no input field is focused");
                     break;
                 case "point":

@@ -173,7 +173,7 @@ public class CodexTests
         using (Play play = new Play())
         {
             play.ContinueAt(2);
-            play.Run("set NotepadText meet in Holsord", "key J", "key Space");
+            play.Run("set NotepadText meet", "type meet in Holsord", "key J", "key Space");
             Assert.False(Shown("RightPanelContent"));
             Assert.Single(Play.Find("Dialogue Manager").GetComponent<ConversationLogUI>().instantiatedConversationTexts);
 
