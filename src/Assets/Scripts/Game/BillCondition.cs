@@ -24,6 +24,7 @@ public class BillConditionDetails
     [HideInInspector]
     public bool ConditionsPass()
     {
+        this.conditionPassList.Clear();
         foreach (BillConditionVariable billConditionVariable in this.conditions)
         {
             if (DialogueLua.GetVariable(billConditionVariable.variableName.Trim()).AsString == billConditionVariable.expectedValue.Trim())
@@ -78,7 +79,10 @@ public class BillCondition : MonoBehaviour
                                 this.turnManager.currentTurnBills.Add(bill);
                             }
 
-                            this.turnManager.CalculateTurnEndValues();
+                            if (this.turnManager != null)
+                            {
+                                this.turnManager.CalculateTurnEndValues();
+                            }
 
                             billConditionDetails.isBillAddedToTurnManager = true;
                             this.token.ResetIndicators();

@@ -24,6 +24,7 @@ public class DecisionConditionDetails
     [HideInInspector]
     public bool ConditionsPass()
     {
+        this.conditionPassList.Clear();
         foreach (DecisionConditionVariable decisionConditionVariable in this.conditions)
         {
             if (DialogueLua.GetVariable(decisionConditionVariable.variableName.Trim()).AsString == decisionConditionVariable.expectedValue.Trim())
@@ -78,7 +79,10 @@ public class DecisionCondition : MonoBehaviour
                                 this.turnManager.currentTurnDecisions.Add(decision);
                             }
 
-                            this.turnManager.CalculateTurnEndValues();
+                            if (this.turnManager != null)
+                            {
+                                this.turnManager.CalculateTurnEndValues();
+                            }
 
                             decisionConditionDetails.isDecisionAddedToTurnManager = true;
                             this.token.ResetIndicators();
