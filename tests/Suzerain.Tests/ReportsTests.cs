@@ -50,6 +50,13 @@ public class ReportsTests
             Assert.True(Saved(play, "\"Closed Crossings\"[^}]*\"isReportDone\": true"));
             Assert.DoesNotContain("Closed Crossings", play.Run("click CloseCountryReport", "wait 1", "click Rumburg", "wait 3", "show"));
         }
+        using (Play play = AfterTheOpening())
+        {
+            // Closed at once, before the report is marked done, it is done all the same.
+            play.Run("click Holsord", "wait 3", "click Read the report from Holsord", "click CloseReport", "wait 1");
+            Assert.True(Saved(play, "\"Railway Survey\"[^}]*\"isReportDone\": true"));
+            Assert.DoesNotContain("Railway Survey", play.Run("click Holsord", "wait 3", "show"));
+        }
     }
 
     [Fact]

@@ -161,8 +161,9 @@ public class ReportPanel : MonoBehaviour
 
     IEnumerator WaitAndSetReportAsDone()
     {
+        var openedReport = currentReport;
         yield return new WaitForSeconds(.5f);
-        var report = allReports.Find(r => r == currentReport);
+        var report = allReports.Find(r => r == openedReport);
         report.isReportDone = true;
         variableManager.SaveReports();
     }

@@ -167,9 +167,10 @@ public class CountryReportPanel : MonoBehaviour
     }
     private IEnumerator WaitAndSetCountryReportAsDone()
     {
+        CountryReport openedCountryReport = currentCountryReport;
         // Note: this hack is so that users can't click the summary button twice
         yield return new WaitForSeconds(0.5f);
-        allCountryReports.Find(r => r == currentCountryReport).isReportDone = true;
+        allCountryReports.Find(r => r == openedCountryReport).isReportDone = true;
         variableManager.SaveCountryReports();
     }
 
