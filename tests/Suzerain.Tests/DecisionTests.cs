@@ -88,7 +88,12 @@ public class DecisionTests
             Assert.Contains("Tooltip \"Current scene, bill, decision or panel needs to be finished to proceed.\"", screen);
             Assert.False(Get<GrainEffect>("GrainEffect").isGrainEffectOn);
 
-            screen = play.Run("click Map", "click ContinueDecision", "wait 2", "show");
+            // The camera, on Wehlen, is not on its new target before it gets back to Lachaven.
+            CameraController cameraController = Get<CameraController>("MainCamera");
+            play.Run("click Wehlen", "wait 3", "click Map", "click ContinueDecision");
+            Assert.False(cameraController.isCameraOnTarget);
+            screen = play.Run("wait 2", "show");
+            Assert.True(cameraController.isCameraOnTarget);
             Assert.Contains("DecisionPanel {Show}", screen);
             Assert.Contains("ContinueDecisionPanel {Hide}", screen);
             Assert.Equal(new Vector3(10, 40, -5), camera.position);

@@ -67,6 +67,7 @@ public class CameraController : MonoBehaviour
     public void HubCameraLock(GameObject token)
     {
         target = token;
+        isCameraOnTarget = false;
     }
 
     /// <summary>
@@ -75,5 +76,6 @@ public class CameraController : MonoBehaviour
     public void LockCamera(GameObject location)
     {
         target = location;
+        isCameraOnTarget = false;
     }
 }
