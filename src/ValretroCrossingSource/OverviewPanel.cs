@@ -182,6 +182,9 @@ public class OverviewPanel : MonoBehaviour
                 }
             }
         }
+
+        //Save the policies once all of them are checked.
+        variableManager.SavePolicies(allPolicies);
     }
 
     private IEnumerator WaitAndCheckForSituations()
@@ -210,6 +213,10 @@ public class OverviewPanel : MonoBehaviour
                 }
             }
         }
+
+        //Sort and save the situations once all of them are checked.
+        SortAllPanelSituations();
+        variableManager.SaveSituations(allSituations);
     }
 
     //Sort all of the panel situations based on severity priority (i.e. High first).

@@ -27,6 +27,9 @@ public class CodexTests
 
             screen = play.Run("key Space", "wait 2", "show");
             Assert.Contains("CodexButton [button]\n      Text \"Codex\"\n      NotificationPulse {Pulsate}", screen);
+            // The check that follows the conversation saves every entry it changes, not only the first.
+            Assert.Matches("\"CodexVar.NationalParty_Reformed\"[^}]*\"isEnabled\": true", MonthTests.Save(play));
+            Assert.Matches("\"CodexVar.NationalParty\"[^}]*\"isEnabled\": false", MonthTests.Save(play));
             ConversationLogUI log = Play.Find("Dialogue Manager").GetComponent<ConversationLogUI>();
             Assert.Contains(">Galade</color></link>", log.instantiatedConversationTexts[2].GetComponent<TMP_Text>().text);
             Assert.Contains(">Galade</color></link>", Play.Find("NewsPanel").GetComponent<NewsPanel>().instantiatedNewsItems[0].transform.Find("NewsDescription").GetComponent<TMP_Text>().text);

@@ -98,6 +98,7 @@ public class NewsPanel : MonoBehaviour
                     yield return null;
                 }
         }
+        variableManager.SaveNews(allNews);
     }
 
     /// <summary>

@@ -94,6 +94,7 @@ public class CodexPanel : MonoBehaviour
 				yield return null;
 			}
 		}
+		variableManager.SaveCodexEntries(allCodexEntries);
 	}
 
 	public void AddCodexEntry(CodexEntry codexEntry)

@@ -100,6 +100,7 @@ public class JournalPanel : MonoBehaviour
                     yield return null;
                 }
         }
+        variableManager.SaveJournalEntries(allJournalEntries);
     }
 
     public void AddJournalEntry(JournalEntry journalEntry)
