@@ -1,3 +1,4 @@
+using System.IO;
 using PixelCrushers.DialogueSystem;
 using TMPro;
 using UnityEngine;
@@ -15,8 +16,12 @@ public class CodexTests
     [Fact]
     public void CodexEntriesFollowTheirLuaConditionsWithNotificationsPulsesAndNewLinks()
     {
-        using (Play play = new Play())
+        using (Play play = new Play(copyGameData: true))
         {
+            // A keyword is linked as it is written: its "(s)" is no pattern that would rewrite "treasury reports".
+            string codex = Path.Combine(play.gameData, "Release", "CodexEntries_Base.json");
+            File.WriteAllText(codex, File.ReadAllText(codex).Replace("[\"treasury report\"]", "[\"treasury report(s)\"]"));
+            play.Start();
             play.ContinueAt(2, MonthOneDone);
             play.Run(ToTheLastLine);
             string screen = play.Run("wait 3", "show");
@@ -32,6 +37,7 @@ public class CodexTests
             Assert.Matches("\"CodexVar.NationalParty\"[^}]*\"isEnabled\": false", MonthTests.Save(play));
             ConversationLogUI log = Play.Find("Dialogue Manager").GetComponent<ConversationLogUI>();
             Assert.Contains(">Galade</color></link>", log.instantiatedConversationTexts[2].GetComponent<TMP_Text>().text);
+            Assert.EndsWith("The treasury reports are ready for you.", log.instantiatedConversationTexts[1].GetComponent<TMP_Text>().text);
             Assert.Contains(">Galade</color></link>", Play.Find("NewsPanel").GetComponent<NewsPanel>().instantiatedNewsItems[0].transform.Find("NewsDescription").GetComponent<TMP_Text>().text);
             Assert.Contains("NotificationText \"Lucian Galade\"", play.Run("wait 2", "show"));
             Assert.Contains("NotificationTitle \"Codex Entry Updated\"", play.Run("wait 3.5", "show"));

@@ -84,16 +84,16 @@ public class BillPanel : MonoBehaviour
 
                     foreach (var keyword in keywordsSortedByLength)
                     {
-                        if (Regex.IsMatch(processedBillDescription, @"\b(?<!>)" + keyword + @"(?!:)(?!<)\b") && !string.IsNullOrEmpty(keyword) && codexEntry.isEnabled == true)
+                        if (Regex.IsMatch(processedBillDescription, @"\b(?<!>)" + Regex.Escape(keyword) + @"(?!:)(?!<)\b") && !string.IsNullOrEmpty(keyword) && codexEntry.isEnabled == true)
                         {
                             if (codexEntry.isUserNotified == true)
                             {
-                                processedBillDescription = Regex.Replace(processedBillDescription, @"\b(?<!>)" + keyword + @"(?!:)(?!<)\b", "<link><color=#" + ColorUtility.ToHtmlStringRGB(conversationLogUI.linkReadColor) + ">" + keyword + "</color></link>");
+                                processedBillDescription = Regex.Replace(processedBillDescription, @"\b(?<!>)" + Regex.Escape(keyword) + @"(?!:)(?!<)\b", "<link><color=#" + ColorUtility.ToHtmlStringRGB(conversationLogUI.linkReadColor) + ">" + keyword + "</color></link>");
                                 break;
                             }
                             else
                             {
-                                processedBillDescription = Regex.Replace(processedBillDescription, @"\b(?<!>)" + keyword + @"(?!:)(?!<)\b", "<link><color=#" + ColorUtility.ToHtmlStringRGB(conversationLogUI.linkNormalColor) + ">" + keyword + "</color></link>");
+                                processedBillDescription = Regex.Replace(processedBillDescription, @"\b(?<!>)" + Regex.Escape(keyword) + @"(?!:)(?!<)\b", "<link><color=#" + ColorUtility.ToHtmlStringRGB(conversationLogUI.linkNormalColor) + ">" + keyword + "</color></link>");
                                 break;
                             }
                         }

@@ -204,10 +204,10 @@ public class NewsPanel : MonoBehaviour
     {
         foreach (var kw in keywords.OrderByDescending(k => k.Length))
         {
-            if (!string.IsNullOrEmpty(kw) && Regex.IsMatch(text, $@"\b(?<!>){kw}(?!:)(?!<)\b"))
+            if (!string.IsNullOrEmpty(kw) && Regex.IsMatch(text, $@"\b(?<!>){Regex.Escape(kw)}(?!:)(?!<)\b"))
             {
                 var linkColor = isUserNotified ? conversationLogUI.linkReadColor : conversationLogUI.linkNormalColor;
-                return Regex.Replace(text, $@"\b(?<!>){kw}(?!:)(?!<)\b", $"<link><color=#{ColorUtility.ToHtmlStringRGB(linkColor)}>{kw}</color></link>");
+                return Regex.Replace(text, $@"\b(?<!>){Regex.Escape(kw)}(?!:)(?!<)\b", $"<link><color=#{ColorUtility.ToHtmlStringRGB(linkColor)}>{kw}</color></link>");
             }
         }
 

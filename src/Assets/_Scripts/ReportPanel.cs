@@ -127,17 +127,17 @@ public class ReportPanel : MonoBehaviour
                     var sortedKeywords = codexEntry.keywords.OrderByDescending(k => k.Length).ToList();
                     foreach (var keyword in sortedKeywords)
                     {
-                        if (Regex.IsMatch(reportText, $@"\b(?<!>){keyword}(?!:)(?!<)\b") &&
+                        if (Regex.IsMatch(reportText, $@"\b(?<!>){Regex.Escape(keyword)}(?!:)(?!<)\b") &&
                             !string.IsNullOrEmpty(keyword) && codexEntry.isEnabled)
                         {
                             if (codexEntry.isUserNotified)
                             {
-                                reportText = Regex.Replace(reportText, $@"\b(?<!>){keyword}(?!:)(?!<)\b",
+                                reportText = Regex.Replace(reportText, $@"\b(?<!>){Regex.Escape(keyword)}(?!:)(?!<)\b",
                                     $"<link><color=#{ColorUtility.ToHtmlStringRGB(conversationLogUI.linkReadColor)}>{keyword}</color></link>");
                                 break;
                             }
 
-                            reportText = Regex.Replace(reportText, $@"\b(?<!>){keyword}(?!:)(?!<)\b",
+                            reportText = Regex.Replace(reportText, $@"\b(?<!>){Regex.Escape(keyword)}(?!:)(?!<)\b",
                                 $"<link><color=#{ColorUtility.ToHtmlStringRGB(conversationLogUI.linkNormalColor)}>{keyword}</color></link>");
                             break;
                         }

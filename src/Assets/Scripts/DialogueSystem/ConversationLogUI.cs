@@ -155,10 +155,10 @@ public class ConversationLogUI : MonoBehaviour, IDialogueUI
             foreach (var keyword in codexEntry.keywords.OrderByDescending(k => k.Length))
             {
                 if (!string.IsNullOrEmpty(keyword) && (codexEntry.isEnabled || enabledKeywords.Contains(keyword)) &&
-                    Regex.IsMatch(text, $@"\b(?<!>){keyword}(?!:)(?!<)\b"))
+                    Regex.IsMatch(text, $@"\b(?<!>){Regex.Escape(keyword)}(?!:)(?!<)\b"))
                 {
                     Color linkColor = codexEntry.isUserNotified ? linkReadColor : linkNormalColor;
-                    text = Regex.Replace(text, $@"\b(?<!>){keyword}(?!:)(?!<)\b",
+                    text = Regex.Replace(text, $@"\b(?<!>){Regex.Escape(keyword)}(?!:)(?!<)\b",
                         $"<link><color=#{ColorUtility.ToHtmlStringRGB(linkColor)}>{keyword}</color></link>");
                     break;
                 }

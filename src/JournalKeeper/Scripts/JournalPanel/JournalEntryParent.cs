@@ -228,14 +228,14 @@ public class JournalEntryParent : MonoBehaviour
 			{
 				foreach (var kw in entry.keywords.OrderByDescending(k => k.Length).ToList())
 				{
-					if (Regex.IsMatch(jed, $@"\b(?<!>){kw}(?!:)(?!<)\b") && !string.IsNullOrEmpty(kw) && entry.isEnabled)
+					if (Regex.IsMatch(jed, $@"\b(?<!>){Regex.Escape(kw)}(?!:)(?!<)\b") && !string.IsNullOrEmpty(kw) && entry.isEnabled)
 					{
 						if (entry.isUserNotified)
 						{
-							jed = Regex.Replace(jed, $@"\b(?<!>){kw}(?!:)(?!<)\b", $"<link><color=#{ColorUtility.ToHtmlStringRGB(journalPanel.conversationLogUI.linkReadColor)}>{kw}</color></link>");
+							jed = Regex.Replace(jed, $@"\b(?<!>){Regex.Escape(kw)}(?!:)(?!<)\b", $"<link><color=#{ColorUtility.ToHtmlStringRGB(journalPanel.conversationLogUI.linkReadColor)}>{kw}</color></link>");
 							break;
 						}
-						jed = Regex.Replace(jed, $@"\b(?<!>){kw}(?!:)(?!<)\b", $"<link><color=#{ColorUtility.ToHtmlStringRGB(journalPanel.conversationLogUI.linkNormalColor)}>{kw}</color></link>");
+						jed = Regex.Replace(jed, $@"\b(?<!>){Regex.Escape(kw)}(?!:)(?!<)\b", $"<link><color=#{ColorUtility.ToHtmlStringRGB(journalPanel.conversationLogUI.linkNormalColor)}>{kw}</color></link>");
 						break;
 					}
 				}

@@ -131,21 +131,21 @@ public class CountryReportPanel : MonoBehaviour
                     var orderedKeywords = codexEntry.keywords.OrderByDescending(k => k.Length).ToList();
                     foreach (string keyword in orderedKeywords)
                     {
-                        if (Regex.IsMatch(reportText, $@"\b(?<!>){keyword}(?!:)(?!<)\b") && !String.IsNullOrEmpty(keyword) && codexEntry.isEnabled)
+                        if (Regex.IsMatch(reportText, $@"\b(?<!>){Regex.Escape(keyword)}(?!:)(?!<)\b") && !String.IsNullOrEmpty(keyword) && codexEntry.isEnabled)
                         {
 
                             if (codexEntry.isUserNotified)
                             {
                                 reportText = Regex.Replace(
                                     reportText,
-                                    $@"\b(?<!>){keyword}(?!:)(?!<)\b",
+                                    $@"\b(?<!>){Regex.Escape(keyword)}(?!:)(?!<)\b",
                                     $"<link><color=#{ColorUtility.ToHtmlStringRGB(conversationLogUI.linkReadColor)}>{keyword}</color></link>"
                                 ); break;
                             }
                             else
                             { reportText = Regex.Replace(
                                 reportText,
-                                $@"\b(?<!>){keyword}(?!:)(?!<)\b",
+                                $@"\b(?<!>){Regex.Escape(keyword)}(?!:)(?!<)\b",
                                 $"<link><color=#{ColorUtility.ToHtmlStringRGB(conversationLogUI.linkNormalColor)}>{keyword}</color></link>"
                             ); break; }
                         }

@@ -94,21 +94,21 @@ public class CodexEntryPanel : MonoBehaviour
                             // The advantage of using the <link> tags is they allow me to detect user clicks on the link so I can
                             // make stuff happen when the links are clicked.
                             if (Regex.IsMatch(description.GetComponent<TextMeshProUGUI>().text,
-                                $@"\b(?<!>){keyword}(?!:)(?!<)\b")
+                                $@"\b(?<!>){Regex.Escape(keyword)}(?!:)(?!<)\b")
                                 && !string.IsNullOrEmpty(keyword))
                             {
                                 if (entry.isUserNotified)
                                 {
                                     description.GetComponent<TextMeshProUGUI>().text = Regex.Replace(
                                             description.GetComponent<TextMeshProUGUI>().text,
-                                            $@"\b(?<!>){keyword}(?!:)(?!<)\b",
+                                            $@"\b(?<!>){Regex.Escape(keyword)}(?!:)(?!<)\b",
                                             $"<link><color=#{ColorUtility.ToHtmlStringRGB(conversationLogUI.GetComponent<ConversationLogUI>().linkReadColor)}>{keyword}</color></link>");
                                 }
                                 else
                                 {
                                     description.GetComponent<TextMeshProUGUI>().text = Regex.Replace(
                                             description.GetComponent<TextMeshProUGUI>().text,
-                                            $@"\b(?<!>){keyword}(?!:)(?!<)\b",
+                                            $@"\b(?<!>){Regex.Escape(keyword)}(?!:)(?!<)\b",
                                             $"<link><color=#{ColorUtility.ToHtmlStringRGB(conversationLogUI.GetComponent<ConversationLogUI>().linkNormalColor)}>{keyword}</color></link>");
                                 }
 

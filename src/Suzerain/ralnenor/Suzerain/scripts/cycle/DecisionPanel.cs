@@ -78,16 +78,16 @@ public class DecisionPanel : MonoBehaviour
 
                     foreach (var keyword in keywordsSortedByLength)
                     {
-                        if (Regex.IsMatch(processedDecisionDescription, @"\b(?<!>)" + keyword + @"(?!:)(?!<)\b") && !string.IsNullOrEmpty(keyword) && codexEntry.isEnabled == true)
+                        if (Regex.IsMatch(processedDecisionDescription, @"\b(?<!>)" + Regex.Escape(keyword) + @"(?!:)(?!<)\b") && !string.IsNullOrEmpty(keyword) && codexEntry.isEnabled == true)
                         {   
                             if (codexEntry.isUserNotified == true)
                             {                                
-                                processedDecisionDescription = Regex.Replace(processedDecisionDescription, @"\b(?<!>)" + keyword + @"(?!:)(?!<)\b", "<link><color=#" + ColorUtility.ToHtmlStringRGB(conversationLogUI.linkReadColor) + ">" + keyword + "</color></link>");
+                                processedDecisionDescription = Regex.Replace(processedDecisionDescription, @"\b(?<!>)" + Regex.Escape(keyword) + @"(?!:)(?!<)\b", "<link><color=#" + ColorUtility.ToHtmlStringRGB(conversationLogUI.linkReadColor) + ">" + keyword + "</color></link>");
                                 break;
                             }
                             else
                             {
-                                processedDecisionDescription = Regex.Replace(processedDecisionDescription, @"\b(?<!>)" + keyword + @"(?!:)(?!<)\b", "<link><color=#" + ColorUtility.ToHtmlStringRGB(conversationLogUI.linkNormalColor) + ">" + keyword + "</color></link>");
+                                processedDecisionDescription = Regex.Replace(processedDecisionDescription, @"\b(?<!>)" + Regex.Escape(keyword) + @"(?!:)(?!<)\b", "<link><color=#" + ColorUtility.ToHtmlStringRGB(conversationLogUI.linkNormalColor) + ">" + keyword + "</color></link>");
                                 break;
                             }
                         }
