@@ -113,6 +113,7 @@ public class CityHubPanel : MonoBehaviour
     private IEnumerator WaitAndDisablePanel()
     {
         yield return new WaitForSeconds(0.1f);
+        if (isCityHubPanelOn) { yield break; }
         triggerCityHubState.SetActive(false);
         defaultCityHubState.SetActive(false);
     }

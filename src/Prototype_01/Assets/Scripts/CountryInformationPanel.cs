@@ -329,6 +329,10 @@ public class CountryInformationPanel : MonoBehaviour
             Log.Error(x.StackTrace);
         }
         yield return new WaitForSeconds(countryInformationPanelAnimationTime);
+        if (isCountryInformationPanelOn)
+        {
+            yield break;
+        }
 
         try
         {

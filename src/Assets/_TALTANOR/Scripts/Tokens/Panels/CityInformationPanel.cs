@@ -140,6 +140,10 @@ public class CityInformationPanel : MonoBehaviour
         }
 
         yield return new WaitForSeconds(cityInformationPanelAnimationTime);
+        if (isCityInformationPanelOn)
+        {
+            yield break;
+        }
 
         try
         {
