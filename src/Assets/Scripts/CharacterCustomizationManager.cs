@@ -59,6 +59,7 @@ public class CharacterCustomizationManager : MonoBehaviour
         {
             if (customizationHairs[DialogueLua.GetVariable("CustomizationVar.HairStyle").AsInt].hairSprite != null)
             {
+                portraitHairStyle.enabled = true;
                 portraitHairStyle.sprite = customizationHairs[DialogueLua.GetVariable("CustomizationVar.HairStyle").AsInt].hairSprite;
             }
             else
@@ -84,6 +85,7 @@ public class CharacterCustomizationManager : MonoBehaviour
         {
             if (customizationFacialHair[DialogueLua.GetVariable("CustomizationVar.FacialHair").AsInt].facialHairSprite != null)
             {
+                portraitFacialHair.enabled = true;
                 portraitFacialHair.sprite = customizationFacialHair[DialogueLua.GetVariable("CustomizationVar.FacialHair").AsInt].facialHairSprite;
             }
             else
