@@ -26,7 +26,7 @@ public class TooltipManager : MonoBehaviour
             }
             if (Input.mousePosition.y < Screen.height - ((Screen.height / 8) * 7))
             {
-                tooltip.GetComponent<RectTransform>().position = new Vector2(Input.mousePosition.x + tooltipOffsetX, Input.mousePosition.y - (tooltipOffsetY * 2) - 10);
+                tooltip.GetComponent<RectTransform>().position = new Vector2(tooltip.GetComponent<RectTransform>().position.x, Input.mousePosition.y - (tooltipOffsetY * 2) - 10);
             }
         }
         else
