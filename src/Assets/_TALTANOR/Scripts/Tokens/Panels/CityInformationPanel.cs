@@ -198,6 +198,7 @@ public class CityInformationPanel : MonoBehaviour
             variableManager.allCityDetails.Find(c => c.header == cityName).population = population;
 
             UpdatePopulationRank();
+            GetComponent<CityInformationPanel>().populationRank.GetComponent<TextMeshProUGUI>().text = tokenManager.GetTokenByName(cityName).GetComponent<Token>().cityDetails.FirstOrDefault().populationRank;
 
             variableManager.SaveCityDetails();
         }
@@ -216,6 +217,7 @@ public class CityInformationPanel : MonoBehaviour
             variableManager.allCityDetails.Find(c => c.header == cityName).gdp = gdp;
 
             UpdateGdpRank();
+            GetComponent<CityInformationPanel>().gdpRank.GetComponent<TextMeshProUGUI>().text = tokenManager.GetTokenByName(cityName).GetComponent<Token>().cityDetails.FirstOrDefault().gdpRank;
 
             variableManager.SaveCityDetails();
         }
