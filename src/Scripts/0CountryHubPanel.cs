@@ -135,6 +135,7 @@ public class CountryHubPanel : MonoBehaviour
     private IEnumerator WaitAndDisablePanel()
     {
         yield return new WaitForSeconds(0.1f);
+        if (isCountryHubPanelOn) { yield break; }
         triggerCountryHubState.SetActive(false);
         defaultCountryHubState.SetActive(false);
     }
