@@ -63,7 +63,6 @@ public static class Log
     private static string ErrorFilePath()
     {
         string appDataFolder = "";
-        string debugDataFolder = "";
 
         if (PersistenceManager.instance.suzerainBuildConfiguration.mode == "Demo")
         {
@@ -80,8 +79,6 @@ public static class Log
             Directory.CreateDirectory(appDataFolder);
         }
 
-        debugDataFolder = appDataFolder;
-
-        return Path.Combine(debugDataFolder, "errorLog.txt");
+        return Path.Combine(appDataFolder, "errorLog.txt");
     }
 }
