@@ -78,7 +78,7 @@ public class CountryHubPanel : MonoBehaviour
                 else
                 {
                     cameraController.HubCameraLock(country);
-                    StartCoroutine(WaitAndShowCityHubPanel());
+                    StartCoroutine(WaitAndShowCountryHubPanel());
                 }
             }
         }
@@ -94,10 +94,10 @@ public class CountryHubPanel : MonoBehaviour
         yield return new WaitForSeconds(hidePanelAndMoveCameraDelay);
 
         cameraController.HubCameraLock(country);
-        StartCoroutine(WaitAndShowCityHubPanel());
+        StartCoroutine(WaitAndShowCountryHubPanel());
     }
 
-    private IEnumerator WaitAndShowCityHubPanel()
+    private IEnumerator WaitAndShowCountryHubPanel()
     {
         cameraController.isCameraOnTarget = false;
         yield return new WaitUntil(() => cameraController.isCameraOnTarget == true);
