@@ -198,9 +198,9 @@ public class CountryReportPanel : MonoBehaviour
             countryReportPanelContainer.GetComponent<Animator>().SetTrigger("Hide");
             currentCountryReport = null;
         }
-        catch (System.Exception x)
+        catch (System.Exception ex)
         {
-            Log.Error(x.StackTrace);
+            Log.Error(ex.StackTrace);
         }
         yield return new WaitForSeconds(countryReportPanelAnimationTime);
         try
@@ -213,9 +213,9 @@ public class CountryReportPanel : MonoBehaviour
             cameraController.ZoomOut();
             countryReportPanelContainer.SetActive(false);
         }
-        catch (System.Exception y)
+        catch (System.Exception ex)
         {
-            Log.Error(y.StackTrace);
+            Log.Error(ex.StackTrace);
         }
     }
 }
