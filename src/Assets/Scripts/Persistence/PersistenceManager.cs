@@ -463,16 +463,16 @@ public class PersistenceManager : MonoBehaviour
             && !File.Exists(persistentDialogueDatabaseZipPath))
             {
                 File.Copy(streamingAssetsDialogueDatabaseZipPath, persistentDialogueDatabaseZipPath);
-                FileInfo unzippedPersistentDatabase = new FileInfo(persistentDialogueDatabaseZipPath);
+                FileInfo persistentDatabaseZip = new FileInfo(persistentDialogueDatabaseZipPath);
 
-                ZipHelper.Decompress(unzippedPersistentDatabase);
+                ZipHelper.Decompress(persistentDatabaseZip);
             }
 
             if (File.Exists(persistentDialogueDatabaseZipPath)
             && !File.Exists(persistentDialogueDatabaseJSONPath))
             {
-                FileInfo unzippedPersistentDatabase = new FileInfo(persistentDialogueDatabaseZipPath);
-                ZipHelper.Decompress(unzippedPersistentDatabase);
+                FileInfo persistentDatabaseZip = new FileInfo(persistentDialogueDatabaseZipPath);
+                ZipHelper.Decompress(persistentDatabaseZip);
             }
         }
         catch (Exception ex)
