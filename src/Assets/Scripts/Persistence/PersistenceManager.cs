@@ -512,7 +512,7 @@ public class PersistenceManager : MonoBehaviour
                 loadedDatabaseSR.Close();
 
                 DialogueDatabase databaseSheet = new DialogueDatabase();
-                JsonUtility.FromJsonOverwrite(File.ReadAllText(path), databaseSheet);
+                JsonUtility.FromJsonOverwrite(loadedDatabaseJson, databaseSheet);
 
                 return databaseSheet;
             }
