@@ -524,8 +524,8 @@ public class OverviewPanel : MonoBehaviour
             activeClickedLabel.gameObject.SetActive(true);
             var activeMainLabel = tabs.ActiveToggles().FirstOrDefault().transform.Find("Label");
             activeMainLabel.gameObject.SetActive(false);
-            var activateNotificationIcon = tabs.ActiveToggles().FirstOrDefault().transform.Find("NotificationIcon");
-            activateNotificationIcon.gameObject.SetActive(false);
+            var activeNotificationIcon = tabs.ActiveToggles().FirstOrDefault().transform.Find("NotificationIcon");
+            activeNotificationIcon.gameObject.SetActive(false);
 
             //Re-sort Situations based on current severity.
             panelToOpen.GetComponent<OverviewCategoryPanel>().SortInstantiatedSituations();
