@@ -231,17 +231,17 @@ public class CityInformationPanel : MonoBehaviour
     {
         try
         {
-            Dictionary<GameObject, float> nameToPopulationPair = new Dictionary<GameObject, float>();
+            Dictionary<GameObject, float> cityToPopulation = new Dictionary<GameObject, float>();
 
             foreach (GameObject cityToken in tokenManager.cityTokens)
             {
                 if (cityToken.GetComponent<Token>().cityDetails.FirstOrDefault() != null)
                 {
-                    nameToPopulationPair.Add(cityToken, float.Parse(cityToken.GetComponent<Token>().cityDetails.FirstOrDefault().population, CultureInfo.InvariantCulture));
+                    cityToPopulation.Add(cityToken, float.Parse(cityToken.GetComponent<Token>().cityDetails.FirstOrDefault().population, CultureInfo.InvariantCulture));
                 }
             }
 
-            var orderedCityToPopulation = nameToPopulationPair.OrderByDescending(ctp => ctp.Value).ToList();
+            var orderedCityToPopulation = cityToPopulation.OrderByDescending(ctp => ctp.Value).ToList();
 
             for (int i = 0; i < orderedCityToPopulation.Count; i++)
             {
@@ -259,22 +259,22 @@ public class CityInformationPanel : MonoBehaviour
     {
         try
         {
-            Dictionary<GameObject, float> nameToGdpPair = new Dictionary<GameObject, float>();
+            Dictionary<GameObject, float> cityToGdp = new Dictionary<GameObject, float>();
 
             foreach (GameObject cityToken in tokenManager.cityTokens)
             {
                 if (cityToken.GetComponent<Token>().cityDetails.FirstOrDefault() != null)
                 {
-                    nameToGdpPair.Add(cityToken, float.Parse(cityToken.GetComponent<Token>().cityDetails.FirstOrDefault().gdp, CultureInfo.InvariantCulture));
+                    cityToGdp.Add(cityToken, float.Parse(cityToken.GetComponent<Token>().cityDetails.FirstOrDefault().gdp, CultureInfo.InvariantCulture));
                 }
             }
 
-            var orderedCityToPopulation = nameToGdpPair.OrderByDescending(ctp => ctp.Value).ToList();
+            var orderedCityToGdp = cityToGdp.OrderByDescending(ctp => ctp.Value).ToList();
 
-            for (int i = 0; i < orderedCityToPopulation.Count; i++)
+            for (int i = 0; i < orderedCityToGdp.Count; i++)
             {
-                orderedCityToPopulation.ElementAt(i).Key.GetComponent<Token>().cityDetails.FirstOrDefault().gdpRank = (i + 1).ToString();
-                variableManager.allCityDetails.Find(cd => cd.header == orderedCityToPopulation.ElementAt(i).Key.name).gdpRank = (i + 1).ToString();
+                orderedCityToGdp.ElementAt(i).Key.GetComponent<Token>().cityDetails.FirstOrDefault().gdpRank = (i + 1).ToString();
+                variableManager.allCityDetails.Find(cd => cd.header == orderedCityToGdp.ElementAt(i).Key.name).gdpRank = (i + 1).ToString();
             }
         }
         catch (System.Exception ex)
