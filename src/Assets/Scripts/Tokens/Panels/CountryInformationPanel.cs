@@ -324,9 +324,9 @@ public class CountryInformationPanel : MonoBehaviour
         {
             countryInformationContainer.GetComponent<Animator>().SetTrigger("Hide");
         }
-        catch (System.Exception x)
+        catch (System.Exception ex)
         {
-            Log.Error(x.StackTrace);
+            Log.Error(ex.StackTrace);
         }
         yield return new WaitForSeconds(countryInformationPanelAnimationTime);
         if (isCountryInformationPanelOn)
@@ -339,9 +339,9 @@ public class CountryInformationPanel : MonoBehaviour
             countryInformationContainer.SetActive(false);
             cameraController.ZoomOut();
         }
-        catch (System.Exception y)
+        catch (System.Exception ex)
         {
-            Log.Error(y.StackTrace);
+            Log.Error(ex.StackTrace);
         }   
     }
 
@@ -357,9 +357,9 @@ public class CountryInformationPanel : MonoBehaviour
             codexMain.GoToCodexEntry(country.name);
             codexPanel.GetComponent<CodexPanel>().isCodexPanelOn = true;
         }
-        catch(System.Exception z)
+        catch(System.Exception ex)
         {
-            Log.Error(z.StackTrace);
+            Log.Error(ex.StackTrace);
         }
     }
 
@@ -372,9 +372,9 @@ public class CountryInformationPanel : MonoBehaviour
             variableManager.allCountryDetails.Find(c => c.header == countryName).description = description;
             variableManager.SaveCountryDetails();
         }
-        catch(System.Exception x)
+        catch(System.Exception ex)
         {
-            Log.Error(x.StackTrace);
+            Log.Error(ex.StackTrace);
         }
     }
 
@@ -387,9 +387,9 @@ public class CountryInformationPanel : MonoBehaviour
             variableManager.allCountryDetails.Find(c => c.header == countryName).population = population;
             variableManager.SaveCountryDetails();
         }
-        catch (System.Exception x)
+        catch (System.Exception ex)
         {
-            Log.Error(x.StackTrace);
+            Log.Error(ex.StackTrace);
         }
     }
 
@@ -402,9 +402,9 @@ public class CountryInformationPanel : MonoBehaviour
             variableManager.allCountryDetails.Find(c => c.header == countryName).gdp = gdp;
             variableManager.SaveCountryDetails();
         }
-        catch (System.Exception x)
+        catch (System.Exception ex)
         {
-            Log.Error(x.StackTrace);
+            Log.Error(ex.StackTrace);
         }
     }
 
@@ -417,9 +417,9 @@ public class CountryInformationPanel : MonoBehaviour
             variableManager.allCountryDetails.Find(c => c.header == countryName).relationship = relationship;
             variableManager.SaveCountryDetails();
         }
-        catch (System.Exception x)
+        catch (System.Exception ex)
         {
-            Log.Error(x.StackTrace);
+            Log.Error(ex.StackTrace);
         }
     }
 
