@@ -167,19 +167,19 @@ public class CountryInformationPanel : MonoBehaviour
             DialogueLua.GetVariable("SuzVar.Joined_ATO").AsBool || // Update 06/15/2023 
             DialogueLua.GetVariable("SuzVar.Joined_CSP").AsBool) // Update 06/15/2023 
         {
-            (military.GetComponent<TextMeshProUGUI>()).text = "Weak";
+            military.GetComponent<TextMeshProUGUI>().text = "Weak";
             military.GetComponent<TextMeshProUGUI>().color = goodRelationsColor;
             return;
         }
 
         if (DialogueLua.GetVariable("SuzVar.Turn03_EnT_Military_Budget_Decrease").AsBool)
         {
-            (military.GetComponent<TextMeshProUGUI>()).text = "Equivalent";
+            military.GetComponent<TextMeshProUGUI>().text = "Equivalent";
             military.GetComponent<TextMeshProUGUI>().color = neutralRelationsColor;
             return;
         }
 
-        (military.GetComponent<TextMeshProUGUI>()).text = "Weak";
+        military.GetComponent<TextMeshProUGUI>().text = "Weak";
         military.GetComponent<TextMeshProUGUI>().color = goodRelationsColor;
     }
 
@@ -187,26 +187,26 @@ public class CountryInformationPanel : MonoBehaviour
     {
         if (DialogueLua.GetVariable("SuzVar.Joined_CSP").AsBool) // Update 06/15/2023 
         {
-            (military.GetComponent<TextMeshProUGUI>()).text = "Weak";
+            military.GetComponent<TextMeshProUGUI>().text = "Weak";
             military.GetComponent<TextMeshProUGUI>().color = goodRelationsColor;
             return;
         }
 
         if (DialogueLua.GetVariable("SuzVar.Valgsland_Alliance").AsBool)
         {
-            (military.GetComponent<TextMeshProUGUI>()).text = "Equivalent";
+            military.GetComponent<TextMeshProUGUI>().text = "Equivalent";
             military.GetComponent<TextMeshProUGUI>().color = neutralRelationsColor;
             return;
         }
 
         if (DialogueLua.GetVariable("SuzVar.Turn03_EnT_Military_Budget_Decrease").AsBool)
         {
-            (military.GetComponent<TextMeshProUGUI>()).text = "Overwhelming";
+            military.GetComponent<TextMeshProUGUI>().text = "Overwhelming";
             military.GetComponent<TextMeshProUGUI>().color = badRelationsColor;
             return;
         }
 
-        (military.GetComponent<TextMeshProUGUI>()).text = "Strong";
+        military.GetComponent<TextMeshProUGUI>().text = "Strong";
         military.GetComponent<TextMeshProUGUI>().color = orangeColor;
     }
 
@@ -215,7 +215,7 @@ public class CountryInformationPanel : MonoBehaviour
         if (DialogueLua.GetVariable("SuzVar.Joined_CSP").AsBool || // Update 06/15/2023 
             DialogueLua.GetVariable("SuzVar.Joined_ATO").AsBool)
         {
-            (military.GetComponent<TextMeshProUGUI>()).text = "Weak";
+            military.GetComponent<TextMeshProUGUI>().text = "Weak";
             military.GetComponent<TextMeshProUGUI>().color = goodRelationsColor;
             return;
         }
@@ -223,7 +223,7 @@ public class CountryInformationPanel : MonoBehaviour
         if (DialogueLua.GetVariable("SuzVar.Lespia_Alliance").AsBool ||
             (DialogueLua.GetVariable("SuzVar.Valgsland_Alliance").AsBool && IsSordlandMilitaryStrong()))
         {
-            (military.GetComponent<TextMeshProUGUI>()).text = "Equivalent";
+            military.GetComponent<TextMeshProUGUI>().text = "Equivalent";
             military.GetComponent<TextMeshProUGUI>().color = neutralRelationsColor;
             return;
         }
@@ -231,12 +231,12 @@ public class CountryInformationPanel : MonoBehaviour
         if (DialogueLua.GetVariable("SuzVar.Agnolia_Alliance").AsBool &&
             IsSordlandMilitaryStrong())
         {
-            (military.GetComponent<TextMeshProUGUI>()).text = "Strong";
+            military.GetComponent<TextMeshProUGUI>().text = "Strong";
             military.GetComponent<TextMeshProUGUI>().color = orangeColor;
             return;
         }
 
-        (military.GetComponent<TextMeshProUGUI>()).text = "Overwhelming";
+        military.GetComponent<TextMeshProUGUI>().text = "Overwhelming";
         military.GetComponent<TextMeshProUGUI>().color = badRelationsColor;
     }
 
@@ -244,26 +244,26 @@ public class CountryInformationPanel : MonoBehaviour
     {
         if (DialogueLua.GetVariable("SuzVar.Joined_ATO").AsBool) // Update 06/15/2023 
         {
-            (military.GetComponent<TextMeshProUGUI>()).text = "Weak";
+            military.GetComponent<TextMeshProUGUI>().text = "Weak";
             military.GetComponent<TextMeshProUGUI>().color = goodRelationsColor;
             return;
         }
 
         if (DialogueLua.GetVariable("SuzVar.Lespia_Alliance").AsBool)
         {
-            (military.GetComponent<TextMeshProUGUI>()).text = "Equivalent";
+            military.GetComponent<TextMeshProUGUI>().text = "Equivalent";
             military.GetComponent<TextMeshProUGUI>().color = neutralRelationsColor;
             return;
         }
 
         if (DialogueLua.GetVariable("SuzVar.Turn03_EnT_Military_Budget_Decrease").AsBool)
         {
-            (military.GetComponent<TextMeshProUGUI>()).text = "Overwhelming";
+            military.GetComponent<TextMeshProUGUI>().text = "Overwhelming";
             military.GetComponent<TextMeshProUGUI>().color = badRelationsColor;
             return;
         }
 
-        (military.GetComponent<TextMeshProUGUI>()).text = "Strong";
+        military.GetComponent<TextMeshProUGUI>().text = "Strong";
         military.GetComponent<TextMeshProUGUI>().color = orangeColor;
     }
 
@@ -275,19 +275,19 @@ public class CountryInformationPanel : MonoBehaviour
             DialogueLua.GetVariable("SuzVar.Joined_ATO").AsBool || // Update 06/15/2023 
             DialogueLua.GetVariable("SuzVar.Joined_CSP").AsBool) // Update 06/15/2023 
         {
-            (military.GetComponent<TextMeshProUGUI>()).text = "Weak";
+            military.GetComponent<TextMeshProUGUI>().text = "Weak";
             military.GetComponent<TextMeshProUGUI>().color = goodRelationsColor;
             return;
         }
 
         if (DialogueLua.GetVariable("SuzVar.Turn03_EnT_Military_Budget_Decrease").AsBool)
         {
-            (military.GetComponent<TextMeshProUGUI>()).text = "Equivalent";
+            military.GetComponent<TextMeshProUGUI>().text = "Equivalent";
             military.GetComponent<TextMeshProUGUI>().color = neutralRelationsColor;
             return;
         }
 
-        (military.GetComponent<TextMeshProUGUI>()).text = "Weak";
+        military.GetComponent<TextMeshProUGUI>().text = "Weak";
         military.GetComponent<TextMeshProUGUI>().color = goodRelationsColor;
     }
 
