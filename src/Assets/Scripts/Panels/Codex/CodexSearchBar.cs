@@ -106,14 +106,14 @@ public class CodexSearchBar : MonoBehaviour
 		{
 			if (instantiatedCodexEntries.Find(ice => ice.name == codexEntry.title) == null)
 			{
-				GameObject gameObject = Instantiate(templateCodexEntry);
-				gameObject.transform.SetParent(templateCodexEntry.transform.parent);
+				GameObject instantiatedCodexEntry = Instantiate(templateCodexEntry);
+				instantiatedCodexEntry.transform.SetParent(templateCodexEntry.transform.parent);
 
-				gameObject.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
-				gameObject.SetActive(true);
-				gameObject.name = codexEntry.title;
-				gameObject.GetComponentInChildren<TextMeshProUGUI>(true).text = codexEntry.title;
-				instantiatedCodexEntries.Add(gameObject);
+				instantiatedCodexEntry.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
+				instantiatedCodexEntry.SetActive(true);
+				instantiatedCodexEntry.name = codexEntry.title;
+				instantiatedCodexEntry.GetComponentInChildren<TextMeshProUGUI>(true).text = codexEntry.title;
+				instantiatedCodexEntries.Add(instantiatedCodexEntry);
 			}
 		}
 		catch (System.Exception ex)
