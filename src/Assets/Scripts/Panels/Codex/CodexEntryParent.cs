@@ -244,11 +244,11 @@ public class CodexEntryParent : MonoBehaviour
     {
         try
         {
-            GameObject theRightPanelCodexButton = codexMain.codexPanel.rightPanel.codexButton.transform.Find("NotificationPulse").gameObject;
+            GameObject theRightPanelCodexButtonNotificationPulse = codexMain.codexPanel.rightPanel.codexButton.transform.Find("NotificationPulse").gameObject;
 
-            if (theRightPanelCodexButton.activeSelf)
+            if (theRightPanelCodexButtonNotificationPulse.activeSelf)
             {
-                theRightPanelCodexButton.SetActive(false);
+                theRightPanelCodexButtonNotificationPulse.SetActive(false);
             }
         }
         catch (Exception e)
