@@ -117,7 +117,7 @@ public class ConstructionPanel : MonoBehaviour
             templateConstructionObject.GetComponentInChildren<TextMeshProUGUI>().text = constructionName;
             templateConstructionObject.GetComponent<TemplateConstruction>().city = city;
             templateConstructionObject.transform.SetParent(transform);
-            templateConstructionObject.gameObject.name = city.name + "Construction";
+            templateConstructionObject.name = city.name + "Construction";
 
             instantiatedConstructions.Add(templateConstructionObject);
         }
@@ -149,7 +149,7 @@ public class ConstructionPanel : MonoBehaviour
             templateConstructionObject.GetComponentInChildren<TextMeshProUGUI>().text = constructionName;
             templateConstructionObject.GetComponent<TemplateConstruction>().city = city;
             templateConstructionObject.transform.SetParent(transform);
-            templateConstructionObject.gameObject.name = city.name + "Construction";
+            templateConstructionObject.name = city.name + "Construction";
 
             instantiatedConstructions.Add(templateConstructionObject);
         }
