@@ -118,7 +118,7 @@ namespace Host
             MapScroller mapScroller = Ui.Make<MapScroller>("MapScroller", null, false);
             CharacterCustomizationManager characterCustomizationManager = Ui.Make<CharacterCustomizationManager>("CharacterCustomizationManager", canvas);
 
-            // The panels of the other jobs: present, closed, as the dialogue panel closes them when it opens.
+            // The other panels: present, closed, as the dialogue panel closes them when it opens.
             RightPanel rightPanel = BuildRightPanel(canvas, rightPanelButtonContainer, variableManager);
             CodexPanel codexPanel = rightPanel.codexPanel.GetComponent<CodexPanel>();
             CodexMain codexMain = codexPanel.codexMain.GetComponent<CodexMain>();
