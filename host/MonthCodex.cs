@@ -72,8 +72,8 @@ namespace Host
             searchBar.categories = Ui.Make("CodexCategories", codexMain.gameObject);
             searchBar.searchResults = Ui.Make("SearchResults", codexMain.gameObject, false);
             searchBar.templateCodexEntry = CodexEntryButton(searchBar.searchResults, codexMain, codexPanel);
-            GameObject[] categoryPanels = new GameObject[4];
-            for (int i = 0; i < 4; i++)
+            GameObject[] categoryPanels = new GameObject[codexCategories.Length];
+            for (int i = 0; i < codexCategories.Length; i++)
             {
                 Button tab = Ui.Button(codexCategories[i], searchBar.tabButtonsPanel, codexCategories[i], codexMain, "Open" + codexCategories[i] + "Panel");
                 Ui.Make<Animator>("NotificationPulse", tab.gameObject, false);
