@@ -257,7 +257,7 @@ namespace PixelCrushers.DialogueSystem
         /// <summary>Plays a sequence: its commands run together and it ends when all have ended or Continue() is run.</summary>
         IEnumerator PlaySequence(string sequence)
         {
-            List<Func<bool>> running = new List<Func<bool>>();
+            List<Func<bool>> runningCommands = new List<Func<bool>>();
             bool continued = false;
             foreach (string command in sequence.Split(';').Select(c => c.Trim()).Where(c => c != ""))
             {
@@ -276,10 +276,10 @@ namespace PixelCrushers.DialogueSystem
                         break;
                     case "Delay":
                         float end = Time.time + float.Parse(parameters[0], System.Globalization.CultureInfo.InvariantCulture);
-                        running.Add(() => Time.time >= end);
+                        runningCommands.Add(() => Time.time >= end);
                         break;
                     case "WaitForMessage":
-                        running.Add(() => messages.Contains(parameters[0]));
+                        runningCommands.Add(() => messages.Contains(parameters[0]));
                         break;
                     case "SendMessage":
                         GameObject target = parameters.Length > 2 ? GameObject.Find(parameters[2]) : gameObject;
@@ -294,11 +294,11 @@ namespace PixelCrushers.DialogueSystem
                         }
                         SequencerCommand sequencerCommand = (SequencerCommand)gameObject.AddComponent(type);
                         sequencerCommand.parameters = parameters;
-                        running.Add(() => sequencerCommand == null);
+                        runningCommands.Add(() => sequencerCommand == null);
                         break;
                 }
             }
-            while (!continued && running.Any(done => !done())) yield return null;
+            while (!continued && runningCommands.Any(done => !done())) yield return null;
         }
     }
 }
