@@ -141,7 +141,7 @@ public class ReportsTests
             play.Run("click Continue", "wait 7", "key BackQuote", "type SituationsVar.Economy_Strikes = false", "key Return", "type PoliciesVar.Economy_FlatTax = false", "key Return", "key BackQuote", "wait 1");
             OverviewCategoryPanel economy = Play.Find("OverviewPanel").GetComponent<OverviewPanel>().economyPanel;
             Assert.Empty(economy.instantiatedPanelPolicies);
-            Assert.Empty(economy.instantiatedSituationPolicies);
+            Assert.Empty(economy.instantiatedPanelSituations);
             Assert.Empty(economy.panelSituations);
             Assert.True(Saved(play, "\"Strikes\"[^}]*\"isEnabled\": false"));
             Assert.True(Saved(play, "\"Flat Tax\"[^}]*\"isEnabled\": false"));

@@ -25,7 +25,7 @@ public class OverviewCategoryPanel : MonoBehaviour
     /// <summary>
     /// This contains the situation items instantiated on this category panel, each named after its situation text.
     /// </summary>
-    public List<GameObject> instantiatedSituationPolicies = new List<GameObject>();
+    public List<GameObject> instantiatedPanelSituations = new List<GameObject>();
 
     /// <summary>
     /// These are the template items that are copied for every new policy and situation.
@@ -66,7 +66,7 @@ public class OverviewCategoryPanel : MonoBehaviour
         {
             GameObject situationItem = InstantiateOverviewItem(templateSituation, situation.situationText, situation.situationTooltip);
             situationItem.GetComponent<TextMeshProUGUI>().color = severityColor;
-            instantiatedSituationPolicies.Add(situationItem);
+            instantiatedPanelSituations.Add(situationItem);
         }
         catch (Exception e)
         {
@@ -81,12 +81,12 @@ public class OverviewCategoryPanel : MonoBehaviour
     {
         try
         {
-            instantiatedSituationPolicies = instantiatedSituationPolicies
+            instantiatedPanelSituations = instantiatedPanelSituations
                 .OrderByDescending(isp => (SituationSeverity)Enum.Parse(typeof(SituationSeverity), panelSituations.Find(ps => ps.situationText == isp.name).severity))
                 .ToList();
 
             //Put the items in the list in the same order.
-            foreach (GameObject situationItem in instantiatedSituationPolicies)
+            foreach (GameObject situationItem in instantiatedPanelSituations)
             {
                 situationItem.transform.SetAsLastSibling();
             }
@@ -104,7 +104,7 @@ public class OverviewCategoryPanel : MonoBehaviour
     {
         try
         {
-            foreach (GameObject overviewItem in instantiatedPanelPolicies.Concat(instantiatedSituationPolicies))
+            foreach (GameObject overviewItem in instantiatedPanelPolicies.Concat(instantiatedPanelSituations))
             {
                 overviewItem.GetComponent<TemplateOverviewItem>().ClearSelection();
             }

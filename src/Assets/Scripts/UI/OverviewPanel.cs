@@ -127,9 +127,9 @@ public class OverviewPanel : MonoBehaviour
                 panels[0].GetComponent<OverviewCategoryPanel>().instantiatedPanelPolicies.Last().GetComponent<TemplateOverviewItem>().OnClick();
                 return;
             }
-            else if (panels[0].GetComponent<OverviewCategoryPanel>().instantiatedSituationPolicies.Count > 0)
+            else if (panels[0].GetComponent<OverviewCategoryPanel>().instantiatedPanelSituations.Count > 0)
             {
-                panels[0].GetComponent<OverviewCategoryPanel>().instantiatedSituationPolicies.Last().GetComponent<TemplateOverviewItem>().OnClick();
+                panels[0].GetComponent<OverviewCategoryPanel>().instantiatedPanelSituations.Last().GetComponent<TemplateOverviewItem>().OnClick();
             }
         }
     }
@@ -418,44 +418,44 @@ public class OverviewPanel : MonoBehaviour
             {
                 case "Law":
                     lawPanel.panelSituations.Remove(situation);
-                    GameObject lawObject = lawPanel.instantiatedSituationPolicies.Find(ipp => ipp.name == situation.situationText);
+                    GameObject lawObject = lawPanel.instantiatedPanelSituations.Find(ipp => ipp.name == situation.situationText);
                     DestroyImmediate(lawObject);
-                    lawPanel.instantiatedSituationPolicies.Remove(lawObject);
+                    lawPanel.instantiatedPanelSituations.Remove(lawObject);
                     break;
 
                 case "Economy":
                     economyPanel.panelSituations.Remove(situation);
-                    GameObject economyObject = economyPanel.instantiatedSituationPolicies.Find(ipp => ipp.name == situation.situationText);
+                    GameObject economyObject = economyPanel.instantiatedPanelSituations.Find(ipp => ipp.name == situation.situationText);
                     DestroyImmediate(economyObject);
-                    economyPanel.instantiatedSituationPolicies.Remove(economyObject);
+                    economyPanel.instantiatedPanelSituations.Remove(economyObject);
                     break;
 
                 case "Military":
                     militaryPanel.panelSituations.Remove(situation);
-                    GameObject militaryObject = militaryPanel.instantiatedSituationPolicies.Find(ipp => ipp.name == situation.situationText);
+                    GameObject militaryObject = militaryPanel.instantiatedPanelSituations.Find(ipp => ipp.name == situation.situationText);
                     DestroyImmediate(militaryObject);
-                    militaryPanel.instantiatedSituationPolicies.Remove(militaryObject);
+                    militaryPanel.instantiatedPanelSituations.Remove(militaryObject);
                     break;
 
                 case "Welfare":
                     welfarePanel.panelSituations.Remove(situation);
-                    GameObject welfareObject = welfarePanel.instantiatedSituationPolicies.Find(ipp => ipp.name == situation.situationText);
+                    GameObject welfareObject = welfarePanel.instantiatedPanelSituations.Find(ipp => ipp.name == situation.situationText);
                     DestroyImmediate(welfareObject);
-                    welfarePanel.instantiatedSituationPolicies.Remove(welfareObject);
+                    welfarePanel.instantiatedPanelSituations.Remove(welfareObject);
                     break;
 
                 case "Order":
                     orderPanel.panelSituations.Remove(situation);
-                    GameObject orderObject = orderPanel.instantiatedSituationPolicies.Find(ipp => ipp.name == situation.situationText);
+                    GameObject orderObject = orderPanel.instantiatedPanelSituations.Find(ipp => ipp.name == situation.situationText);
                     DestroyImmediate(orderObject);
-                    orderPanel.instantiatedSituationPolicies.Remove(orderObject);
+                    orderPanel.instantiatedPanelSituations.Remove(orderObject);
                     break;
 
                 case "Diplomacy":
                     diplomacyPanel.panelSituations.Remove(situation);
-                    GameObject diplomacyObject = diplomacyPanel.instantiatedSituationPolicies.Find(ipp => ipp.name == situation.situationText);
+                    GameObject diplomacyObject = diplomacyPanel.instantiatedPanelSituations.Find(ipp => ipp.name == situation.situationText);
                     DestroyImmediate(diplomacyObject);
-                    diplomacyPanel.instantiatedSituationPolicies.Remove(diplomacyObject);
+                    diplomacyPanel.instantiatedPanelSituations.Remove(diplomacyObject);
                     break;
             }
 
@@ -534,9 +534,9 @@ public class OverviewPanel : MonoBehaviour
             {
                 panelToOpen.GetComponent<OverviewCategoryPanel>().instantiatedPanelPolicies.Last().GetComponent<TemplateOverviewItem>().OnClick();
             }
-            else if (panelToOpen.GetComponent<OverviewCategoryPanel>().instantiatedSituationPolicies.Count > 0)
+            else if (panelToOpen.GetComponent<OverviewCategoryPanel>().instantiatedPanelSituations.Count > 0)
             {
-                panelToOpen.GetComponent<OverviewCategoryPanel>().instantiatedSituationPolicies.Last().GetComponent<TemplateOverviewItem>().OnClick();
+                panelToOpen.GetComponent<OverviewCategoryPanel>().instantiatedPanelSituations.Last().GetComponent<TemplateOverviewItem>().OnClick();
             }
         }
         catch(System.Exception e)
@@ -724,7 +724,7 @@ public class OverviewPanel : MonoBehaviour
                     if (!toggles[0].GetComponent<Toggle>().isOn)
                         notificationIcons[0].SetActive(true);
 
-                    var lawObject = lawPanel.instantiatedSituationPolicies.Find(isp => isp.name == situation.situationText);
+                    var lawObject = lawPanel.instantiatedPanelSituations.Find(isp => isp.name == situation.situationText);
                     var lawNotificationIcon = lawObject.transform.Find("NotificationIcon");
                     lawNotificationIcon.gameObject.SetActive(true);
                     break;
@@ -733,7 +733,7 @@ public class OverviewPanel : MonoBehaviour
                     if (!toggles[1].GetComponent<Toggle>().isOn)
                         notificationIcons[1].SetActive(true);
 
-                    var economyObject = economyPanel.instantiatedSituationPolicies.Find(isp => isp.name == situation.situationText);
+                    var economyObject = economyPanel.instantiatedPanelSituations.Find(isp => isp.name == situation.situationText);
                     var economyNotificationIcon = economyObject.transform.Find("NotificationIcon");
                     economyNotificationIcon.gameObject.SetActive(true);
                     break;
@@ -742,7 +742,7 @@ public class OverviewPanel : MonoBehaviour
                     if (!toggles[2].GetComponent<Toggle>().isOn)
                         notificationIcons[2].SetActive(true);
 
-                    var militaryObject = militaryPanel.instantiatedSituationPolicies.Find(isp => isp.name == situation.situationText);
+                    var militaryObject = militaryPanel.instantiatedPanelSituations.Find(isp => isp.name == situation.situationText);
                     var militaryNotificationIcon = militaryObject.transform.Find("NotificationIcon");
                     militaryNotificationIcon.gameObject.SetActive(true);
                     break;
@@ -751,7 +751,7 @@ public class OverviewPanel : MonoBehaviour
                     if (!toggles[3].GetComponent<Toggle>().isOn)
                         notificationIcons[3].SetActive(true);
 
-                    var welfareObject = welfarePanel.instantiatedSituationPolicies.Find(isp => isp.name == situation.situationText);
+                    var welfareObject = welfarePanel.instantiatedPanelSituations.Find(isp => isp.name == situation.situationText);
                     var welfareNotificationIcon = welfareObject.transform.Find("NotificationIcon");
                     welfareNotificationIcon.gameObject.SetActive(true);
                     break;
@@ -760,7 +760,7 @@ public class OverviewPanel : MonoBehaviour
                     if (!toggles[4].GetComponent<Toggle>().isOn)
                         notificationIcons[4].SetActive(true);
 
-                    var orderObject = orderPanel.instantiatedSituationPolicies.Find(isp => isp.name == situation.situationText);
+                    var orderObject = orderPanel.instantiatedPanelSituations.Find(isp => isp.name == situation.situationText);
                     var orderNotificationIcon = orderObject.transform.Find("NotificationIcon");
                     orderNotificationIcon.gameObject.SetActive(true);
                     break;
@@ -769,7 +769,7 @@ public class OverviewPanel : MonoBehaviour
                     if (!toggles[5].GetComponent<Toggle>().isOn)
                         notificationIcons[5].SetActive(true);
 
-                    var diplomacyObject = diplomacyPanel.instantiatedSituationPolicies.Find(isp => isp.name == situation.situationText);
+                    var diplomacyObject = diplomacyPanel.instantiatedPanelSituations.Find(isp => isp.name == situation.situationText);
                     var diplomacyNotificationIcon = diplomacyObject.transform.Find("NotificationIcon");
                     diplomacyNotificationIcon.gameObject.SetActive(true);
                     break;
